@@ -1,0 +1,6 @@
+using UnityEngine;
+using Game.Backend.DataModels;
+
+public class TargetFinder : MonoBehaviour {
+
+}
