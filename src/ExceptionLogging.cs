@@ -20,11 +20,11 @@ public class ExceptionLogging : MonoBehaviour
         // platforms.
         if (Application.platform != RuntimePlatform.IPhonePlayer && Application.platform != RuntimePlatform.Android)
         {
-            Object.DontDestroyOnLoad(this.gameObject);
+            UnityEngine.Object.DontDestroyOnLoad(this.gameObject);
         }
         else
         {
-            Object.Destroy(this.gameObject);
+            UnityEngine.Object.Destroy(this.gameObject);
         }
     }
 
