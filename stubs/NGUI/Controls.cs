@@ -10,8 +10,8 @@ public class UIWidgetContainer : MonoBehaviour
 
 public class UIButtonColor : UIWidgetContainer
 {
-    public Color pressed = new Color(0.717f, 0.635f, 0.392f, 1f);
-    public Color hover = new Color(0.882f, 0.784f, 0.588f, 1f);
+    public Color pressed = Color.grey;
+    public Color hover = Color.white;
     public Color disabledColor = Color.grey;
     [SerializeField] Color mDefaultColor = Color.white;
 
