@@ -602,6 +602,10 @@ namespace UnityEngine
             {
                 c.done = true;
                 coroutines.Remove(c);
+                foreach (Coroutine waiting in coroutines.Where(w => w.waitFor == c && w.resumeFrame <= frameCount).ToArray())
+                {
+                    Advance(waiting);
+                }
                 return;
             }
             object y = c.routine.Current;

@@ -14,10 +14,22 @@ namespace UnityEngine
         private string objectName = "";
         internal bool destroyed;
 
+        // A component's name is its GameObject's name.
         public string name
         {
-            get { return objectName; }
-            set { objectName = value; }
+            get { return (this as Component)?.gameObject?.name ?? objectName; }
+            set
+            {
+                GameObject go = (this as Component)?.gameObject;
+                if (go != null)
+                {
+                    go.name = value;
+                }
+                else
+                {
+                    objectName = value;
+                }
+            }
         }
 
         public int GetInstanceID()
