@@ -1,0 +1,68 @@
+// Stands in for Stan's Assets Ultimate Mobile billing (UM_InAppPurchaseManager, UM_PurchaseResult):
+// there is no store here, so every purchase finishes unpaid on the next frame, unless a test has
+// called UM_InAppPurchaseManager.Client.TestPayNextPurchase() first.
+using System;
+using UnityEngine;
+
+public class UM_InAppProduct
+{
+    public string id;
+    public string LocalizedPrice = string.Empty;
+}
+
+public class GooglePurchaseTemplate
+{
+    public string Signature = string.Empty;
+    public string OriginalJson = string.Empty;
+}
+
+public class UM_PurchaseResult
+{
+    public bool isSuccess;
+    public UM_InAppProduct product;
+    public GooglePurchaseTemplate Google_PurchaseInfo = new GooglePurchaseTemplate();
+}
+
+public class UM_InAppPurchaseManager : SA.Common.Pattern.Singleton<UM_InAppPurchaseManager>
+{
+    public event Action<UM_PurchaseResult> OnPurchaseFinished;
+
+    private bool payNext;
+    private int orders;
+
+    public static UM_InAppPurchaseManager Client
+    {
+        get { return Instance; }
+    }
+
+    // No store answers here, so no price is known.
+    public static UM_InAppProduct GetProductById(string productId)
+    {
+        return new UM_InAppProduct { id = productId };
+    }
+
+    // Test-only: the next purchase finishes paid.
+    public void TestPayNextPurchase()
+    {
+        payNext = true;
+    }
+
+    public void Purchase(string productId)
+    {
+        UM_PurchaseResult result = new UM_PurchaseResult { isSuccess = payNext, product = GetProductById(productId) };
+        if (payNext)
+        {
+            orders++;
+            result.Google_PurchaseInfo.OriginalJson = "{\"orderId\":\"local." + orders + "\",\"productId\":\"" + productId + "\",\"purchaseState\":0}";
+            result.Google_PurchaseInfo.Signature = "unsigned";
+        }
+        payNext = false;
+        StubLater.NextFrame(() =>
+        {
+            if (OnPurchaseFinished != null)
+            {
+                OnPurchaseFinished(result);
+            }
+        });
+    }
+}
