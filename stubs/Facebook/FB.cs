@@ -64,7 +64,7 @@ namespace Facebook.Unity
 
         public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
         {
-            StubLater.NextFrame(() =>
+            EngineHost.NextFrame(() =>
             {
                 IsInitialized = true;
                 if (onInitComplete != null)
@@ -81,7 +81,7 @@ namespace Facebook.Unity
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback = null)
         {
-            StubLater.NextFrame(() =>
+            EngineHost.NextFrame(() =>
             {
                 IsLoggedIn = IsInitialized;
                 Result result = new Result();
@@ -124,7 +124,7 @@ namespace Facebook.Unity
                     }
                 }
             }
-            StubLater.NextFrame(() =>
+            EngineHost.NextFrame(() =>
             {
                 if (callback != null)
                 {

@@ -46,13 +46,13 @@ namespace Heyzap
             Report("incentivized_result_complete");
             Report("hide");
             // A new video is fetched once one has been shown.
-            StubLater.NextFrame(() => available = true);
+            EngineHost.NextFrame(() => available = true);
         }
 
         private static void Report(string state)
         {
             AdDisplayListener current = listener;
-            StubLater.NextFrame(() =>
+            EngineHost.NextFrame(() =>
             {
                 if (current != null)
                 {

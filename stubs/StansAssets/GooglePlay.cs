@@ -102,7 +102,7 @@ public class GooglePlayConnection : SA.Common.Pattern.Singleton<GooglePlayConnec
         }
         connected = this;
         state = GPConnectionState.STATE_CONNECTING;
-        StubLater.NextFrame(() =>
+        EngineHost.NextFrame(() =>
         {
             state = GPConnectionState.STATE_CONNECTED;
             if (ActionPlayerConnected != null)
@@ -185,7 +185,7 @@ public class GooglePlayManager : SA.Common.Pattern.Singleton<GooglePlayManager>
         }
         // The board keeps the player's best score.
         board.PlayerScore.LongScore = Math.Max(board.PlayerScore.LongScore, score);
-        StubLater.NextFrame(() =>
+        EngineHost.NextFrame(() =>
         {
             if (ActionScoreSubmited != null)
             {
@@ -196,7 +196,7 @@ public class GooglePlayManager : SA.Common.Pattern.Singleton<GooglePlayManager>
 
     private void AchievementUpdated(string achievementId)
     {
-        StubLater.NextFrame(() =>
+        EngineHost.NextFrame(() =>
         {
             if (ActionAchievementUpdated != null)
             {

@@ -57,7 +57,7 @@ public class UM_InAppPurchaseManager : SA.Common.Pattern.Singleton<UM_InAppPurch
             result.Google_PurchaseInfo.Signature = "unsigned";
         }
         payNext = false;
-        StubLater.NextFrame(() =>
+        EngineHost.NextFrame(() =>
         {
             if (OnPurchaseFinished != null)
             {

@@ -18,8 +18,7 @@ namespace SA.Common.Pattern
                 }
                 if (instance == null)
                 {
-                    GameObject go = new GameObject();
-                    go.name = typeof(T).Name;
+                    GameObject go = new GameObject(typeof(T).Name);
                     DontDestroyOnLoad(go);
                     instance = go.AddComponent<T>();
                 }
