@@ -41,6 +41,12 @@ public class UM_InAppPurchaseManager : SA.Common.Pattern.Singleton<UM_InAppPurch
         return new UM_InAppProduct { id = productId };
     }
 
+    // Nothing to connect to: the billing stand-in is always ready.
+    public void Connect()
+    {
+        Debug.Log("UM_InAppPurchaseManager.Connect");
+    }
+
     // Test-only: the next purchase finishes paid.
     public void TestPayNextPurchase()
     {
