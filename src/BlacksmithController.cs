@@ -22,7 +22,7 @@ public class BlacksmithController : BlacksmithElement
     private int curForge, curSelectedBooster;
     private bool isBoosterOpen, isUpgradeOpen, isCollectOpen;
     private DateTime finishJobTime;
-    private BlacksmithData.ForgeData[] forgeList;
+    private Game.Backend.DataModels.BlacksmithData.ForgeData[] forgeList;
     private List<Transform> mForgeObjList = new List<Transform>();
     private IEnumerator updateInfos;
 
@@ -297,7 +297,7 @@ public class BlacksmithController : BlacksmithElement
 
             // The tutorial fakes a started job on forge 0 locally, with nothing sent to the
             // backend.
-            manager.model.ForgeList[0] = new BlacksmithData.ForgeData(false, 0, DateTime.UtcNow, true);
+            manager.model.ForgeList[0] = new Game.Backend.DataModels.BlacksmithData.ForgeData(false, 0, DateTime.UtcNow, true);
 
             UpdateForgeInfos();
 
@@ -337,7 +337,7 @@ public class BlacksmithController : BlacksmithElement
 
         if (LocalSaveData.TutorialData.IsTutorialActive) {
 
-            manager.model.ForgeList[0] = new BlacksmithData.ForgeData(false, 0, DateTime.UtcNow, true);
+            manager.model.ForgeList[0] = new Game.Backend.DataModels.BlacksmithData.ForgeData(false, 0, DateTime.UtcNow, true);
 
             UpdateForgeInfos();
 

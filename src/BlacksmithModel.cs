@@ -12,7 +12,7 @@ public class BlacksmithModel : BlacksmithElement {
     /// <summary>
     /// Forge state used only while the tutorial is active, in place of the backend data.
     /// </summary>
-    public BlacksmithData.ForgeData[] ForgeList;
+    public Game.Backend.DataModels.BlacksmithData.ForgeData[] ForgeList;
 	public List<int> cardsList;
     /// <summary>
     /// Indexed by booster type, so it needs at least three entries.

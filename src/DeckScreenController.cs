@@ -210,7 +210,7 @@ public class DeckScreenController : DeckScreenElement
             LocalGameData.DeckData.Decks[curDeck].cardsIndex[_index] = _newCard.CardsIndexesNotInDeck(curDeck).First();
         }
 
-        manager.view.SetCardsView(_newCard, _newParent, true);
+        manager.view.SetCardsView(_newCard, _newParent, true, false, true);
 
         _newCard.UpdateAmount();
 

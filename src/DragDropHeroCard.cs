@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using Game.Backend.DataModels.HeroData;
+using Game.Backend.DataModels;
 
 public class DragDropHeroCard : UIDragDropItem
 {

@@ -2,19 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum TeamType
-{
-    FRIENDLY,
-    ENEMY
-}
-
-public enum TargetType
-{
-    FRONT,
-    BACK,
-    NONE
-}
-
 public class Equipment : MonoBehaviour
 {
     [System.Serializable]
@@ -200,7 +187,7 @@ public class Equipment : MonoBehaviour
                 heroModel.heroAttack.ChangeAttackType(attackModifier);
                 break;
             case EquipmentEffectType.DO_ACTION:
-                if (teamTarget == TeamType.FRIENDLY)
+                if (teamTarget == TeamType.ALLY)
                 {
                     GetComponent<ActionHandler>().StartAction(true, heroModel.slot);
                 }
@@ -348,7 +335,7 @@ public class Equipment : MonoBehaviour
     public List<Slot> GetTargets(TeamType teamTarget = TeamType.ENEMY, TargetType targetType = TargetType.FRONT)
     {
         bool isAlly = false;
-        if (teamTarget == TeamType.FRIENDLY)
+        if (teamTarget == TeamType.ALLY)
             isAlly = true;
         if (targetType == TargetType.NONE)
         {

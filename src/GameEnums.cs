@@ -8,7 +8,8 @@ public enum ActionSlotType
 {
     SWAP_SINGLE = 0,
     SWAP_SINGLE_RANDOM = 1,
-    SWAP_ALL_RANDOM = 2
+    SWAP_ALL_RANDOM = 2,
+    SWAP = 3
 }
 
 public enum AdaptableStats
@@ -30,7 +31,8 @@ public enum AttackType
 public enum CardType
 {
     INSTANT = 0,
-    TARGETABLE = 1
+    TARGETABLE = 1,
+    SELF = 2
 }
 
 public enum Currency
@@ -64,7 +66,8 @@ public enum EquipmentBreakType
     ATTACK = 0,
     DAMAGE_TAKEN = 1,
     BLOCK = 2,
-    TIMED = 3
+    TIMED = 3,
+    WAVES = 4
 }
 
 public enum EquipmentEffectTrigger
@@ -176,7 +179,8 @@ public enum SwipeDirection
     TO_BACK = 1,
     TO_RIGHT = 2,
     TO_LEFT = 3,
-    RANDOM = 4
+    RANDOM = 4,
+    RIGHT = 5
 }
 
 public enum TargetType

@@ -426,14 +426,14 @@ public class TavernController : TavernElement
             }
 
             if (hasChanged) {
-                Modals.ShowQuestionPopup(SaveData, exitAction: null, LangKeys.QuestionSaveTeam, LangKeys.Yes, LangKeys.No);
+                Modals.ShowQuestionPopup(SaveData, negativeCallback: null, LangKeys.QuestionSaveTeam, LangKeys.Yes, LangKeys.No);
             }
             else {
                 SaveData();
             }
         }
         else {
-            Modals.ShowWarning(action: null, LangKeys.CompleteTeam, LangKeys.Ok);
+            Modals.ShowWarning(confirmCallback: null, LangKeys.CompleteTeam, LangKeys.Ok);
         }
     }
 }

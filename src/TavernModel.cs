@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Game.Backend.DataModels.HeroData;
+using Game.Backend.DataModels;
 using UnityEngine;
 using com.zaltelio.standards;
 
