@@ -64,8 +64,8 @@ public class DeckScreenController : DeckScreenElement
     {
         // Groups owned cards by ID and makes one DeckCard per copy, capped at four per ID. For
         // example, a quantity of 6 yields 4 objects.
-        var _li = LocalGameData.DeckData.TotalCardsList.GroupBy(x => x.CardID).Select(grp => new ax<int, List<CardData>>(grp.Key, grp.ToList())).ToList();
-        foreach (ax<int, List<CardData>> _item in _li)
+        var _li = LocalGameData.DeckData.TotalCardsList.GroupBy(x => x.CardID).Select(grp => new GroupPair<int, List<CardData>>(grp.Key, grp.ToList())).ToList();
+        foreach (GroupPair<int, List<CardData>> _item in _li)
         {
             int _limit = _item.CardsList[0].Quantity;
             for (int g = 0; g < _limit; g++)

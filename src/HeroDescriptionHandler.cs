@@ -125,7 +125,7 @@ public class HeroDescriptionHandler : MonoBehaviour
             hitIcon.SetActive(true);
             healIcon.SetActive(false);
 
-            if(attackOrders[0].modifier != AttackModifier.NONE)
+            if(attackOrders[0].modifier != Modifier.NORMAL)
             {
                 _modifier = "(" + Localization.Get(attackOrders[0].modifier.ToString(), true) + ")";
             }
