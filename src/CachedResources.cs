@@ -8,6 +8,10 @@ using UnityEngine;
 /// </summary>
 public static class CachedResources
 {
+    // Hero IDs go up to the caravan chest's 999; card IDs run 1..N without gaps (DeckManager indexes
+    // its card pool by ID - 1).
+    private const int MaxHeroID = 999;
+
     private static Dictionary<int, HeroStats> cachedHeroes;
     private static Dictionary<int, CardModel> cachedCards;
 
@@ -16,12 +20,12 @@ public static class CachedResources
         if (!IsLoaded(cachedHeroes))
         {
             cachedHeroes = new Dictionary<int, HeroStats>();
-            foreach (GameObject prefab in Resources.LoadAll<GameObject>("Heroes"))
+            for (int id = 0; id <= MaxHeroID; id++)
             {
-                HeroStats stats = prefab.GetComponent<HeroStats>();
+                HeroStats stats = Resources.Load<HeroStats>("Heroes/Hero" + id);
                 if (stats != null)
                 {
-                    cachedHeroes[stats.heroID] = stats;
+                    cachedHeroes[id] = stats;
                 }
             }
         }
@@ -33,13 +37,10 @@ public static class CachedResources
         if (!IsLoaded(cachedCards))
         {
             cachedCards = new Dictionary<int, CardModel>();
-            foreach (GameObject prefab in Resources.LoadAll<GameObject>("Cards"))
+            CardModel card;
+            for (int id = 1; (card = Resources.Load<CardModel>("Cards/Card" + id)) != null; id++)
             {
-                CardModel card = prefab.GetComponent<CardModel>();
-                if (card != null)
-                {
-                    cachedCards[card.CardID] = card;
-                }
+                cachedCards[id] = card;
             }
         }
         return cachedCards;

@@ -2,23 +2,21 @@ using com.zaltelio.standards;
 using UnityEngine;
 
 /// <summary>
-/// Connects the Ultimate Mobile in-app purchase client once, so StorePack can read product prices
+/// Readies the Ultimate Mobile in-app purchase client once, so StorePack can read product prices
 /// and start purchases.
 /// </summary>
 public class InitIAP : Singleton<InitIAP>
 {
-    private bool isInitialized;
+    private UM_InAppPurchaseManager client;
 
     /// <summary>
-    /// Called on every main screen enable; only the first call connects.
+    /// Called on every main screen enable; only the first call creates the client.
     /// </summary>
     public void Init()
     {
-        if (isInitialized)
+        if (client == null)
         {
-            return;
+            client = UM_InAppPurchaseManager.Client;
         }
-        isInitialized = true;
-        UM_InAppPurchaseManager.Client.Connect();
     }
 }
