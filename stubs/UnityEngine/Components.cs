@@ -34,17 +34,9 @@ namespace UnityEngine
         public int height { get; set; } = 64;
     }
 
-    public sealed class Texture2D : Texture
-    {
-    }
-
-    public sealed class Sprite : Object
-    {
-    }
-
-    public class Material : Object
-    {
-    }
+    public sealed class Texture2D : Texture { }
+    public sealed class Sprite : Object { }
+    public class Material : Object { }
 
     public class Renderer : Component
     {
@@ -52,13 +44,8 @@ namespace UnityEngine
         public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
     }
 
-    public sealed class AudioClip : Object
-    {
-    }
-
-    public class AudioBehaviour : Behaviour
-    {
-    }
+    public sealed class AudioClip : Object { }
+    public class AudioBehaviour : Behaviour { }
 
     public sealed class AudioSource : AudioBehaviour
     {
@@ -66,52 +53,29 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public bool isPlaying { get; private set; }
         public bool loop { get; set; }
-
-        public void Play()
-        {
-            isPlaying = clip != null;
-        }
-
-        public void Stop()
-        {
-            isPlaying = false;
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale)
-        {
-        }
+        public void Play() => isPlaying = clip != null;
+        public void Stop() => isPlaying = false;
+        public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 
-    public class Motion : Object
-    {
-    }
+    public class Motion : Object { }
 
     public sealed class AnimationClip : Motion
     {
         private readonly List<AnimationEvent> eventList = new List<AnimationEvent>();
-
         public float length { get; set; }
         public AnimationEvent[] events => eventList.ToArray();
-
-        public void AddEvent(AnimationEvent evt)
-        {
-            eventList.Add(evt);
-        }
+        public void AddEvent(AnimationEvent evt) => eventList.Add(evt);
     }
 
     public sealed class AnimationEvent
     {
-        public AnimationEvent()
-        {
-        }
-
+        public AnimationEvent() { }
         public string functionName { get; set; }
         public float time { get; set; }
     }
 
-    public class TrackedReference
-    {
-    }
+    public class TrackedReference { }
 
     public sealed class AnimationState : TrackedReference
     {
@@ -127,7 +91,6 @@ namespace UnityEngine
     public sealed class Animation : Behaviour, IEnumerable
     {
         private readonly List<AnimationState> states = new List<AnimationState>();
-
         public AnimationClip clip { get; set; }
         public bool isPlaying => states.Any(s => s.enabled);
         public AnimationState this[string name] => states.FirstOrDefault(s => s.name == name);
@@ -137,9 +100,7 @@ namespace UnityEngine
             states.RemoveAll(s => s.name == newName);
             states.Add(new AnimationState { name = newName, clip = clip });
             if (this.clip == null)
-            {
                 this.clip = clip;
-            }
         }
 
         public bool IsPlaying(string name) => this[name]?.enabled == true;
@@ -163,19 +124,13 @@ namespace UnityEngine
         {
             AnimationState state = this[animation];
             if (state == null)
-            {
                 return false;
-            }
             Stop();
             state.enabled = true;
             return true;
         }
 
-        public void CrossFade(string animation)
-        {
-            Play(animation);
-        }
-
+        public void CrossFade(string animation) => Play(animation);
         public IEnumerator GetEnumerator() => states.ToList().GetEnumerator();
 
         internal void Tick(float dt)
@@ -187,9 +142,7 @@ namespace UnityEngine
                 foreach (AnimationEvent e in s.clip.events)
                 {
                     if (e.time > before && e.time <= s.time || before == 0 && e.time == 0)
-                    {
                         gameObject.SendMessage(e.functionName);
-                    }
                 }
                 if (s.time >= s.length)
                 {
@@ -204,7 +157,6 @@ namespace UnityEngine
     {
         private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         private string state = "";
-
         public void SetBool(string name, bool value) => bools[name] = value;
         public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
         public void Play(string stateName) => state = stateName;
@@ -214,19 +166,13 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         private readonly string state;
-
-        internal AnimatorStateInfo(string state)
-        {
-            this.state = state;
-        }
-
+        internal AnimatorStateInfo(string state) => this.state = state;
         public bool IsName(string name) => state == name;
     }
 
     public sealed class CanvasRenderer : Component
     {
         private float alpha = 1f;
-
         public void SetAlpha(float alpha) => this.alpha = alpha;
         public float GetAlpha() => alpha;
     }
@@ -259,13 +205,8 @@ namespace UnityEngine
 
 namespace UnityEngine.EventSystems
 {
-    public class AbstractEventData
-    {
-    }
-
-    public class BaseEventData : AbstractEventData
-    {
-    }
+    public class AbstractEventData { }
+    public class BaseEventData : AbstractEventData { }
 
     public class PointerEventData : BaseEventData
     {
@@ -273,9 +214,7 @@ namespace UnityEngine.EventSystems
         public Camera pressEventCamera { get; set; }
     }
 
-    public interface IEventSystemHandler
-    {
-    }
+    public interface IEventSystemHandler { }
 
     public interface IPointerDownHandler : IEventSystemHandler
     {
@@ -292,9 +231,7 @@ namespace UnityEngine.EventSystems
         void OnDrag(PointerEventData eventData);
     }
 
-    public class UIBehaviour : MonoBehaviour
-    {
-    }
+    public class UIBehaviour : MonoBehaviour { }
 }
 
 namespace UnityEngine.UI
@@ -310,24 +247,16 @@ namespace UnityEngine.UI
             get
             {
                 if (!(transform is RectTransform))
-                {
                     gameObject.AddComponent<RectTransform>();
-                }
                 return (RectTransform)transform;
             }
         }
 
         public CanvasRenderer canvasRenderer => GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>();
-
-        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
-        {
-            canvasRenderer.SetAlpha(alpha);
-        }
+        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => canvasRenderer.SetAlpha(alpha);
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-    }
+    public abstract class MaskableGraphic : Graphic { }
 
     public class Image : MaskableGraphic
     {
@@ -345,7 +274,5 @@ namespace UnityEngine.UI
 namespace UnityEngine.SocialPlatforms.Impl
 {
     // Only the namespace is needed (HeroModel.cs imports it and uses nothing).
-    public class LocalUser
-    {
-    }
+    public class LocalUser { }
 }

@@ -28,7 +28,6 @@ namespace UnityEngine
         public static int ScreenWidth { get; set; } = 1280;
         public static int ScreenHeight { get; set; } = 720;
         public static bool QuitRequested { get; private set; }
-
         internal static readonly List<GameObject> sceneObjects = new List<GameObject>();
         internal static readonly List<GameObject> heldObjects = new List<GameObject>();
         internal static int assetDepth, holdDepth, frameCount;
@@ -63,35 +62,22 @@ namespace UnityEngine
                 go.destroyed = true;
                 go.components.ForEach(c => c.destroyed = true);
             }
-            sceneObjects.Clear();
-            heldObjects.Clear();
-            assetDepth = holdDepth = frameCount = 0;
-            time = realTime = deltaTime = 0f;
-            invokes.Clear();
-            coroutines.Clear();
-            destroyQueue.Clear();
-            nextFrame.Clear();
-            scenes.Clear();
-            prefabs.Clear();
-            prefabCache.Clear();
-            placeholders.Clear();
-            sceneOps.Clear();
-            activeScene = "";
-            pendingScene = null;
-            PlayerPrefs.values.Clear();
-            Log.Clear();
-            Touches.Clear();
-            MousePosition = Vector3.zero;
-            MouseButtons = new bool[3];
-            mouseBefore = new bool[3];
+            foreach (IList list in new IList[] { sceneObjects, heldObjects, invokes, coroutines, destroyQueue, nextFrame, sceneOps, Log, Touches, OpenedUrls })
+                list.Clear();
+            foreach (IDictionary map in new IDictionary[] { scenes, prefabs, prefabCache, placeholders, PlayerPrefs.values, Axes })
+                map.Clear();
             Keys.Clear();
             KeysDown.Clear();
-            Axes.Clear();
-            Acceleration = Vector3.zero;
+            assetDepth = holdDepth = frameCount = 0;
+            time = realTime = deltaTime = 0f;
+            activeScene = "";
+            pendingScene = null;
+            MousePosition = Acceleration = Vector3.zero;
+            MouseButtons = new bool[3];
+            mouseBefore = new bool[3];
             Platform = RuntimePlatform.LinuxPlayer;
             SystemLanguage = SystemLanguage.English;
             OperatingSystem = "Linux";
-            OpenedUrls.Clear();
             FrameStep = 1f / 30f;
             QuitRequested = false;
             Time.timeScale = 1f;
@@ -101,10 +87,7 @@ namespace UnityEngine
             Random.InitState(0);
         }
 
-        public static void RegisterScene(string name, Action build)
-        {
-            scenes[name] = build;
-        }
+        public static void RegisterScene(string name, Action build) => scenes[name] = build;
 
         public static void RegisterPrefab(string path, Func<GameObject> build)
         {
@@ -118,9 +101,7 @@ namespace UnityEngine
             foreach (GameObject go in sceneObjects.ToArray())
             {
                 if (!go.destroyed && go.transform.parent == null && !go.keepOnLoad)
-                {
                     DestroyNow(go);
-                }
             }
             activeScene = name;
             Action build;
@@ -134,10 +115,7 @@ namespace UnityEngine
             SceneManager.RaiseLoaded(new Scene(name));
         }
 
-        public static void NextFrame(Action a)
-        {
-            nextFrame.Add(a);
-        }
+        public static void NextFrame(Action a) => nextFrame.Add(a);
 
         public static void SendMessageToAll(string method, params object[] args)
         {
@@ -146,9 +124,7 @@ namespace UnityEngine
                 if (go.activeInHierarchy)
                 {
                     foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToArray())
-                    {
                         Send(mb, method, args);
-                    }
                 }
             }
         }
@@ -163,9 +139,7 @@ namespace UnityEngine
         {
             int frames = (int)Math.Ceiling(seconds / FrameStep - 1e-4);
             for (int i = 0; i < frames; i++)
-            {
                 Step();
-            }
         }
 
         public static bool RunUntil(Func<bool> done, float maxSeconds = 60)
@@ -173,9 +147,7 @@ namespace UnityEngine
             for (float t = 0; t < maxSeconds; t += FrameStep)
             {
                 if (done())
-                {
                     return true;
-                }
                 Step();
             }
             return done();
@@ -192,9 +164,7 @@ namespace UnityEngine
             Action[] actions = nextFrame.ToArray();
             nextFrame.Clear();
             foreach (Action a in actions)
-            {
                 Guard(a);
-            }
             MonoBehaviour[] all = sceneObjects.ToArray().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToArray();
             foreach (MonoBehaviour mb in all)
             {
@@ -202,9 +172,7 @@ namespace UnityEngine
                 {
                     mb.started = true;
                     if (Call(mb, "Start", null) is IEnumerator routine)
-                    {
                         StartCoroutine(mb, routine, null);
-                    }
                 }
             }
             SendToLive(all, "FixedUpdate");
@@ -214,9 +182,7 @@ namespace UnityEngine
             foreach (Animation a in sceneObjects.ToArray().SelectMany(g => g.components.OfType<Animation>()).ToArray())
             {
                 if (a.enabled && a.gameObject.activeInHierarchy)
-                {
                     a.Tick(deltaTime);
-                }
             }
             AdvanceSceneOps();
             SendToLive(all, "LateUpdate");
@@ -253,9 +219,7 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in all)
             {
                 if (mb.live && mb.started)
-                {
                     Send(mb, message, null);
-                }
             }
         }
 
@@ -273,10 +237,7 @@ namespace UnityEngine
 
         // ---- scenes, prefabs and assets ----
 
-        internal static void RequestScene(string name)
-        {
-            pendingScene = name;
-        }
+        internal static void RequestScene(string name) => pendingScene = name;
 
         internal static AsyncOperation LoadSceneAsync(string name)
         {
@@ -291,13 +252,9 @@ namespace UnityEngine
             foreach (KeyValuePair<AsyncOperation, string> op in sceneOps.ToArray())
             {
                 if (op.Key.progressValue < 0.9f)
-                {
                     op.Key.progressValue = Math.Min(0.9f, op.Key.progressValue + 0.3f);
-                }
                 else if (op.Key.allowSceneActivation)
-                {
                     pendingScene = op.Value;
-                }
             }
         }
 
@@ -305,14 +262,10 @@ namespace UnityEngine
         {
             GameObject go;
             if (prefabCache.TryGetValue(path, out go))
-            {
                 return go;
-            }
             Func<GameObject> build;
             if (!prefabs.TryGetValue(path, out build))
-            {
                 return null;
-            }
             assetDepth++;
             try
             {
@@ -350,17 +303,13 @@ namespace UnityEngine
                     GameObject[] list = heldObjects.ToArray();
                     heldObjects.Clear();
                     foreach (GameObject go in list)
-                    {
                         go.held = false;
-                    }
                     foreach (GameObject go in list)
                     {
                         if (!go.destroyed && go.activeInHierarchy)
                         {
                             foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToArray())
-                            {
                                 mb.Activate();
-                            }
                         }
                     }
                 }
@@ -379,64 +328,45 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToArray())
             {
                 if (active)
-                {
                     mb.Activate();
-                }
                 else
-                {
                     mb.Deactivate(true);
-                }
             }
             foreach (Transform child in go.transform.children.ToArray())
             {
                 if (child.gameObject.activeSelf)
-                {
                     ActiveChanged(child.gameObject, active);
-                }
             }
         }
 
-        internal static void QueueDestroy(Object obj, float t)
-        {
-            destroyQueue.Add(new KeyValuePair<Object, float>(obj, time + t));
-        }
+        internal static void QueueDestroy(Object obj, float t) => destroyQueue.Add(new KeyValuePair<Object, float>(obj, time + t));
 
         private static void DestroyNow(Object obj)
         {
             if (obj.destroyed)
-            {
                 return;
-            }
             if (obj is GameObject go)
             {
                 DestroyTree(go);
                 go.transform.parent?.children.Remove(go.transform);
             }
             else if (obj is Transform)
-            {
                 Debug.LogError("Destroying the transform component is not allowed.");
-            }
             else if (obj is Component c)
             {
                 Die(c);
                 c.gameObject.components.Remove(c);
             }
             else
-            {
                 obj.destroyed = true;
-            }
         }
 
         private static void DestroyTree(GameObject go)
         {
             foreach (Component c in go.components.ToArray())
-            {
                 Die(c);
-            }
             foreach (Transform child in go.transform.children.ToArray())
-            {
                 DestroyTree(child.gameObject);
-            }
             go.destroyed = true;
             sceneObjects.Remove(go);
         }
@@ -447,9 +377,7 @@ namespace UnityEngine
             {
                 mb.Deactivate(true);
                 if (mb.awoken)
-                {
                     Send(mb, "OnDestroy", null);
-                }
                 invokes.RemoveAll(i => i.owner == mb);
             }
             c.destroyed = true;
@@ -481,9 +409,7 @@ namespace UnityEngine
                                 break;
                             }
                             if (p == 0 && none == null)
-                            {
                                 none = m;
-                            }
                         }
                     }
                 }
@@ -497,9 +423,7 @@ namespace UnityEngine
         {
             MethodInfo m = FindMethod(target.GetType(), name, args == null ? 0 : args.Length);
             if (m == null)
-            {
                 return false;
-            }
             Invoke(m, target, args);
             return true;
         }
@@ -532,9 +456,7 @@ namespace UnityEngine
             string text = message == null ? "Null" : message.ToString();
             Log.Add(text);
             if (Echo)
-            {
                 Console.WriteLine((type == LogType.Log ? "" : type + ": ") + text);
-            }
             Application.LogCallback callback = Application.logCallback;
             if (callback != null && !inLogCallback)
             {
@@ -603,30 +525,22 @@ namespace UnityEngine
                 c.done = true;
                 coroutines.Remove(c);
                 foreach (Coroutine waiting in coroutines.Where(w => w.waitFor == c && w.resumeFrame <= frameCount).ToArray())
-                {
                     Advance(waiting);
-                }
                 return;
             }
             object y = c.routine.Current;
             c.waitFor = y;
             c.resumeFrame = frameCount + 1;
             if (y is WaitForSeconds w)
-            {
                 c.resumeAt = time + w.seconds;
-            }
             else if (y is IEnumerator inner && !(y is CustomYieldInstruction))
-            {
                 c.waitFor = StartCoroutine(c.owner, inner, null);
-            }
         }
 
         private static bool Ready(Coroutine c)
         {
             if (frameCount < c.resumeFrame)
-            {
                 return false;
-            }
             switch (c.waitFor)
             {
                 case WaitForSeconds _:
@@ -647,9 +561,7 @@ namespace UnityEngine
             foreach (Coroutine c in coroutines.ToArray())
             {
                 if (!c.done && (c.waitFor is WaitForEndOfFrame) == endOfFrame && (endOfFrame || Ready(c)))
-                {
                     Advance(c);
-                }
             }
         }
 
@@ -660,13 +572,9 @@ namespace UnityEngine
                 if (i.due <= time + 1e-5f && i.frame < frameCount && invokes.Contains(i))
                 {
                     if (i.repeat > 0)
-                    {
                         i.due += i.repeat;
-                    }
                     else
-                    {
                         invokes.Remove(i);
-                    }
                     Send(i.owner, i.method, null);
                 }
             }
@@ -681,12 +589,7 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         private readonly string sceneName;
-
-        internal Scene(string name)
-        {
-            sceneName = name;
-        }
-
+        internal Scene(string name) => sceneName = name;
         public string name => sceneName;
         public bool IsValid() => sceneName != null;
         public static bool operator ==(Scene lhs, Scene rhs) => lhs.sceneName == rhs.sceneName;
@@ -700,29 +603,13 @@ namespace UnityEngine.SceneManagement
     public class SceneManager
     {
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-
         public static Scene GetActiveScene() => new Scene(EngineHost.activeScene);
         public static Scene GetSceneByName(string name) => name == EngineHost.activeScene ? new Scene(name) : default(Scene);
 
         // Applied at the end of the current frame, as Unity does.
-        public static void LoadScene(string sceneName)
-        {
-            EngineHost.RequestScene(sceneName);
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            return EngineHost.LoadSceneAsync(sceneName);
-        }
-
-        internal static void RaiseLoaded(Scene scene)
-        {
-            sceneLoaded?.Invoke(scene, LoadSceneMode.Single);
-        }
-
-        internal static void ClearHandlers()
-        {
-            sceneLoaded = null;
-        }
+        public static void LoadScene(string sceneName) => EngineHost.RequestScene(sceneName);
+        public static AsyncOperation LoadSceneAsync(string sceneName) => EngineHost.LoadSceneAsync(sceneName);
+        internal static void RaiseLoaded(Scene scene) => sceneLoaded?.Invoke(scene, LoadSceneMode.Single);
+        internal static void ClearHandlers() => sceneLoaded = null;
     }
 }

@@ -15,10 +15,7 @@ namespace UnityEngine
         internal readonly bool isAsset;
         internal bool held;
         private Transform transformValue;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
+        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name)
         {
@@ -30,9 +27,7 @@ namespace UnityEngine
             {
                 EngineHost.sceneObjects.Add(this);
                 if (held)
-                {
                     EngineHost.heldObjects.Add(this);
-                }
             }
         }
 
@@ -54,9 +49,7 @@ namespace UnityEngine
                     components[components.IndexOf(transformValue)] = t;
                 }
                 else
-                {
                     components.Add(t);
-                }
                 transformValue = t;
                 return;
             }
@@ -66,15 +59,11 @@ namespace UnityEngine
         public void SetActive(bool value)
         {
             if (activeSelfValue == value)
-            {
                 return;
-            }
             bool was = activeInHierarchy;
             activeSelfValue = value;
             if (was != activeInHierarchy)
-            {
                 EngineHost.ActiveChanged(this, !was);
-            }
         }
 
         public T AddComponent<T>() where T : Component
@@ -90,35 +79,12 @@ namespace UnityEngine
             return c;
         }
 
-        public Component GetComponent(Type type)
-        {
-            return components.FirstOrDefault(c => type.IsInstanceOfType(c));
-        }
-
-        public T GetComponent<T>()
-        {
-            return components.OfType<T>().FirstOrDefault();
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return components.OfType<T>().ToArray();
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            return GetComponentsInChildren<T>(false).FirstOrDefault();
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            return GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-        }
-
-        public T[] GetComponentsInChildren<T>()
-        {
-            return GetComponentsInChildren<T>(false);
-        }
+        public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c));
+        public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
+        public T[] GetComponents<T>() => components.OfType<T>().ToArray();
+        public T GetComponentInChildren<T>() => GetComponentsInChildren<T>(false).FirstOrDefault();
+        public T GetComponentInChildren<T>(bool includeInactive) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
@@ -130,14 +96,10 @@ namespace UnityEngine
         private static void Collect<T>(GameObject go, bool includeInactive, List<T> found)
         {
             if (!includeInactive && !go.activeInHierarchy)
-            {
                 return;
-            }
             found.AddRange(go.components.OfType<T>());
             foreach (Transform child in go.transform.children)
-            {
                 Collect(child.gameObject, includeInactive, found);
-            }
         }
 
         public T GetComponentInParent<T>()
@@ -146,27 +108,14 @@ namespace UnityEngine
             {
                 T c = t.gameObject.GetComponent<T>();
                 if (c != null && t.gameObject.activeInHierarchy)
-                {
                     return c;
-                }
             }
             return default(T);
         }
 
-        public bool CompareTag(string tag)
-        {
-            return this.tag == tag;
-        }
-
-        public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
+        public bool CompareTag(string tag) => this.tag == tag;
+        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
+        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
@@ -175,32 +124,21 @@ namespace UnityEngine
             {
                 object[] args = value == null ? new object[0] : new[] { value };
                 foreach (MonoBehaviour mb in components.OfType<MonoBehaviour>().ToArray())
-                {
                     found |= EngineHost.Send(mb, methodName, args);
-                }
             }
             if (!found && options == SendMessageOptions.RequireReceiver)
-            {
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-            }
         }
 
         public void BroadcastMessage(string methodName, object parameter)
         {
             if (!activeInHierarchy)
-            {
                 return;
-            }
             SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
             foreach (Transform child in transform.children.ToArray())
-            {
                 child.gameObject.BroadcastMessage(methodName, parameter);
-            }
         }
 
-        public static GameObject Find(string name)
-        {
-            return EngineHost.sceneObjects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
-        }
+        public static GameObject Find(string name) => EngineHost.sceneObjects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
     }
 }

@@ -7,15 +7,9 @@ namespace UnityEngine
     public class Component : Object
     {
         internal GameObject owner;
-
         public Transform transform => owner?.transform;
         public GameObject gameObject => owner;
-
-        public string tag
-        {
-            get { return owner.tag; }
-            set { owner.tag = value; }
-        }
+        public string tag { get => owner.tag; set => owner.tag = value; }
 
         public Component GetComponent(string type)
         {
@@ -24,9 +18,7 @@ namespace UnityEngine
                 for (Type t = c.GetType(); t != null; t = t.BaseType)
                 {
                     if (t.Name == type || t.FullName == type)
-                    {
                         return c;
-                    }
                 }
             }
             return null;
@@ -69,16 +61,13 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool awoken, live, started;
-
         private bool Live => owner != null && !owner.isAsset && !owner.held && !destroyed;
 
         // Awake the first time the object is active in the hierarchy, then OnEnable when enabled.
         internal void Activate()
         {
             if (!Live || !owner.activeInHierarchy)
-            {
                 return;
-            }
             if (!awoken)
             {
                 awoken = true;
@@ -99,87 +88,37 @@ namespace UnityEngine
                 EngineHost.Send(this, "OnDisable", null);
             }
             if (stopCoroutines)
-            {
                 EngineHost.StopCoroutines(this, c => true);
-            }
         }
 
         internal void EnabledChanged()
         {
             if (enabledValue)
-            {
                 Activate();
-            }
             else
-            {
                 Deactivate(false);
-            }
         }
 
-        public Coroutine StartCoroutine(IEnumerator routine)
-        {
-            return EngineHost.StartCoroutine(this, routine, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return EngineHost.StartCoroutine(this, EngineHost.Call(this, methodName, new object[0]) as IEnumerator, methodName);
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            EngineHost.StopCoroutines(this, c => c.routine == routine);
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            EngineHost.StopCoroutines(this, c => c == routine);
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            EngineHost.StopCoroutines(this, c => c.methodName == methodName);
-        }
-
-        public void StopAllCoroutines()
-        {
-            EngineHost.StopCoroutines(this, c => true);
-        }
-
-        public void Invoke(string methodName, float time)
-        {
-            InvokeRepeating(methodName, time, 0f);
-        }
+        public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine, null);
+        public Coroutine StartCoroutine(string methodName) => EngineHost.StartCoroutine(this, EngineHost.Call(this, methodName, new object[0]) as IEnumerator, methodName);
+        public void StopCoroutine(IEnumerator routine) => EngineHost.StopCoroutines(this, c => c.routine == routine);
+        public void StopCoroutine(Coroutine routine) => EngineHost.StopCoroutines(this, c => c == routine);
+        public void StopCoroutine(string methodName) => EngineHost.StopCoroutines(this, c => c.methodName == methodName);
+        public void StopAllCoroutines() => EngineHost.StopCoroutines(this, c => true);
+        public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, 0f);
 
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
             EngineHost.invokes.Add(new EngineHost.Invocation { owner = this, method = methodName, due = Time.time + time, repeat = repeatRate });
         }
 
-        public void CancelInvoke(string methodName)
-        {
-            EngineHost.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-        }
-
-        public void CancelInvoke()
-        {
-            EngineHost.invokes.RemoveAll(i => i.owner == this);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return EngineHost.invokes.Exists(i => i.owner == this && i.method == methodName);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
+        public void CancelInvoke(string methodName) => EngineHost.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
+        public void CancelInvoke() => EngineHost.invokes.RemoveAll(i => i.owner == this);
+        public bool IsInvoking(string methodName) => EngineHost.invokes.Exists(i => i.owner == this && i.method == methodName);
+        public static void print(object message) => Debug.Log(message);
     }
 
-    public class YieldInstruction
-    {
-    }
+    public class YieldInstruction { }
 
     public sealed class Coroutine : YieldInstruction
     {
@@ -197,34 +136,21 @@ namespace UnityEngine
         public abstract bool keepWaiting { get; }
         public object Current => null;
         public bool MoveNext() => keepWaiting;
-        public void Reset()
-        {
-        }
+        public void Reset() { }
     }
 
     public sealed class WaitForSeconds : YieldInstruction
     {
         internal readonly float seconds;
-
-        public WaitForSeconds(float seconds)
-        {
-            this.seconds = seconds;
-        }
+        public WaitForSeconds(float seconds) => this.seconds = seconds;
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     public class WaitForSecondsRealtime : CustomYieldInstruction
     {
         private readonly float until;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            until = Time.realtimeSinceStartup + time;
-        }
-
+        public WaitForSecondsRealtime(float time) => until = Time.realtimeSinceStartup + time;
         public override bool keepWaiting => Time.realtimeSinceStartup < until - 0.0001f;
     }
 
@@ -233,7 +159,6 @@ namespace UnityEngine
         internal float progressValue;
         internal bool done;
         internal Action complete;
-
         public float progress => progressValue;
         public bool isDone => done;
         public bool allowSceneActivation { get; set; } = true;

@@ -22,43 +22,22 @@ namespace UnityEngine
             {
                 GameObject go = (this as Component)?.gameObject;
                 if (go != null)
-                {
                     go.name = value;
-                }
                 else
-                {
                     objectName = value;
-                }
             }
         }
 
-        public int GetInstanceID()
-        {
-            return id;
-        }
-
-        public override string ToString()
-        {
-            return name + " (" + GetType().FullName + ")";
-        }
-
-        private static bool IsNull(Object o)
-        {
-            return (object)o == null || o.destroyed;
-        }
-
-        public static implicit operator bool(Object o)
-        {
-            return !IsNull(o);
-        }
+        public int GetInstanceID() => id;
+        public override string ToString() => name + " (" + GetType().FullName + ")";
+        private static bool IsNull(Object o) => (object)o == null || o.destroyed;
+        public static implicit operator bool(Object o) => !IsNull(o);
 
         public static bool operator ==(Object a, Object b)
         {
             bool an = IsNull(a), bn = IsNull(b);
             if (an || bn)
-            {
                 return an && bn;
-            }
             return ReferenceEquals(a, b);
         }
 
@@ -70,43 +49,27 @@ namespace UnityEngine
         public override bool Equals(object o)
         {
             if (o == null)
-            {
                 return IsNull(this);
-            }
             return ReferenceEquals(this, o);
         }
 
-        public override int GetHashCode()
-        {
-            return id;
-        }
-
-        public static void Destroy(Object obj)
-        {
-            Destroy(obj, 0f);
-        }
+        public override int GetHashCode() => id;
+        public static void Destroy(Object obj) => Destroy(obj, 0f);
 
         public static void Destroy(Object obj, float t)
         {
             if (!IsNull(obj))
-            {
                 EngineHost.QueueDestroy(obj, t);
-            }
         }
 
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
             if (go != null)
-            {
                 go.keepOnLoad = true;
-            }
         }
 
-        public static Object FindObjectOfType(Type type)
-        {
-            return FindObjectsOfType(type).FirstOrDefault();
-        }
+        public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
 
         public static T FindObjectOfType<T>() where T : Object
         {
@@ -119,13 +82,9 @@ namespace UnityEngine
             foreach (GameObject go in EngineHost.sceneObjects.ToArray())
             {
                 if (go.destroyed || !go.activeInHierarchy)
-                {
                     continue;
-                }
                 if (type.IsInstanceOfType(go))
-                {
                     found.Add(go);
-                }
                 found.AddRange(go.components.Where(c => type.IsInstanceOfType(c)));
             }
             return found.ToArray();
@@ -136,10 +95,7 @@ namespace UnityEngine
             return FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
         }
 
-        public static Object Instantiate(Object original)
-        {
-            return Clone(original, null, null);
-        }
+        public static Object Instantiate(Object original) => Clone(original, null, null);
 
         public static T Instantiate<T>(T original) where T : Object
         {
@@ -165,9 +121,7 @@ namespace UnityEngine
         private static Object Clone(Object original, Transform parent, Action<Transform> place)
         {
             if (IsNull(original))
-            {
                 throw new ArgumentException("The Object you want to instantiate is null.");
-            }
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
             if (source == null)
             {
@@ -184,13 +138,14 @@ namespace UnityEngine
                 foreach (KeyValuePair<object, object> pair in map.ToArray())
                 {
                     if (pair.Key is Component)
-                    {
                         CopyFields(pair.Key, pair.Value, pair.Key.GetType(), map);
-                    }
                 }
                 if (parent != null)
-                {
                     root.transform.SetParent(parent, false);
+                else
+                {
+                    root.transform.position = source.transform.position;
+                    root.transform.rotation = source.transform.rotation;
                 }
                 place?.Invoke(root.transform);
             }
@@ -206,9 +161,7 @@ namespace UnityEngine
             copy.activeSelfValue = source.activeSelf;
             Transform t = copy.transform;
             if (source.transform is RectTransform)
-            {
                 t = copy.AddComponent<RectTransform>();
-            }
             map[source.transform] = t;
             t.localPosition = source.transform.localPosition;
             t.localRotation = source.transform.localRotation;
@@ -221,15 +174,11 @@ namespace UnityEngine
                     copy.Attach(cc);
                     map[c] = cc;
                     if (c is Behaviour b)
-                    {
                         ((Behaviour)cc).enabledValue = b.enabledValue;
-                    }
                 }
             }
             foreach (Transform child in source.transform.children)
-            {
                 CopyTree(child.gameObject, map).transform.SetParent(t, false);
-            }
             return copy;
         }
 
@@ -242,9 +191,7 @@ namespace UnityEngine
             {
                 List<FieldInfo> list = new List<FieldInfo>();
                 for (Type t = type; t != null && !IsBookkeeping(t); t = t.BaseType)
-                {
                     list.AddRange(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly));
-                }
                 fields = list.ToArray();
                 fieldCache[type] = fields;
             }
@@ -260,9 +207,7 @@ namespace UnityEngine
         private static void CopyFields(object from, object to, Type type, Dictionary<object, object> map)
         {
             foreach (FieldInfo f in FieldsOf(type))
-            {
                 f.SetValue(to, Remap(f.GetValue(from), map));
-            }
         }
 
         // References into the copied tree go to the copies; arrays, lists and the project's own
@@ -270,27 +215,19 @@ namespace UnityEngine
         private static object Remap(object value, Dictionary<object, object> map)
         {
             if (value == null || value is string || value is Delegate || value.GetType().IsPrimitive || value.GetType().IsEnum)
-            {
                 return value;
-            }
             object mapped;
             if (map.TryGetValue(value, out mapped))
-            {
                 return mapped;
-            }
             if (value is Object)
-            {
                 return value;
-            }
             Type type = value.GetType();
             if (value is Array array)
             {
                 Array copy = (Array)array.Clone();
                 map[value] = copy;
                 for (int i = 0; i < copy.Length; i++)
-                {
                     copy.SetValue(Remap(array.GetValue(i), map), i);
-                }
                 return copy;
             }
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
@@ -298,9 +235,15 @@ namespace UnityEngine
                 IList copy = (IList)Activator.CreateInstance(type);
                 map[value] = copy;
                 foreach (object item in (IList)value)
-                {
                     copy.Add(Remap(item, map));
-                }
+                return copy;
+            }
+            if (value is IDictionary dictionary && type.GetConstructor(Type.EmptyTypes) != null)
+            {
+                IDictionary copy = (IDictionary)Activator.CreateInstance(type);
+                map[value] = copy;
+                foreach (DictionaryEntry e in dictionary)
+                    copy[Remap(e.Key, map)] = Remap(e.Value, map);
                 return copy;
             }
             if (type.IsClass && type.Assembly == typeof(Object).Assembly && type.IsSerializable)

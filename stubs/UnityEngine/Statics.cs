@@ -14,11 +14,7 @@ namespace UnityEngine
         public static void LogWarning(object message) => EngineHost.Emit(message, LogType.Warning, "");
         public static void LogError(object message) => EngineHost.Emit(message, LogType.Error, Environment.StackTrace);
         public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
-
-        public static void LogException(Exception exception)
-        {
-            EngineHost.Emit(exception.GetType().Name + ": " + exception.Message, LogType.Exception, exception.StackTrace ?? "");
-        }
+        public static void LogException(Exception exception) => EngineHost.Emit(exception.GetType().Name + ": " + exception.Message, LogType.Exception, exception.StackTrace ?? "");
     }
 
     public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, WP8Player = 21, BB10Player = 22 }
@@ -27,29 +23,15 @@ namespace UnityEngine
     public static class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
-
         internal static LogCallback logCallback;
-
-        public static void RegisterLogCallback(LogCallback handler)
-        {
-            logCallback = handler;
-        }
-
+        public static void RegisterLogCallback(LogCallback handler) => logCallback = handler;
         public static RuntimePlatform platform => EngineHost.Platform;
         public static bool isPlaying => true;
         public static int targetFrameRate { get; set; } = -1;
         public static string persistentDataPath => EngineHost.PersistentDataPath;
         public static SystemLanguage systemLanguage => EngineHost.SystemLanguage;
-
-        public static void Quit()
-        {
-            EngineHost.Quit();
-        }
-
-        public static void OpenURL(string url)
-        {
-            EngineHost.OpenedUrls.Add(url);
-        }
+        public static void Quit() => EngineHost.Quit();
+        public static void OpenURL(string url) => EngineHost.OpenedUrls.Add(url);
     }
 
     public static class Time
@@ -91,7 +73,6 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         internal static readonly Dictionary<string, object> values = new Dictionary<string, object>();
-
         public static void SetInt(string key, int value) => values[key] = value;
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
@@ -104,9 +85,7 @@ namespace UnityEngine
         public static bool HasKey(string key) => values.ContainsKey(key);
         public static void DeleteKey(string key) => values.Remove(key);
         public static void DeleteAll() => values.Clear();
-        public static void Save()
-        {
-        }
+        public static void Save() { }
     }
 
     public static class SystemInfo
@@ -133,21 +112,14 @@ namespace UnityEngine
     public static class Resources
     {
         // A registered prefab for GameObjects and components; a blank placeholder for art of any path.
-        public static Object Load(string path)
-        {
-            return EngineHost.LoadPrefab(path);
-        }
+        public static Object Load(string path) => EngineHost.LoadPrefab(path);
 
         public static Object Load(string path, Type systemTypeInstance)
         {
             if (systemTypeInstance == typeof(GameObject) || systemTypeInstance == typeof(Object))
-            {
                 return EngineHost.LoadPrefab(path);
-            }
             if (typeof(Component).IsAssignableFrom(systemTypeInstance))
-            {
                 return EngineHost.LoadPrefab(path)?.GetComponent(systemTypeInstance);
-            }
             return EngineHost.Placeholder(path, systemTypeInstance);
         }
 
@@ -165,11 +137,7 @@ namespace UnityEngine
     public class Physics
     {
         public const int DefaultRaycastLayers = ~4;
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo)
-        {
-            return Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
-        }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
 
         // Nearest enabled collider on an active object whose bounds the ray enters.
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
@@ -227,13 +195,9 @@ namespace UnityEngine
             this.url = url;
             string path = url.StartsWith("file://") ? url.Substring(7) : url;
             if (File.Exists(path))
-            {
                 text = File.ReadAllText(path);
-            }
             else
-            {
                 error = "Cannot resolve destination host";
-            }
         }
 
         public string url { get; }
@@ -241,28 +205,19 @@ namespace UnityEngine
         public string error { get; }
         public bool isDone => !keepWaiting;
         public override bool keepWaiting => EngineHost.frameCount <= frame;
-
-        public void Dispose()
-        {
-        }
+        public void Dispose() { }
     }
 
     public static class Gizmos
     {
         public static Color color { get; set; }
-
-        public static void DrawWireCube(Vector3 center, Vector3 size)
-        {
-        }
+        public static void DrawWireCube(Vector3 center, Vector3 size) { }
     }
 
     public class GUI
     {
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
-
-        public static void DrawTexture(Rect position, Texture image)
-        {
-        }
+        public static void DrawTexture(Rect position, Texture image) { }
     }
 
     [AttributeUsage(AttributeTargets.Field, Inherited = true)] public sealed class SerializeField : Attribute { }

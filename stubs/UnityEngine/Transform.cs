@@ -21,32 +21,15 @@ namespace UnityEngine
             children = old.children;
             children.ForEach(c => c.parentValue = this);
             if (parentValue != null)
-            {
                 parentValue.children[parentValue.children.IndexOf(old)] = this;
-            }
             localPositionValue = old.localPositionValue;
             localRotationValue = old.localRotationValue;
             localScaleValue = old.localScaleValue;
         }
 
-        public Vector3 localPosition
-        {
-            get { return localPositionValue; }
-            set { localPositionValue = value; }
-        }
-
-        public Quaternion localRotation
-        {
-            get { return localRotationValue; }
-            set { localRotationValue = value; }
-        }
-
-        public Vector3 localScale
-        {
-            get { return localScaleValue; }
-            set { localScaleValue = value; }
-        }
-
+        public Vector3 localPosition { get => localPositionValue; set => localPositionValue = value; }
+        public Quaternion localRotation { get => localRotationValue; set => localRotationValue = value; }
+        public Vector3 localScale { get => localScaleValue; set => localScaleValue = value; }
         public Vector3 lossyScale => parentValue == null ? localScaleValue : Vector3.Scale(parentValue.lossyScale, localScaleValue);
 
         public Vector3 position
@@ -54,9 +37,7 @@ namespace UnityEngine
             get
             {
                 if (parentValue == null)
-                {
                     return localPositionValue;
-                }
                 return parentValue.position + parentValue.rotation * Vector3.Scale(parentValue.lossyScale, localPositionValue);
             }
             set
@@ -71,50 +52,19 @@ namespace UnityEngine
             }
         }
 
-        private static Vector3 Divide(Vector3 a, Vector3 b)
-        {
-            return new Vector3(b.x == 0 ? a.x : a.x / b.x, b.y == 0 ? a.y : a.y / b.y, b.z == 0 ? a.z : a.z / b.z);
-        }
-
-        public Quaternion rotation
-        {
-            get { return parentValue == null ? localRotationValue : parentValue.rotation * localRotationValue; }
-            set { localRotationValue = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value; }
-        }
-
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get { return localRotationValue.eulerAngles; }
-            set { localRotationValue = Quaternion.Euler(value); }
-        }
-
-        public Transform parent
-        {
-            get { return parentValue; }
-            set { SetParent(value); }
-        }
-
+        private static Vector3 Divide(Vector3 a, Vector3 b) => new Vector3(b.x == 0 ? a.x : a.x / b.x, b.y == 0 ? a.y : a.y / b.y, b.z == 0 ? a.z : a.z / b.z);
+        public Quaternion rotation { get => parentValue == null ? localRotationValue : parentValue.rotation * localRotationValue; set => localRotationValue = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value; }
+        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 localEulerAngles { get => localRotationValue.eulerAngles; set => localRotationValue = Quaternion.Euler(value); }
+        public Transform parent { get => parentValue; set => SetParent(value); }
         public Transform root => parentValue == null ? this : parentValue.root;
-
         public int childCount => children.Count;
-
-        public void SetParent(Transform p)
-        {
-            SetParent(p, true);
-        }
+        public void SetParent(Transform p) => SetParent(p, true);
 
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (ReferenceEquals(p, parentValue))
-            {
                 return;
-            }
             Vector3 pos = position;
             Quaternion rot = rotation;
             Vector3 scale = lossyScale;
@@ -129,9 +79,7 @@ namespace UnityEngine
                 localScaleValue = p == null ? scale : Divide(scale, p.lossyScale);
             }
             if (was != gameObject.activeInHierarchy)
-            {
                 EngineHost.ActiveChanged(gameObject, !was);
-            }
         }
 
         public void Translate(float x, float y, float z, Space relativeTo)
@@ -140,29 +88,17 @@ namespace UnityEngine
             position += relativeTo == Space.World ? v : rotation * v;
         }
 
-        public void Rotate(Vector3 eulers)
-        {
-            localRotationValue = localRotationValue * Quaternion.Euler(eulers);
-        }
+        public void Rotate(Vector3 eulers) => localRotationValue = localRotationValue * Quaternion.Euler(eulers);
 
         public void LookAt(Vector3 worldPosition)
         {
             Vector3 forward = worldPosition - position;
             if (forward != Vector3.zero)
-            {
                 rotation = Quaternion.LookRotation(forward);
-            }
         }
 
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
-        public void SetAsLastSibling()
-        {
-            SetSiblingIndex(int.MaxValue);
-        }
+        public void SetAsFirstSibling() => SetSiblingIndex(0);
+        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         public void SetSiblingIndex(int index)
         {
@@ -173,47 +109,26 @@ namespace UnityEngine
             }
         }
 
-        public int GetSiblingIndex()
-        {
-            return parentValue == null ? 0 : parentValue.children.IndexOf(this);
-        }
-
-        public Transform GetChild(int index)
-        {
-            return children[index];
-        }
-
-        public Transform Find(string n)
-        {
-            return children.Find(c => c.gameObject.name == n);
-        }
+        public int GetSiblingIndex() => parentValue == null ? 0 : parentValue.children.IndexOf(this);
+        public Transform GetChild(int index) => children[index];
+        public Transform Find(string n) => children.Find(c => c.gameObject.name == n);
 
         public bool IsChildOf(Transform parent)
         {
             for (Transform t = this; t != null; t = t.parentValue)
             {
                 if (ReferenceEquals(t, parent))
-                {
                     return true;
-                }
             }
             return false;
         }
 
-        public IEnumerator GetEnumerator()
-        {
-            return children.ToArray().GetEnumerator();
-        }
+        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
     }
 
     public sealed class RectTransform : Transform
     {
-        public Vector2 anchoredPosition
-        {
-            get { return localPosition; }
-            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        }
-
+        public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
         public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
     }

@@ -103,11 +103,7 @@ namespace UnityEngine
         public static Quaternion identity => new Quaternion(0, 0, 0, 1);
 
         // Unity's order: around z, then x, then y.
-        public static Quaternion Euler(float x, float y, float z)
-        {
-            return Axis(0, 1, 0, y) * Axis(1, 0, 0, x) * Axis(0, 0, 1, z);
-        }
-
+        public static Quaternion Euler(float x, float y, float z) => Axis(0, 1, 0, y) * Axis(1, 0, 0, x) * Axis(0, 0, 1, z);
         public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
 
         private static Quaternion Axis(float ax, float ay, float az, float degrees)
@@ -162,7 +158,6 @@ namespace UnityEngine
         }
 
         private static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-
         public override bool Equals(object other) => other is Quaternion q && x == q.x && y == q.y && z == q.z && w == q.w;
         public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
     }
@@ -170,12 +165,7 @@ namespace UnityEngine
     public struct Matrix4x4
     {
         private float[] m;
-
-        public float this[int row, int column]
-        {
-            get { return m == null ? 0 : m[row * 4 + column]; }
-        }
-
+        public float this[int row, int column] { get => m == null ? 0 : m[row * 4 + column]; }
         public static Matrix4x4 identity => TRS(Vector3.zero, Quaternion.identity, Vector3.one);
 
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
@@ -192,10 +182,7 @@ namespace UnityEngine
             return new Matrix4x4 { m = r };
         }
 
-        public void SetTRS(Vector3 pos, Quaternion q, Vector3 s)
-        {
-            this = TRS(pos, q, s);
-        }
+        public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) => this = TRS(pos, q, s);
 
         public static Matrix4x4 operator *(Matrix4x4 lhs, Matrix4x4 rhs)
         {
@@ -205,9 +192,7 @@ namespace UnityEngine
                 for (int j = 0; j < 4; j++)
                 {
                     for (int k = 0; k < 4; k++)
-                    {
                         r[i * 4 + j] += lhs[i, k] * rhs[k, j];
-                    }
                 }
             }
             return new Matrix4x4 { m = r };
@@ -229,10 +214,7 @@ namespace UnityEngine
             this.a = a;
         }
 
-        public Color(float r, float g, float b) : this(r, g, b, 1f)
-        {
-        }
-
+        public Color(float r, float g, float b) : this(r, g, b, 1f) { }
         public static Color red => new Color(1, 0, 0);
         public static Color green => new Color(0, 1, 0);
         public static Color blue => new Color(0, 0, 1);
@@ -282,24 +264,9 @@ namespace UnityEngine
 
         public Vector3 center { get; set; }
         public Vector3 extents { get; set; }
-
-        public Vector3 size
-        {
-            get { return extents * 2; }
-            set { extents = value * 0.5f; }
-        }
-
-        public Vector3 min
-        {
-            get { return center - extents; }
-            set { SetMinMax(value, max); }
-        }
-
-        public Vector3 max
-        {
-            get { return center + extents; }
-            set { SetMinMax(min, value); }
-        }
+        public Vector3 size { get => extents * 2; set => extents = value * 0.5f; }
+        public Vector3 min { get => center - extents; set => SetMinMax(value, max); }
+        public Vector3 max { get => center + extents; set => SetMinMax(min, value); }
 
         public void SetMinMax(Vector3 min, Vector3 max)
         {
@@ -383,22 +350,9 @@ namespace UnityEngine
     public static class Random
     {
         internal static System.Random rng = new System.Random(0);
-
-        public static void InitState(int seed)
-        {
-            rng = new System.Random(seed);
-        }
-
+        public static void InitState(int seed) => rng = new System.Random(seed);
         public static float value => (float)rng.NextDouble();
-
-        public static float Range(float min, float max)
-        {
-            return min + (float)rng.NextDouble() * (max - min);
-        }
-
-        public static int Range(int min, int max)
-        {
-            return min < max ? rng.Next(min, max) : min;
-        }
+        public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
+        public static int Range(int min, int max) => min < max ? rng.Next(min, max) : min;
     }
 }
