@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Game.Backend.DataModels;
 using GameSparks.Api.Requests;
 using GameSparks.Api.Responses;
 using UnityEngine;
@@ -28,8 +27,8 @@ public class GameSparksJobsTests
     public void SignInLoadsMetadataAndGeneralData()
     {
         Assert.True(SignIn().NewPlayer.Value);
-        var meta = new MetaData();
-        var general = new GeneralData();
+        var meta = new Game.Backend.DataModels.MetaData();
+        var general = new Game.Backend.DataModels.GeneralData();
         bool metaLoaded = false, generalLoaded = false;
         meta.Refresh(() => metaLoaded = true);
         general.Refresh(() => generalLoaded = true);
@@ -53,7 +52,7 @@ public class GameSparksJobsTests
         var second = SignIn();
         Assert.False(second.NewPlayer.Value);
         Assert.Equal(first.UserId, second.UserId);
-        var general = new GeneralData();
+        var general = new Game.Backend.DataModels.GeneralData();
         bool loaded = false;
         general.Refresh(() => loaded = true);
         Assert.True(EngineHost.RunUntil(() => loaded, 5));
