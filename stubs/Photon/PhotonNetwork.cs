@@ -38,8 +38,7 @@ public static class PhotonNetwork
         if (session == null)
         {
             client = new Client();
-            session = new GameObject();
-            session.name = "PhotonMono";
+            session = new GameObject("PhotonMono");
             UnityEngine.Object.DontDestroyOnLoad(session);
         }
         return client;
@@ -58,13 +57,7 @@ public static class PhotonNetwork
     // A PUN callback to every active MonoBehaviour.
     static void Send(string message, params object[] args)
     {
-        // TEMP until EngineHost lands: EngineHost.SendMessageToAll(message, args);
-    }
-
-    // What the server answers arrives on a following frame.
-    internal static void Later(Action a)
-    {
-        a(); // TEMP until EngineHost lands: EngineHost.NextFrame(a);
+        EngineHost.SendMessageToAll(message, args);
     }
 
     static bool Refuse(string call, bool refused)
@@ -84,7 +77,7 @@ public static class PhotonNetwork
             return false;
         }
         c.state = ConnectionState.Connecting;
-        Later(() =>
+        EngineHost.NextFrame(() =>
         {
             c.state = ConnectionState.Connected;
             OnMaster(c);
@@ -120,7 +113,7 @@ public static class PhotonNetwork
         c.askedLobby = typedLobby;
         if (c.state == ConnectionState.Connected)
         {
-            Later(() => JoinAskedLobby(c));
+            EngineHost.NextFrame(() => JoinAskedLobby(c));
         }
         return true;
     }
@@ -132,7 +125,7 @@ public static class PhotonNetwork
         {
             return false;
         }
-        Later(() => Send("OnPhotonRandomJoinFailed", (object)new object[] { (short)32760, "No match found" }));
+        EngineHost.NextFrame(() => Send("OnPhotonRandomJoinFailed", (object)new object[] { (short)32760, "No match found" }));
         return true;
     }
 
@@ -143,7 +136,7 @@ public static class PhotonNetwork
         {
             return false;
         }
-        Later(() =>
+        EngineHost.NextFrame(() =>
         {
             c.room = new Room(roomOptions != null ? roomOptions.CustomRoomProperties : null);
             c.insideLobby = false;
@@ -162,7 +155,7 @@ public static class PhotonNetwork
             return false;
         }
         c.room = null;
-        Later(() =>
+        EngineHost.NextFrame(() =>
         {
             Send("OnLeftRoom");
             OnMaster(c);
