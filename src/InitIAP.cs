@@ -2,21 +2,23 @@ using com.zaltelio.standards;
 using UnityEngine;
 
 /// <summary>
-/// Readies the Ultimate Mobile in-app purchase client once, so StorePack can read product prices
+/// Connects the Ultimate Mobile in-app purchase client once, so StorePack can read product prices
 /// and start purchases.
 /// </summary>
 public class InitIAP : Singleton<InitIAP>
 {
-    private UM_InAppPurchaseManager client;
+    private bool isInitialized;
 
     /// <summary>
-    /// Called on every main screen enable; only the first call creates the client.
+    /// Called on every main screen enable; only the first call connects.
     /// </summary>
     public void Init()
     {
-        if (client == null)
+        if (isInitialized)
         {
-            client = UM_InAppPurchaseManager.Client;
+            return;
         }
+        isInitialized = true;
+        UM_InAppPurchaseManager.Client.Connect();
     }
 }

@@ -1,7 +1,5 @@
 using System;
-using System.Linq;
 using com.zaltelio.standards;
-using Game.Backend.DataModels;
 using UnityEngine;
 
 /// <summary>
@@ -22,7 +20,7 @@ public class NotificationHandler : Singleton<NotificationHandler>
             return;
         }
 
-        BlacksmithData.ForgeData[] forges = LocalGameData.BlacksmithData.ForgeList;
+        Game.Backend.DataModels.BlacksmithData.ForgeData[] forges = LocalGameData.BlacksmithData.ForgeList;
         int forgeIndex = -1;
         for (int i = 0; i < forges.Length; i++)
         {

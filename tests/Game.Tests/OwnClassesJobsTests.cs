@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using com.zaltelio.standards;
 using UnityEngine;
 using Xunit;
@@ -11,6 +13,43 @@ public class OwnClassesJobsTests
         EngineHost.Reset();
         EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "own-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(EngineHost.PersistentDataPath);
+    }
+
+    [Fact]
+    public void SignInRefreshesTheCachedHeroAndCardPrefabsFromTheBackend()
+    {
+        // The catalogue's heroes (the chest is 999) and cards; the player's data names them by ID.
+        foreach (int id in Enumerable.Range(1, 12).Append(999))
+        {
+            EngineHost.RegisterPrefab("Heroes/Hero" + id, () =>
+            {
+                GameObject go = new GameObject("Hero" + id);
+                go.AddComponent<HeroStats>().heroID = id;
+                return go;
+            });
+        }
+        foreach (int id in Enumerable.Range(1, 10))
+        {
+            EngineHost.RegisterPrefab("Cards/Card" + id, () =>
+            {
+                GameObject go = new GameObject("Card" + id);
+                typeof(CardModel).GetField("cardID", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(go.AddComponent<CardModel>(), id);
+                return go;
+            });
+        }
+
+        // GameSparksConnection signs in as soon as the backend is available, then refreshes the cache.
+        GameSparksConnection connection = new GameObject("GameSparks").AddComponent<GameSparksConnection>();
+        Assert.True(EngineHost.RunUntil(() => connection.IsDataLoaded() && connection.IsMetadataLoaded, 10));
+        EngineHost.RunSeconds(1);
+
+        Assert.Equal(Enumerable.Range(1, 12).Append(999), CachedResources.GetCachedHeroes().Keys.OrderBy(k => k));
+        Assert.Equal(160, CachedResources.GetCachedHeroes()[1].HP);
+        Assert.Equal(Faction.RED, CachedResources.GetCachedHeroes()[1].faction);
+        Assert.Equal(1, CachedResources.GetCachedHeroes()[999].HP);
+        Assert.Equal(10, CachedResources.GetCachedCards().Count);
+        Assert.Equal(1, CachedResources.GetCachedCards()[1].defaultApCost);
+        Assert.Equal("card1", CachedResources.GetCachedCards()[1].SpriteName);
     }
 
     [Fact]
