@@ -1,6 +1,7 @@
 // The host program: plays Unity's part (scenes, frames) and prints the game's log.
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 public static class Program
@@ -11,19 +12,22 @@ public static class Program
         Directory.CreateDirectory(data);
         EngineHost.Reset();
         EngineHost.PersistentDataPath = data;
-        EngineHost.RegisterScene("Loading", () =>
-        {
-            // Later issues build the Loading scene's objects here.
-        });
+        EngineHost.Echo = true;
+        Scenes.Register();
         EngineHost.LoadScene("Loading");
-        for (int frame = 0; frame < 300 && !EngineHost.QuitRequested; frame++)
+        bool shown = EngineHost.RunUntil(() => TapStartShown(), 120);
+        Console.WriteLine();
+        Console.WriteLine("Scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + " after " + Time.time.ToString("0.0") + " s of game time.");
+        foreach (UIRoot root in UnityEngine.Object.FindObjectsOfType<UIRoot>())
         {
-            EngineHost.Step();
+            foreach (string text in Kit.Texts(root))
+            {
+                Console.WriteLine("  " + text);
+            }
         }
-        foreach (string line in EngineHost.Log)
-        {
-            Console.WriteLine(line);
-        }
-        Console.WriteLine("Ran " + Time.frameCount + " frames, " + Time.time.ToString("0.0") + " s of game time, scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + ".");
+        Environment.Exit(shown ? 0 : 1);
     }
+
+    static bool TapStartShown() =>
+        UnityEngine.Object.FindObjectsOfType<UILabel>().Any(l => l.name == "introTextLabel" && l.text == Localization.Get("TapStart"));
 }

@@ -456,7 +456,7 @@ namespace UnityEngine
             string text = message == null ? "Null" : message.ToString();
             Log.Add(text);
             if (Echo)
-                Console.WriteLine((type == LogType.Log ? "" : type + ": ") + text);
+                Console.WriteLine((type == LogType.Log ? "" : type + ": ") + text + (type == LogType.Exception ? "\n" + stackTrace : ""));
             Application.LogCallback callback = Application.logCallback;
             if (callback != null && !inLogCallback)
             {

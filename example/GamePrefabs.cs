@@ -1,0 +1,47 @@
+// The Resources prefabs the menus load: heroes, cards and the popups Modals opens.
+using UnityEngine;
+
+public static class GamePrefabs
+{
+    // Ids of the heroes and cards in the backend's catalogue (hero 999 is the caravan's chest).
+    public static readonly int[] HeroIDs = { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 999 };
+    public const int CardCount = 10;
+
+    public static void Register()
+    {
+        foreach (int id in HeroIDs)
+        {
+            int heroID = id;
+            EngineHost.RegisterPrefab("Heroes/Hero" + heroID, () => Hero(heroID));
+        }
+        for (int id = 1; id <= CardCount; id++)
+        {
+            int cardID = id;
+            EngineHost.RegisterPrefab("Cards/Card" + cardID, () => Card(cardID));
+        }
+        foreach (string popup in new[] { "ShowWarningPopup", "ShowNoMoneyPopup", "ShowPaymentConfirmation", "ShowCoinVideoPopup",
+            "ShowQuestionPopup", "ShowWatchVideo", "ShowTutorialPopup" })
+        {
+            string name = popup;
+            EngineHost.RegisterPrefab("PopupModals/" + name, () => Kit.Add<PopupModal>(name).gameObject);
+        }
+        EngineHost.RegisterPrefab("PopupModals/ShowCardDescription", () => Kit.Add<ShowCardDescription>("ShowCardDescription").gameObject);
+    }
+
+    static GameObject Hero(int heroID)
+    {
+        HeroStats stats = Kit.Add<HeroStats>("Hero" + heroID);
+        stats.heroID = heroID;
+        Kit.Wire(stats.gameObject.AddComponent<HeroAttack>());
+        Kit.Go("Body", stats).AddComponent<Animator>();
+        Kit.Add<HeroSpriteAppearence>("Appearence", stats).sprite = new Sprite();
+        return stats.gameObject;
+    }
+
+    static GameObject Card(int cardID)
+    {
+        CardModel card = Kit.Add<CardModel>("Card" + cardID);
+        Kit.Set(card, "cardID", cardID);
+        return card.gameObject;
+    }
+}

@@ -1,0 +1,65 @@
+// The scenes the start goes through, holding the objects and fields the game's scripts look up.
+using UnityEngine;
+
+public static class Scenes
+{
+    public static void Register()
+    {
+        GamePrefabs.Register();
+        EngineHost.RegisterScene("Loading", Loading);
+        EngineHost.RegisterScene("MainScreen", MainScreen);
+    }
+
+    /// <summary>
+    /// The NGUI root every popup is created under.
+    /// </summary>
+    public static UIRoot Root() => Kit.Go("UI Root").AddComponent<UIRoot>();
+
+    static void Loading()
+    {
+        UIRoot root = Root();
+        LoadingScreen screen = Kit.Add<LoadingScreen>("LoadingScreen", root);
+        screen.progressBar = Kit.Go("ProgressBar", root).AddComponent<UIProgressBar>();
+        Kit.Set(screen, "gameVersion", Kit.Add<GameVersion>("GameVersion"));
+        GameObject gameSparks = Kit.Go("GameSparks");
+        gameSparks.AddComponent<GameSparksConnection>();
+        gameSparks.AddComponent<DontDestroyOnLoad>();
+        Kit.Go("Photon").AddComponent<ConnectAndJoinRandom>();
+        // The objects kept across loads come with the first Loading scene only.
+        if (Object.FindObjectOfType<SoundManager>() == null)
+        {
+            SoundManager sound = Kit.Add<SoundManager>("SoundManager");
+            sound.gameObject.AddComponent<DontDestroyOnLoad>();
+            Kit.Set(sound, "musicSource", sound.gameObject.AddComponent<AudioSource>());
+            Kit.Set(sound, "sfxSource", sound.gameObject.AddComponent<AudioSource>());
+        }
+    }
+
+    static void MainScreen()
+    {
+        UIRoot root = Root();
+        MainScreenManager manager = Kit.Go("MainScreenManager").AddComponent<MainScreenManager>();
+        MainScreenViewController view = Kit.Go("MainView", root).AddComponent<MainScreenViewController>();
+        ConfigViewController config = Kit.Go("Config", root).AddComponent<ConfigViewController>();
+        view.configController = config;
+        manager.mainViewController = view;
+        manager.model = Kit.Go("MainModel").AddComponent<MainScreenModel>();
+        Kit.Set(view, "titleContainer", Kit.Go("Title", view).AddComponent<UIWidget>().gameObject);
+        string[] scenes = { "Tavern", "DeckScreen", "Blacksmith", "Caravan", "Gameplay" };
+        UIButton[] buttons = new UIButton[scenes.Length];
+        for (int i = 0; i < scenes.Length; i++)
+        {
+            buttons[i] = Kit.Add<UIButton>("Btn" + scenes[i], view);
+            buttons[i].gameObject.AddComponent<LoadScene>().sceneToLoad = scenes[i];
+        }
+        Kit.Set(view, "sceneBtns", buttons);
+        Kit.Wire(view);
+        foreach (string toggle in new[] { "btnSound", "btnMusic", "btnBattery", "btnShadow" })
+        {
+            Kit.Set(config, toggle, Kit.Go(toggle, config).AddComponent<UIToggle>().gameObject.AddComponent<UIButton>());
+        }
+        Kit.Set(config, "creditsSV", Kit.Go("Credits", config).AddComponent<UIScrollView>());
+        Kit.Get<UIScrollView>(config, "creditsSV").gameObject.AddComponent<UIPanel>();
+        Kit.Wire(config);
+    }
+}
