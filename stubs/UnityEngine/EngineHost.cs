@@ -223,7 +223,7 @@ namespace UnityEngine
             }
         }
 
-        private static void Guard(Action a)
+        internal static void Guard(Action a)
         {
             try
             {
@@ -609,7 +609,7 @@ namespace UnityEngine.SceneManagement
         // Applied at the end of the current frame, as Unity does.
         public static void LoadScene(string sceneName) => EngineHost.RequestScene(sceneName);
         public static AsyncOperation LoadSceneAsync(string sceneName) => EngineHost.LoadSceneAsync(sceneName);
-        internal static void RaiseLoaded(Scene scene) => sceneLoaded?.Invoke(scene, LoadSceneMode.Single);
+        internal static void RaiseLoaded(Scene scene) => EngineHost.Guard(() => sceneLoaded?.Invoke(scene, LoadSceneMode.Single));
         internal static void ClearHandlers() => sceneLoaded = null;
     }
 }
