@@ -113,16 +113,6 @@ namespace UnityEngine
         public Transform GetChild(int index) => children[index];
         public Transform Find(string n) => children.Find(c => c.gameObject.name == n);
 
-        public bool IsChildOf(Transform parent)
-        {
-            for (Transform t = this; t != null; t = t.parentValue)
-            {
-                if (ReferenceEquals(t, parent))
-                    return true;
-            }
-            return false;
-        }
-
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
     }
 
