@@ -20,7 +20,6 @@ public static class Scenes
         UIRoot root = Root();
         LoadingScreen screen = Kit.Add<LoadingScreen>("LoadingScreen", root);
         screen.progressBar = Kit.Go("ProgressBar", root).AddComponent<UIProgressBar>();
-        Kit.Set(screen, "gameVersion", Kit.Add<GameVersion>("GameVersion"));
         GameObject gameSparks = Kit.Go("GameSparks");
         gameSparks.AddComponent<GameSparksConnection>();
         gameSparks.AddComponent<DontDestroyOnLoad>();
@@ -53,7 +52,13 @@ public static class Scenes
             buttons[i].gameObject.AddComponent<LoadScene>().sceneToLoad = scenes[i];
         }
         Kit.Set(view, "sceneBtns", buttons);
+        // The buttons the scene itself wires: a tap on the title, and the nickname's confirm button.
+        EventDelegate.Set(Kit.Add<UIButton>("TapToStart", view).onClick, new EventDelegate(view, "ActivateLoginPanel"));
         Kit.Wire(view);
+        EventDelegate.Set(Kit.Add<UIButton>("BtnGuest", Kit.Get<GameObject>(view, "loginBox").transform).onClick, new EventDelegate(view, "DeactivateLoginPanel"));
+        EventDelegate.Set(Kit.Add<UIButton>("BtnLogin", Kit.Get<GameObject>(view, "chooseNameBox").transform).onClick, new EventDelegate(view, "OnClickedLogin"));
+        Kit.Get<GameObject>(view, "loginPanel").SetActive(false);
+        Kit.Get<GameObject>(view, "chooseNameBox").SetActive(false);
         foreach (string toggle in new[] { "btnSound", "btnMusic", "btnBattery", "btnShadow" })
         {
             Kit.Set(config, toggle, Kit.Go(toggle, config).AddComponent<UIToggle>().gameObject.AddComponent<UIButton>());
@@ -61,5 +66,9 @@ public static class Scenes
         Kit.Set(config, "creditsSV", Kit.Go("Credits", config).AddComponent<UIScrollView>());
         Kit.Get<UIScrollView>(config, "creditsSV").gameObject.AddComponent<UIPanel>();
         Kit.Wire(config);
+        foreach (string popup in new[] { "configPopup", "creditsPopup", "changeNamePopup" })
+        {
+            Kit.Get<GameObject>(config, popup).SetActive(false);
+        }
     }
 }

@@ -28,6 +28,7 @@ namespace GameSparks
         internal string UserId;
         internal bool Available;
         internal Action<bool> AvailableHandlers;
+        private bool offline;
 
         internal static GSBackend Current
         {
@@ -56,6 +57,13 @@ namespace GameSparks
             Current.paidGoods = new Dictionary<string, object> { ["gold"] = (double)gold, ["diamond"] = (double)diamond }.Where(p => (double)p.Value > 0).ToDictionary(p => p.Key, p => p.Value);
         }
 
+        /// <summary> Host-only: the server cannot be reached; the client comes up unavailable and every request fails. </summary>
+        public static bool Offline
+        {
+            get { return Current.offline; }
+            set { Current.offline = value; }
+        }
+
         /// <summary> The signed-in player's stored data (balance, ranking, general, deck, blacksmith, caravan, heroes). </summary>
         public static GSData PlayerData
         {
@@ -72,11 +80,11 @@ namespace GameSparks
             AvailableHandlers = handlers;
             EngineHost.NextFrame(() =>
             {
-                Available = true;
+                Available = !offline;
                 foreach (Action<bool> handler in (AvailableHandlers == null ? new Delegate[0] : AvailableHandlers.GetInvocationList()).Except(told).ToList())
                 {
                     told.Add(handler);
-                    handler(true);
+                    handler(Available);
                 }
             });
         }
@@ -117,7 +125,8 @@ namespace GameSparks
             var saved = Clone(store);
             try
             {
-                var answer = requestType == "DeviceAuthenticationRequest" ? DeviceAuthentication()
+                var answer = offline ? throw new Refused("NOCONNECTION")
+                    : requestType == "DeviceAuthenticationRequest" ? DeviceAuthentication()
                     : requestType == "FacebookConnectRequest" ? FacebookConnect(request)
                     : UserId == null ? throw new Refused("NOTAUTHORIZED")
                     : requestType == "LogEventRequest" ? new Dictionary<string, object> { ["scriptData"] = LogEvent(request.GetString("eventKey"), request) }

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using com.zaltelio.standards;
 using UnityEngine;
 using Xunit;
@@ -18,25 +17,7 @@ public class OwnClassesJobsTests
     [Fact]
     public void SignInRefreshesTheCachedHeroAndCardPrefabsFromTheBackend()
     {
-        // The catalogue's heroes (the chest is 999) and cards; the player's data names them by ID.
-        foreach (int id in Enumerable.Range(1, 12).Append(999))
-        {
-            EngineHost.RegisterPrefab("Heroes/Hero" + id, () =>
-            {
-                GameObject go = new GameObject("Hero" + id);
-                go.AddComponent<HeroStats>().heroID = id;
-                return go;
-            });
-        }
-        foreach (int id in Enumerable.Range(1, 10))
-        {
-            EngineHost.RegisterPrefab("Cards/Card" + id, () =>
-            {
-                GameObject go = new GameObject("Card" + id);
-                typeof(CardModel).GetField("cardID", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(go.AddComponent<CardModel>(), id);
-                return go;
-            });
-        }
+        GamePrefabs.Register();
 
         // GameSparksConnection signs in as soon as the backend is available, then refreshes the cache.
         GameSparksConnection connection = new GameObject("GameSparks").AddComponent<GameSparksConnection>();
