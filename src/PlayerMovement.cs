@@ -35,6 +35,7 @@ public class PlayerMovement : MonoBehaviour, IMovement {
 	/// </summary>
 	public void Move(Vector3 pos)
 	{
+		targetPos = 0;
 		moveVector = pos;
 		moveVector *= speed;
 

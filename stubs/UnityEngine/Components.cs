@@ -180,6 +180,7 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
+        public bool isTrigger { get; set; }
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
 
@@ -192,9 +193,19 @@ namespace UnityEngine
 
     public class CharacterController : Collider
     {
+        // Moving into an enabled trigger's bounds sends OnTriggerEnter to both objects.
         public CollisionFlags Move(Vector3 motion)
         {
+            Bounds before = bounds;
             transform.position += motion;
+            foreach (Collider c in Object.FindObjectsOfType<Collider>())
+            {
+                if (c.enabled && c.isTrigger && c.bounds.Intersects(bounds) && !c.bounds.Intersects(before))
+                {
+                    c.gameObject.SendMessage("OnTriggerEnter", this, SendMessageOptions.DontRequireReceiver);
+                    gameObject.SendMessage("OnTriggerEnter", c, SendMessageOptions.DontRequireReceiver);
+                }
+            }
             return CollisionFlags.None;
         }
     }

@@ -274,6 +274,11 @@ namespace UnityEngine
             center = min + extents;
         }
 
+        public bool Intersects(Bounds bounds)
+        {
+            return min.x <= bounds.max.x && max.x >= bounds.min.x && min.y <= bounds.max.y && max.y >= bounds.min.y && min.z <= bounds.max.z && max.z >= bounds.min.z;
+        }
+
         public void Encapsulate(Vector3 point)
         {
             Vector3 lo = min, hi = max;
