@@ -310,9 +310,9 @@ public class IAController : MonoBehaviour
                 int r = Random.Range(0, heroToRetreat.Count);
                 foreach (int slotPossibleSwipeID in heroToRetreat[r].slot.possibleSwipeID)
                 {
-                    // A retreat only targets the slot three below the hero's own id, for example
-                    // slot 4 retreats into slot 1.
-                    if (slotPossibleSwipeID == (heroToRetreat[r].SlotID - 3))
+                    // A retreat only targets the back slot of the hero's own column, for example
+                    // slot 1 retreats into slot 4.
+                    if (slotPossibleSwipeID == (heroToRetreat[r].SlotID + 3))
                     {
                         if (TargetManager.GetIATeam()[slotPossibleSwipeID].heroModel.isDead)
                             continue;

@@ -1,8 +1,11 @@
+using System.Collections;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// The tutorial's progress, kept in LocalSaveData.TutorialData: the screens take their tutorial
-/// branches while IsTutorialActive is set, and the battle deals in part 4.
+/// branches while IsTutorialActive is set, and the battle deals in part 4. The Gameplay scene opened
+/// during the tutorial plays the tutorial battle against the tutorial computer.
 /// </summary>
 public class TutorialController : MonoBehaviour
 {
@@ -29,6 +32,44 @@ public class TutorialController : MonoBehaviour
         {
             HandPanel = new GameObject("HandPanel");
             HandPanel.transform.parent = transform;
+        }
+        SceneManager.sceneLoaded += OnSceneLoaded;
+    }
+
+    void OnDestroy()
+    {
+        SceneManager.sceneLoaded -= OnSceneLoaded;
+    }
+
+    /// <summary>
+    /// Runs before the scene's Start calls, so the matchmaker keeps the tutorial's room instead of
+    /// leaving it.
+    /// </summary>
+    void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+    {
+        SimpleMatchMaker matchMaker = FindObjectOfType<SimpleMatchMaker>();
+        if (scene.name != "Gameplay" || !LocalSaveData.TutorialData.IsTutorialActive || matchMaker == null)
+        {
+            return;
+        }
+        matchMaker.isTutorialMatch = true;
+        StartCoroutine(StartTutorialBattle(matchMaker));
+    }
+
+    /// <summary>
+    /// Waits for the scene's Start calls, which hook the match events, and for the tutorial's room,
+    /// then seats the player against IA_Player_Tutorial.
+    /// </summary>
+    IEnumerator StartTutorialBattle(SimpleMatchMaker matchMaker)
+    {
+        do
+        {
+            yield return null;
+        }
+        while (PhotonNetwork.room == null);
+        if (matchMaker != null)
+        {
+            matchMaker.StartTutorialIA();
         }
     }
 
