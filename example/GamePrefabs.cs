@@ -1,4 +1,5 @@
-// The Resources prefabs the menus load: heroes, cards and the popups Modals opens.
+// The Resources prefabs the menus and the battle load: heroes, cards, the popups Modals opens, and the
+// conditions and effects the cards name.
 using UnityEngine;
 
 public static class GamePrefabs
@@ -25,6 +26,15 @@ public static class GamePrefabs
             string name = popup;
             EngineHost.RegisterPrefab("PopupModals/" + name, () => Kit.Add<PopupModal>(name).gameObject);
         }
+        foreach (string effect in new[] { "Slash", "Arrow", "Fire", "Poison", "Freeze", "Stun" })
+        {
+            string name = effect;
+            EngineHost.RegisterPrefab("Effects/" + name, () => Effect(name));
+        }
+        EngineHost.RegisterPrefab("Conditions/Burn", () => Condition<Burn>("Burn", 1));
+        EngineHost.RegisterPrefab("Conditions/Poison", () => Condition<Poison>("Poison", 2));
+        EngineHost.RegisterPrefab("Conditions/Freeze", () => Condition<Freeze>("Freeze", 3));
+        EngineHost.RegisterPrefab("Conditions/Stun", () => Condition<Stun>("Stun", 4));
         EngineHost.RegisterPrefab("PopupModals/ShowCardDescription", () => Kit.Add<ShowCardDescription>("ShowCardDescription").gameObject);
     }
 
@@ -32,16 +42,92 @@ public static class GamePrefabs
     {
         HeroStats stats = Kit.Add<HeroStats>("Hero" + heroID);
         stats.heroID = heroID;
-        Kit.Wire(stats.gameObject.AddComponent<HeroAttack>());
+        HeroAttack attack = stats.gameObject.AddComponent<HeroAttack>();
+        attack.attackOrder = new[] { new HeroAttack.AttackOrder { type = AttackType.DAMAGE, teamType = TeamType.ENEMY, targetType = TargetType.FRONT } };
+        Kit.Wire(attack);
+        attack.attackVisual = attack.localAttackVisual = null;
         Kit.Go("Body", stats).AddComponent<Animator>();
         Kit.Add<HeroSpriteAppearence>("Appearence", stats).sprite = new Sprite();
         return stats.gameObject;
     }
 
+    // The catalogue's cards: AP cost, how each is aimed, and the condition it leaves (Fire burns).
+    static readonly int[] CardCosts = { 1, 2, 2, 2, 3, 3, 3, 4, 5, 1 };
+    static readonly string[] CardConditions = { null, null, "Burn", "Poison", null, "Freeze", "Stun", null, "Burn", null };
+    static readonly string[] CardEffects = { "Slash", "Arrow", "Fire", "Poison", "Arrow", "Freeze", "Stun", "Slash", "Fire", null };
+
+    /// <summary>
+    /// A hand card: its model, the drag-and-drop view, a damage action on the catalogue's target and,
+    /// for the cards that leave one, a condition on the same target.
+    /// </summary>
     static GameObject Card(int cardID)
     {
-        CardModel card = Kit.Add<CardModel>("Card" + cardID);
+        GameObject go = Kit.Go("Card" + cardID);
+        CardModel card = go.AddComponent<CardModel>();
         Kit.Set(card, "cardID", cardID);
-        return card.gameObject;
+        Kit.Set(card, "spriteName", "card" + cardID);
+        Kit.Set(card, "m_apCost", CardCosts[cardID - 1]);
+        Kit.Set(card, "cardVisual", CardVisualPrefab());
+        bool instant = cardID == 3 || cardID == 5 || cardID == 7 || cardID == 9;
+        card.cardType = instant ? CardType.INSTANT : CardType.TARGETABLE;
+        card.targetType = cardID == 2 || cardID == 5 || cardID == 8 ? TargetType.BACK : TargetType.FRONT;
+        card.teamTarget = TeamType.ENEMY;
+        card.negativeHighlight = true;
+        Kit.Wire(card);
+        if (CardEffects[cardID - 1] != null)
+        {
+            card.visualEffects = new[] { Resources.Load<GameObject>("Effects/" + CardEffects[cardID - 1]) };
+        }
+        go.AddComponent<CardViewController>().model = card;
+        go.AddComponent<UIWidget>();
+        go.AddComponent<BoxCollider>();
+        ActionHandler handler = go.AddComponent<ActionHandler>();
+        ActionDamage damage = go.AddComponent<ActionDamage>();
+        damage.attackOrder = new[] { new ActionDamage.AttackOrder { value = 10 * CardCosts[cardID - 1], type = AttackType.DAMAGE, teamType = TeamType.ENEMY, targetType = card.targetType } };
+        damage.actionHandler = handler;
+        damage.visualEffects = new GameObject[0];
+        if (CardConditions[cardID - 1] != null)
+        {
+            ActionCondition condition = go.AddComponent<ActionCondition>();
+            condition.order = 1;
+            condition.targetType = card.targetType;
+            condition.conditions = new[] { Resources.Load<GameObject>("Conditions/" + CardConditions[cardID - 1]) };
+            condition.actionHandler = handler;
+            condition.visualEffects = new GameObject[0];
+        }
+        return go;
+    }
+
+    /// <summary>
+    /// The face every card shows in the hand and in the played-card history.
+    /// </summary>
+    static CardVisual CardVisualPrefab()
+    {
+        GameObject visual = Kit.Go("CardVisual");
+        visual.AddComponent<UISprite>();
+        visual.AddComponent<BoxCollider>();
+        CardVisual cardVisual = visual.AddComponent<CardVisual>();
+        Kit.Wire(cardVisual);
+        return cardVisual;
+    }
+
+    static GameObject Condition<T>(string name, int typeID) where T : Condition
+    {
+        T condition = Kit.Go(name).AddComponent<T>();
+        condition.conditionTypeID = typeID;
+        Kit.Set(condition, "duration", 3);
+        if (condition is Burn || condition is Poison)
+        {
+            Kit.Set(condition, "damage", 5);
+        }
+        return condition.gameObject;
+    }
+
+    static GameObject Effect(string name)
+    {
+        VisualEffect effect = Kit.Add<VisualEffect>(name);
+        effect.isLocalStartPosition = true;
+        effect.startPosition = new Vector3[3];
+        return effect.gameObject;
     }
 }

@@ -351,11 +351,11 @@ public class HeroController : Photon.PunBehaviour
         }
 
         //Last 3 heroes swaping check
-        if(hero1.heroID < 3 && hero1.isDead && !hero1.slot.backSlot.heroModel.isDead )
+        if(hero1.SlotID < 3 && hero1.isDead && !hero1.slot.backSlot.heroModel.isDead )
         {
             return;
         }
-        if (hero2.heroID < 3 && hero2.isDead && !hero2.slot.backSlot.heroModel.isDead)
+        if (hero2.SlotID < 3 && hero2.isDead && !hero2.slot.backSlot.heroModel.isDead)
         {
             return;
         }

@@ -77,6 +77,7 @@ public class SimpleMatchMaker : MonoBehaviour
         timeCount = timeToFindOponent;
         matchmakingPanel.SetActive(true);
         this.onPopupCanceled += this.Disconnect;
+        this.onConnectionFailed += this.OnConnectionFailed;
         FindObjectOfType<MatchFSM>().onPreMatch += CloseMatchMakingScreen;
         FindObjectOfType<MatchFSM>().onStartMatch += ShowOpponentInfos;
         photonRankedMatchmaking = FindObjectOfType<RankedMatchMaking>();
@@ -248,7 +249,7 @@ public class SimpleMatchMaker : MonoBehaviour
     {
         popup.gameObject.SetActive(true);
         popup.Warning(onConnectionFailed, cause.ToString(), "Ok");
-        popup.ToggleButton(false);
+        popup.ToggleButton(true);
     }
 
     public void OnJoinedRoom()

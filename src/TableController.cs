@@ -209,7 +209,7 @@ public class TableController : MonoBehaviour {
     void DrawGame()
     {
         EndGame();
-        victoryShowdown.StartDefeat();
+        victoryShowdown.StartDraw();
     }
 
     IEnumerator StartVictory(GuildPlayer player)
