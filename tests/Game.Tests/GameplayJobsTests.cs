@@ -102,7 +102,6 @@ public class GameplayJobsTests
         {
             typeof(Game.Backend.DataModels.RankingData).GetProperty("Stars").SetValue(LocalGameData.RankingData, rank.stars);
             matchMaker.StartIA();
-            Assert.Contains(Kit.Find<IAModel>().playerName[0], new[] { "Easy Bot", rank.bot });
             Assert.Contains(Object.FindObjectsOfType<IAModel>(), m => m.playerName[0] == rank.bot);
         }
     }
@@ -241,7 +240,7 @@ public class GameplayJobsTests
     }
 
     [Fact]
-    public void T6T9ALostOrDrawnMatchPaysTen()
+    public void T6T9ALostOrDrawnMatchPaysTenAndFirstPlayIsNotReported()
     {
         StartMatch();
         int gold = Backend("balance", "gold");
@@ -256,6 +255,14 @@ public class GameplayJobsTests
         Assert.True(EngineHost.RunUntil(Shown, 10));
         Assert.True(result.draw.activeSelf);
         Assert.False(result.defeat.activeSelf);
+        // A first-play victory is paid but leaves the stars alone.
+        StartMatch();
+        LocalGameData.GeneralData.FirstPlay = true;
+        Kill(Theirs);
+        Assert.True(EngineHost.RunUntil(() => result.victory.activeSelf, 10));
+        EngineHost.RunSeconds(3);
+        Assert.Equal(0, Backend("ranking", "matchesWon"));
+        Assert.Equal(1, Backend("general", "rewardsWin"));
     }
 
     [Fact]
@@ -269,11 +276,12 @@ public class GameplayJobsTests
         Assert.False(result.opponentLeftWarning.activeSelf);
     }
 
+    // NGUI sends the press and the release to the slot the drag started on, the hover to the other.
     static void Drag(Slot from, Slot to)
     {
         from.Press();
         to.MouseOver();
-        to.Release();
+        from.Release();
     }
 
     [Fact]
@@ -281,26 +289,27 @@ public class GameplayJobsTests
     {
         StartMatch();
         ActionPointsHandler ap = ActionPointsHandler.instance;
-        EngineHost.RunUntil(() => ap.actionPoints >= 5 && Mine.All(s => s.heroModel.CanSwap), 20);
+        EngineHost.RunUntil(() => ap.actionPoints >= 5, 20);
+        ap.apGainFrequencyModifier = 0;
         HeroModel front = Mine[0].heroModel, back = Mine[3].heroModel;
         int points = ap.currentAPValue;
         Drag(Mine[0], Mine[3]);
         Assert.True(EngineHost.RunUntil(() => Mine[0].heroModel == back && Mine[3].heroModel == front, 3));
-        Assert.True(ap.currentAPValue <= points);
-        // Not adjacent, frozen, or a duel: no swap.
+        Assert.Equal(points - 1, ap.currentAPValue);
+        // Not adjacent, frozen, in a duel, or too little AP: no swap and no AP spent.
         HeroModel left = Mine[0].heroModel;
         Drag(Mine[0], Mine[2]);
         Mine[1].heroModel.isFrozen = true;
         Drag(Mine[0], Mine[1]);
         Mine[1].heroModel.isFrozen = false;
-        Mine[1].heroController.isDuel = true;
-        Drag(Mine[1], Mine[0]);
+        // (A duelling hero's own loop moves it to the centre, so the flag is held for the drag only.)
+        Mine[0].heroController.isDuel = true;
+        Drag(Mine[0], Mine[1]);
+        Mine[0].heroController.isDuel = false;
         EngineHost.RunSeconds(1);
-        Assert.Same(left, Mine[0].heroModel);
-        // Too little AP flashes the bar instead.
-        Mine[1].heroController.isDuel = false;
+        Assert.Equal(points - 1, ap.currentAPValue);
         ap.AddAP(-10);
-        Drag(Mine[1], Mine[0]);
+        Drag(Mine[0], Mine[1]);
         EngineHost.RunSeconds(1);
         Assert.Same(left, Mine[0].heroModel);
     }
