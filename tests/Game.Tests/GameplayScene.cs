@@ -69,7 +69,7 @@ public static class GameplayScene
             return player.gameObject;
         });
         EngineHost.RegisterPrefab("HeroView", HeroViewPrefab);
-        foreach (string level in new[] { "Easy", "Medium", "Hard" })
+        foreach (string level in new[] { "Easy", "Medium", "Hard", "Tutorial" })
         {
             string name = "IA_Player_" + level;
             EngineHost.RegisterPrefab(name, () => Computer(name, level + " Bot"));
@@ -147,6 +147,10 @@ public static class GameplayScene
         swap.t2 = targets.t2;
         BattleTextHandler texts = Kit.Add<BattleTextHandler>("BattleTexts", root);
         texts.textColors = new Color[12];
+        GameObject damageText = Kit.Add<DamageTextFeedback>("DamageText", texts).gameObject;
+        damageText.SetActive(false);
+        Kit.Set(texts, "damageTextPrefab", damageText);
+        Kit.Set(texts, "damagePoolAmount", 6);
 
         // The matchmaking screen.
         SimpleMatchMaker matchMaker = Add<SimpleMatchMaker>("MatchMaker", root);

@@ -1,0 +1,333 @@
+// The computer opponent, emojis and battle texts, and the tutorial's battle (jobs-battle.md §2.7-2.9),
+// on the Gameplay scene of GameplayScene.
+using System.Linq;
+using com.zaltelio.standards;
+using GameSparks;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class AiTutorialJobsTests
+{
+    MatchFSM fsm;
+    IAController ai;
+
+    public AiTutorialJobsTests()
+    {
+        EngineHost.Reset();
+    }
+
+    static Slot[] Mine => TargetManager.GetAllies();
+    static Slot[] Theirs => TargetManager.GetEnemies();
+    static TableController Table => Kit.Find<TableController>();
+    static string Scene => SceneManager.GetActiveScene().name;
+
+    // Fight; the computer joins after 12 s.
+    void Join()
+    {
+        Kit.Click(GameplayScene.ToArena().fightButton);
+        fsm = Kit.Find<MatchFSM>();
+        Assert.True(EngineHost.RunUntil(() => Table.T2Player != null, 20));
+        ai = Kit.Find<IAController>();
+    }
+
+    void StartMatch()
+    {
+        Join();
+        Assert.True(EngineHost.RunUntil(() => fsm.state == FSMState.StartMatch, 20));
+    }
+
+    static void Kill(params Slot[] slots)
+    {
+        foreach (Slot slot in slots)
+        {
+            slot.heroController.DamageHp(10000, false, false);
+            slot.heroController.DamageHp(10000, false, false);
+        }
+    }
+
+    [Fact]
+    public void A1TheComputerTakesTheSecondSeatWithANameAndItsConfigurationsFactionAndTeam()
+    {
+        Join();
+        GuildPlayer bot = Table.T2Player;
+        IAModel model = ai.GetComponent<IAModel>();
+        IAModel.IATeam team = model.configuration[model.randomConfiguration];
+        Assert.Same(ai.guildPlayer, bot);
+        Assert.False(bot.IsHuman);
+        Assert.Equal(2, bot.PhotonID);
+        Assert.Equal("IA Player", bot.UserID);
+        Assert.Contains(bot.playerName, model.playerName);
+        Assert.Equal(team.faction, bot.faction);
+        Assert.Equal(LocalGameData.RankingData.Ranking, bot.rankingValue);
+        Assert.True(Table.IAOpponent);
+        Assert.False(PhotonNetwork.room.IsOpen);
+        Assert.Equal(10000, ai.transform.position.x);
+        Assert.True(EngineHost.RunUntil(() => fsm.state == FSMState.StartMatch, 20));
+        Assert.Equal(team.heroListID, Theirs.Select(s => s.heroModel.heroID).OrderBy(id => id));
+    }
+
+    [Fact]
+    public void A2AtTheStartTheComputerPutsEachOfItsItemsOnEachOfItsHeroes()
+    {
+        Join();
+        EngineHost.RegisterPrefab("Equipments/Charm", () =>
+        {
+            Equipment charm = Kit.Go("Charm").AddComponent<Equipment>();
+            charm.breakCondition = EquipmentBreakType.WAVES;
+            charm.statsChanges = new[] { new Equipment.StatsChanges { stat = AdaptableStats.ATTACK, valueModifier = 5 } };
+            return charm.gameObject;
+        });
+        ai.equipmentModifier = new[] { Resources.Load<GameObject>("Equipments/Charm").GetComponent<Equipment>() };
+        Assert.True(EngineHost.RunUntil(() => fsm.state == FSMState.Prematch, 20));
+        EngineHost.RunSeconds(1);
+        int[] attack = Theirs.Select(s => s.heroModel.attackValue).ToArray();
+        Assert.True(EngineHost.RunUntil(() => fsm.state == FSMState.StartMatch, 20));
+        Assert.All(Theirs, s => Assert.Single(s.heroModel.equipments));
+        Assert.Equal(attack.Select(a => a + 5), Theirs.Select(s => s.heroModel.attackValue));
+        Assert.All(Mine, s => Assert.Empty(s.heroModel.equipments));
+    }
+
+    [Fact]
+    public void A3TheComputerGainsAPointWheneverThePlayersPointsChangeUpToTwelve()
+    {
+        StartMatch();
+        ActionPointsHandler ap = ActionPointsHandler.instance;
+        Assert.True(EngineHost.RunUntil(() => ap.currentAPValue >= 3, 10));
+        int points = ai.APValue;
+        ap.AddAP(1);
+        Assert.Equal(points + 1, ai.APValue);
+        // The player spending counts too (B6): the computer follows the player's changes, not time.
+        ap.AddAP(-2);
+        Assert.Equal(points + 2, ai.APValue);
+        ai.APValue = 11;
+        ap.AddAP(1);
+        ap.AddAP(1);
+        Assert.Equal(12, ai.APValue);
+    }
+
+    [Fact]
+    public void A4TheComputerDealsItsDeckAndPlaysACardItCanPayFor()
+    {
+        StartMatch();
+        ActionPointsHandler.instance.apGainFrequencyModifier = 0;
+        UIGrid history = Kit.Get<UIGrid>(Kit.Find<DeckManager>(), "historyGrid");
+        IAModel model = ai.GetComponent<IAModel>();
+        ai.APValue = 12;
+        Assert.True(EngineHost.RunUntil(() => history.transform.childCount > 0, 20));
+        Assert.InRange(ai.APValue, 0, 11);
+        // The configured deck, dealt once under the hand, as the computer's cards.
+        Assert.Equal(model.configuration[model.randomConfiguration].deck.Select(c => c.GetComponent<CardModel>().CardID), ai.cards.Select(c => c.model.CardID));
+        Assert.All(ai.cards, c => Assert.False(c.model.isHuman));
+        Assert.Equal(model.cardSlots[0].parent, ai.cards[0].transform.parent);
+    }
+
+    [Fact]
+    public void A5TheComputerRetreatsAWeakFrontHeroAndSwapsAwayOneUnderACondition()
+    {
+        StartMatch();
+        ActionPointsHandler.instance.apGainFrequencyModifier = 0;
+        ai.APValue = 0;
+        HeroModel[] at = Theirs.Select(s => s.heroModel).ToArray();
+        // Only the middle front hero is under the retreat threshold (500 to 999 HP).
+        Kit.Set(at[0], "m_hp", 1000);
+        Kit.Set(at[2], "m_hp", 1000);
+        Assert.True(EngineHost.RunUntil(() => Theirs[1].heroModel == at[4] && Theirs[4].heroModel == at[1], 10));
+        Assert.Same(at[0], Theirs[0].heroModel);
+        string stun = new[] { "Burn", "Poison", "Freeze", "Stun" }.First(n => Resources.Load<GameObject>("Conditions/" + n).GetComponent<Condition>().conditionTypeID == (int)ConditionType.STUN);
+        at[5].slot.heroController.InsertCondition(stun);
+        Assert.True(EngineHost.RunUntil(() => at[5].SlotID != 5, 10));
+        Assert.Contains(at[5].SlotID, new[] { 2, 4 });
+    }
+
+    [Fact]
+    public void A6TheComputerStopsWhenTheMatchEnds()
+    {
+        StartMatch();
+        Kill(Theirs);
+        Assert.True(EngineHost.RunUntil(() => ai.state == IAState.GAME_ENDED, 5));
+        ai.APValue = 12;
+        int played = Kit.Get<UIGrid>(Kit.Find<DeckManager>(), "historyGrid").transform.childCount;
+        EngineHost.RunSeconds(5);
+        Assert.Equal(IAState.GAME_ENDED, ai.state);
+        Assert.Equal(12, ai.APValue);
+        Assert.Equal(played, Kit.Get<UIGrid>(Kit.Find<DeckManager>(), "historyGrid").transform.childCount);
+    }
+
+    // The battle's emoji box with two emojis, and the sound the bubbles play.
+    static EmojiHandler Emojis()
+    {
+        GameStart.Launch(GameStart.NewFolder());
+        Kit.Add<SoundManager>("SoundManager");
+        EmojiHandler emojis = Kit.Go("Emojis").AddComponent<EmojiHandler>();
+        emojis.gameObject.AddComponent<PhotonView>();
+        Kit.Set(emojis, "emojiBox", Kit.Go("EmojiBox", emojis).AddComponent<UIWidget>().gameObject);
+        Kit.Set(emojis, "btnEmojis", new[] { Kit.Add<UIButton>("Emoji0", emojis), Kit.Add<UIButton>("Emoji1", emojis) });
+        Kit.Set(emojis, "emojiSpriteNames", new[] { "emoji_laugh", "emoji_angry" });
+        Kit.Wire(emojis);
+        foreach (string hidden in new[] { "emojiBox", "playerEmoji", "opponentEmoji" })
+        {
+            Kit.Get<GameObject>(emojis, hidden).SetActive(false);
+        }
+        EngineHost.Step();
+        return emojis;
+    }
+
+    [Fact]
+    public void X1TheEmojiBoxOpensAndClosesOnItsButtonAndClosesItselfAfterThreeSeconds()
+    {
+        EmojiHandler emojis = Emojis();
+        UIWidget box = Kit.Get<GameObject>(emojis, "emojiBox").GetComponent<UIWidget>();
+        emojis.ShowEmojiBox();
+        EngineHost.RunSeconds(0.5f);
+        Assert.True(box.gameObject.activeSelf);
+        Assert.Equal(1f, box.alpha);
+        emojis.ShowEmojiBox();
+        EngineHost.RunSeconds(0.5f);
+        Assert.Equal(0f, box.alpha);
+        emojis.ShowEmojiBox();
+        EngineHost.RunSeconds(2);
+        Assert.Equal(1f, box.alpha);
+        EngineHost.RunSeconds(1.5f);
+        Assert.Equal(0f, box.alpha);
+    }
+
+    [Fact]
+    public void X2APickedEmojiShowsOnTheOwnSideAndTheOpponentsRpcShowsItOnTheirs()
+    {
+        EmojiHandler emojis = Emojis();
+        GameObject mine = Kit.Get<GameObject>(emojis, "playerEmoji"), theirs = Kit.Get<GameObject>(emojis, "opponentEmoji");
+        emojis.ShowEmojiBox();
+        Kit.Click(Kit.Get<UIButton[]>(emojis, "btnEmojis")[1]);
+        EngineHost.RunSeconds(0.5f);
+        Assert.Equal("emoji_angry", Kit.Get<UISprite>(emojis, "spritePlayerEmoji").spriteName);
+        Assert.Equal(Vector3.one, mine.transform.localScale);
+        Assert.Equal(0f, Kit.Get<GameObject>(emojis, "emojiBox").GetComponent<UIWidget>().alpha);
+        // Sent to Others only: this client's opponent bubble stays down until the other client's RPC.
+        Assert.False(theirs.activeSelf);
+        emojis.photonView.RPC("RpcShowEmojiToOpponent", PhotonTargets.All, 0);
+        EngineHost.RunSeconds(0.5f);
+        Assert.Equal("emoji_laugh", Kit.Get<UISprite>(emojis, "spriteOpponentEmoji").spriteName);
+        Assert.Equal(Vector3.one, theirs.transform.localScale);
+        EngineHost.RunSeconds(2);
+        Assert.Equal(Vector3.zero, mine.transform.localScale);
+        Assert.Equal(Vector3.zero, theirs.transform.localScale);
+    }
+
+    [Fact]
+    public void X3AHitFloatsItsNumberInItsColourOverTheHeroABlockSaysSoAndTheTextsGoBackToThePool()
+    {
+        StartMatch();
+        BattleTextHandler texts = Kit.Find<BattleTextHandler>();
+        texts.textColors[(int)EffectType.CRITICAL] = Color.red;
+        Theirs[0].heroController.DamageHp(33, true, false);
+        Theirs[1].heroController.DamageHp(5, false, true);
+        EngineHost.Step();
+        DamageTextFeedback[] shown = texts.GetComponentsInChildren<DamageTextFeedback>().Where(t => t.gameObject.activeSelf).ToArray();
+        DamageTextFeedback hit = shown.Single(t => t.TextUI.text == "33");
+        Assert.Equal(Color.red, hit.TextUI.color);
+        Assert.Equal(Theirs[0].transform.position.x, hit.transform.position.x);
+        Assert.Contains(shown, t => t.TextUI.text == "(" + Localization.Get("Block") + ")");
+        float y = hit.transform.localPosition.y;
+        EngineHost.RunSeconds(0.6f);
+        Assert.True(hit.transform.localPosition.y > y);
+        EngineHost.RunSeconds(1);
+        Assert.False(hit.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void X4AnEffectPlaysOverItsSlotShakesTheScreenMovesAndGoesAway()
+    {
+        StartMatch();
+        EngineHost.RegisterPrefab("Effects/Quake", () =>
+        {
+            VisualEffect quake = Kit.Add<VisualEffect>("Quake");
+            quake.isLocalStartPosition = quake.isLocalEndPosition = quake.tweenToEnd = quake.hasShakeScreen = true;
+            quake.startPosition = new[] { Vector3.zero, Vector3.zero, new Vector3(0, 40, 0) };
+            quake.EndPosition = new[] { Vector3.zero, Vector3.zero, new Vector3(0, -40, 0) };
+            quake.tweenDuration = quake.shakeDuration = 0.5f;
+            quake.shakeSpeed = 10;
+            quake.shakeMagnitude = 3;
+            return quake.gameObject;
+        });
+        Vector3 rest = PerlinShake.instance.transform.localPosition;
+        BattleEffectsHandler.SendEffect("Quake", 2, 1);
+        VisualEffect effect = Theirs[1].GetComponentInChildren<VisualEffect>();
+        Assert.Equal(new Vector3(0, 40, 0), effect.transform.localPosition);
+        EngineHost.RunSeconds(0.2f);
+        Assert.NotEqual(rest, PerlinShake.instance.transform.localPosition);
+        EngineHost.RunSeconds(0.5f);
+        Assert.Equal(new Vector3(0, -40, 0), effect.transform.localPosition);
+        Assert.Equal(rest, PerlinShake.instance.transform.localPosition);
+        EngineHost.RunSeconds(0.5f);
+        Assert.Null(Theirs[1].GetComponentInChildren<VisualEffect>());
+    }
+
+    // A first play on the main screen with the tutorial at its battle part, then the arena button.
+    static Room ToTutorialBattle()
+    {
+        GameStart.ToMainScreen(GameStart.NewFolder());
+        GameplayScene.Register();
+        for (int i = 0; i < 4; i++)
+        {
+            Singleton<TutorialManager>.Instance.controller.Step();
+        }
+        Room room = PhotonNetwork.room;
+        Kit.Click(GameObject.Find("BtnGameplay").GetComponent<UIButton>());
+        Assert.True(EngineHost.RunUntil(() => Kit.Find<TableController>() != null && Table.T2Player != null, 10));
+        return room;
+    }
+
+    [Fact]
+    public void U2InTheTutorialTheArenaPlaysTheTutorialComputerWithTheTutorialCardsAndReportsNoResult()
+    {
+        Room room = ToTutorialBattle();
+        Assert.Same(room, PhotonNetwork.room);
+        Assert.True(Kit.Find<SimpleMatchMaker>().isTutorialMatch);
+        Assert.Equal(GameMode.TRAINING, Table.gameMode);
+        Assert.Equal("Tutorial Bot", Table.T2Player.playerName);
+        Assert.Equal(LocalGameData.PersonalData.PlayerName, Table.T1Player.playerName);
+        DeckManager deck = Kit.Find<DeckManager>();
+        EngineHost.RunSeconds(0.5f);
+        Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, Kit.Get<System.Collections.Generic.List<GameObject>>(deck, "deckCards").Select(c => c.GetComponent<CardModel>().CardID).OrderBy(id => id));
+        Assert.All(Kit.Get<GameObject[]>(deck, "cardsSlots"), s => Assert.Contains(s.GetComponentInChildren<CardModel>().CardID, Singleton<TutorialManager>.Instance.controller.tutorialArena.initialCards));
+        fsm = Kit.Find<MatchFSM>();
+        Assert.True(EngineHost.RunUntil(() => fsm.state == FSMState.StartMatch, 20));
+        Kill(Theirs);
+        Assert.True(EngineHost.RunUntil(() => Kit.Find<VictoryShowdown>().victory.activeSelf, 10));
+        EngineHost.RunSeconds(3);
+        Assert.Equal(0, GSBackend.PlayerData.GetGSData("ranking").GetInt("matchesWon"));
+        Assert.Equal(1, GSBackend.PlayerData.GetGSData("general").GetInt("rewardsWin"));
+    }
+
+    [Fact]
+    public void U4ALostConnectionInTheTutorialDropsTheTutorialAndGoesStraightToLoading()
+    {
+        ToTutorialBattle();
+        TutorialManager tutorial = Singleton<TutorialManager>.Instance;
+        EngineHost.SendMessageToAll("OnDisconnectedFromPhoton");
+        EngineHost.Step();
+        Assert.True(tutorial == null);
+        Assert.Equal("Loading", Scene);
+        // The next Loading starts the tutorial again from its first part.
+        Assert.True(EngineHost.RunUntil(() => Kit.Find<TutorialManager>() != null, 10));
+        Assert.True(LocalSaveData.TutorialData.IsTutorialActive);
+        Assert.Equal(0, LocalSaveData.TutorialData.TutorialPart);
+    }
+
+    [Fact]
+    public void U5TheTutorialsFlagAndPartAreThereAtTheNextStart()
+    {
+        string folder = GameStart.NewFolder();
+        GameStart.ToMainScreen(folder);
+        Singleton<TutorialManager>.Instance.controller.Step();
+        Singleton<TutorialManager>.Instance.controller.Step();
+        GameStart.ToMainScreen(folder);
+        Assert.True(LocalSaveData.TutorialData.IsTutorialActive);
+        Assert.Equal(2, Singleton<TutorialManager>.Instance.controller.CurrentTutorialPart);
+        LocalSaveData.TutorialData.IsTutorialActive = false;
+        GameStart.Launch(folder);
+        Assert.False(LocalSaveData.TutorialData.IsTutorialActive);
+        Assert.Equal(2, LocalSaveData.TutorialData.TutorialPart);
+    }
+}
