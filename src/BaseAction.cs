@@ -88,10 +88,10 @@ public class BaseAction : MonoBehaviour
         // A set targetSlot narrows the lookup to that slot's ID; without one, TargetManager's
         // default is used.
         if(targetSlot != null)
-        return TargetManager.GetTargets(targetType, isAlly, targetSlot.SlotID);
+        return TargetManager.GetTargets(targetType, !isAlly, targetSlot.SlotID);
 
         else
-        return TargetManager.GetTargets(targetType, isAlly);
+        return TargetManager.GetTargets(targetType, !isAlly);
     }
 
     public void ShowVisualEffect(Slot slot, float delay = 0.1f)

@@ -202,8 +202,7 @@ public class CardModel: MonoBehaviour
                 targetType = (TargetType)System.Enum.Parse(typeof(TargetType), x.ScriptData.GetGSData("cardModel").BaseData["targetType"].ToString());
                 negativeHighlight = System.Convert.ToBoolean(x.ScriptData.GetGSData("cardModel").BaseData["negativeHighlight"]);
                 PersistentEffect = System.Convert.ToBoolean(x.ScriptData.GetGSData("cardModel").BaseData["persistentEffect"]);
-                // Only defaultApCost is updated here; the live apCost keeps its value.
-                defaultApCost = System.Convert.ToInt32(x.ScriptData.GetGSData("cardModel").BaseData["defaultApCost"]);
+                m_apCost = System.Convert.ToInt32(x.ScriptData.GetGSData("cardModel").BaseData["defaultApCost"]);
                 attackType = (CardModel.CardAttackType)System.Enum.Parse(typeof(CardModel.CardAttackType), x.ScriptData.GetGSData("cardModel").BaseData["attackType"].ToString());
                 rarity = (Rarity)System.Enum.Parse(typeof(Rarity), x.ScriptData.GetGSData("cardModel").BaseData["rarity"].ToString());
                 isBlocked = System.Convert.ToBoolean(x.ScriptData.GetGSData("cardModel").BaseData["isBlocked"]);

@@ -325,7 +325,7 @@ public class CardViewController : UIDragDropItem
             isAlly = !isAlly;
         }
 
-        List<Slot> targetSlotList = TargetManager.GetTargets(model.targetType, isAlly, 0, false, isUserHuman);
+        List<Slot> targetSlotList = TargetManager.GetTargets(model.targetType, !isAlly, 0, false, isUserHuman);
 
         foreach (Slot slot in targetSlotList)
         {

@@ -128,7 +128,7 @@ public class DeckManager : MonoBehaviour
 
         // One pool entry per cached card, indexed by card ID minus one.
         cardsPool = new GameObject[CachedResources.GetCachedCards().Count];
-        StartCoroutine(AutoDraw(autoDrawDelay));
+        StartCoroutine("AutoDraw", autoDrawDelay);
     }
 
     public void AddCardToDeck(int cardID)

@@ -125,7 +125,7 @@ public class Equipment : MonoBehaviour
                 heroModel.OnAttackBlock += OnDefense;
                 break;
             case EquipmentBreakType.TIMED:
-                StartCoroutine(StartTimer());
+                StartCoroutine("StartTimer");
                 break;
             case EquipmentBreakType.WAVES:
                 break;
@@ -246,9 +246,7 @@ public class Equipment : MonoBehaviour
                     heroModel.OnAttackBlock -= OnDefense;
                     break;
                 case EquipmentBreakType.TIMED:
-                    // StartTimer() builds a new enumerator here, not the running one; the timer
-                    // also stops when the object is destroyed.
-                    StopCoroutine(StartTimer());
+                    StopCoroutine("StartTimer");
                     break;
                 case EquipmentBreakType.WAVES:
                     break;
@@ -341,6 +339,6 @@ public class Equipment : MonoBehaviour
         {
             return heroModel.heroAttack.targets;
         }
-        return TargetManager.GetTargets(targetType, isAlly, heroController.heroModel.SlotID, true, heroModel.isHuman);
+        return TargetManager.GetTargets(targetType, !isAlly, heroController.heroModel.SlotID, true, heroModel.isHuman);
     }
 }

@@ -101,6 +101,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine, null);
         public Coroutine StartCoroutine(string methodName) => EngineHost.StartCoroutine(this, EngineHost.Call(this, methodName, new object[0]) as IEnumerator, methodName);
+        public Coroutine StartCoroutine(string methodName, object value) => EngineHost.StartCoroutine(this, EngineHost.Call(this, methodName, new[] { value }) as IEnumerator, methodName);
         public void StopCoroutine(IEnumerator routine) => EngineHost.StopCoroutines(this, c => c.routine == routine);
         public void StopCoroutine(Coroutine routine) => EngineHost.StopCoroutines(this, c => c == routine);
         public void StopCoroutine(string methodName) => EngineHost.StopCoroutines(this, c => c.methodName == methodName);
