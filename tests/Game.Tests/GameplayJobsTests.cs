@@ -57,12 +57,13 @@ public class GameplayJobsTests
         int gold = Backend("balance", "gold");
         Kit.Click(matchMaker.fightButton);
         Assert.True(EngineHost.RunUntil(Shown, 200));
-        // The clock ran out with more of the player's heroes standing: a victory, reported and paid.
-        Assert.True(result.victory.activeSelf);
+        // The clock ran out with more of the computer's heroes standing (its cards hit the idle
+        // player's team): a defeat, reported and paid.
+        Assert.True(result.defeat.activeSelf);
         EngineHost.RunSeconds(3);
-        Assert.Equal(1, Backend("ranking", "stars"));
-        Assert.Equal(gold + 20 + 20, Backend("balance", "gold"));
-        Assert.Equal(gold + 40, LocalGameData.CurrencyData.Gold);
+        Assert.Equal(0, Backend("ranking", "stars"));
+        Assert.Equal(gold + 10, Backend("balance", "gold"));
+        Assert.Equal(gold + 10, LocalGameData.CurrencyData.Gold);
     }
 
     [Fact]
