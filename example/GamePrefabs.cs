@@ -6,6 +6,8 @@ public static class GamePrefabs
     // Ids of the heroes and cards in the backend's catalogue (hero 999 is the caravan's chest).
     public static readonly int[] HeroIDs = { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 999 };
     public const int CardCount = 10;
+    // The mana cost each card prefab is saved with (the catalogue's defaultApCost).
+    static readonly int[] CardCosts = { 1, 2, 2, 2, 3, 3, 3, 4, 5, 1 };
 
     public static void Register()
     {
@@ -42,6 +44,7 @@ public static class GamePrefabs
     {
         CardModel card = Kit.Add<CardModel>("Card" + cardID);
         Kit.Set(card, "cardID", cardID);
+        Kit.Set(card, "m_apCost", CardCosts[cardID - 1]);
         return card.gameObject;
     }
 }

@@ -120,13 +120,14 @@ public class DeckScreenController : DeckScreenElement
             manager.view.DeckNameInput.label.text = _name;
             manager.view.DeckNameInput.isSelected = false;
 
-            // The deck label is updated right away; local deck data is refreshed from the server's
-            // reply only on success.
+            // The deck label is updated right away; the local deck name follows the server's reply
+            // only on success, leaving unsaved card edits as they are.
+            int _deck = curDeck;
             new GameSparks.Api.Requests.LogEventRequest().SetEventKey("SET_DECK_NAME").SetEventAttribute("deckIndex", curDeck).SetEventAttribute("name", _name).Send((x) =>
             {
                 if (!x.HasErrors)
                 {
-                    LocalGameData.DeckData.FromGSData("deck", x.ScriptData);
+                    LocalGameData.DeckData.Decks[_deck].name = _name;
                 }
             });
         }
@@ -149,18 +150,17 @@ public class DeckScreenController : DeckScreenElement
 
     #region Clicked on Card
     /// <summary>
-    /// With a free slot the card goes straight in. With every slot full, the scroll position is
-    /// saved so it can be restored once selection ends.
+    /// With a free slot the card goes straight in. The scroll position is saved first so it can be
+    /// restored once the card is placed or selection ends.
     /// </summary>
     void OnClickedCard(DeckCard _card)
     {
         var _slot = GetNextEmptySlot();
+        sViewLocalY = manager.view.SView.transform.localPosition.y;
+        sViewOffsetY = manager.view.SView.panel.clipOffset.y;
 
         if (_slot == null)
         {
-            sViewLocalY = manager.view.SView.transform.localPosition.y;
-            sViewOffsetY = manager.view.SView.panel.clipOffset.y;
-
             ShowSelectedCards(_card.CardID);
         }
         else

@@ -359,7 +359,7 @@ namespace GameSparks
                     return Reply("deck");
                 case "UPDATE_DECK_INDEXES":
                     var cards = request.GetIntList("newCards") ?? throw new Refused("missing newCards");
-                    if (cards.Count != 9 || cards.Any(i => i < -1 || i >= List(deck, "allCards").Count))
+                    if (cards.Count != List(At(deck, "decks", Int(request, "deckIndex")), "cardData").Count || cards.Any(i => i < -1 || i >= List(deck, "allCards").Count))
                     {
                         throw new Refused("bad deck");
                     }

@@ -1,0 +1,83 @@
+using System.Collections.Generic;
+using System.Linq;
+using com.zaltelio.standards;
+using GameSparks;
+using UnityEngine;
+using Xunit;
+
+public class DeckJobsTests
+{
+    readonly string folder = GameStart.NewFolder();
+    DeckScreenController controller;
+    DeckScreenView view;
+
+    public DeckJobsTests()
+    {
+        EngineHost.Reset();
+    }
+
+    // Owned cards by allCards index: 0-5 card 1, then 6-14 cards 2..10.
+    static readonly int[] Owned = { 1, 1, 1, 1, 1, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 };
+    static readonly int[] NineCards = { 0, 6, 7, 8, 9, 10, 11, 12, 13, -1 };
+    static readonly int[] FullDeck = { 0, 1, 6, 7, 8, 9, 10, 11, 12, 13 };
+
+    /// <summary>
+    /// A player out of the tutorial on the main screen, the backend holding these cards and decks (the
+    /// local copy read from it as every deck reply does), then the deck editor through its button.
+    /// </summary>
+    void Open(int selectedDeck)
+    {
+        GameStart.ToMainScreen(folder);
+        LocalSaveData.TutorialData.IsTutorialActive = false;
+        IDictionary<string, object> deck = GSBackend.PlayerData.GetGSData("deck").BaseData;
+        deck["selectedDeck"] = (double)selectedDeck;
+        deck["allCards"] = Owned.Select(id => (object)new Dictionary<string, object> { ["cardID"] = (double)id }).ToList();
+        deck["decks"] = Enumerable.Range(0, 6).Select(i => (object)new Dictionary<string, object>
+        {
+            ["name"] = "Deck " + (i + 1),
+            ["cardData"] = (i == 0 ? NineCards : i == 1 ? FullDeck : Enumerable.Repeat(-1, 10)).Select(x => (object)(double)x).ToList()
+        }).ToList();
+        LocalGameData.DeckData.FromGSData("deck", GSBackend.PlayerData);
+        LocalSaveData.LocalData.NewCardsID = new List<int> { 10 };
+        ToDeckScreen();
+    }
+
+    void ToDeckScreen()
+    {
+        DeckScene.Register();
+        Kit.Click(Object.FindObjectsOfType<UIButton>().First(b => b.name == "BtnDeckScreen"));
+        Assert.True(EngineHost.RunUntil(() => Kit.Find<DeckScreenController>() != null, 5));
+        EngineHost.Step();
+        controller = Kit.Find<DeckScreenController>();
+        view = Kit.Find<DeckScreenView>();
+    }
+
+    string Label(string field) => Kit.Get<UILabel>(view, field).text;
+
+    int[] SlotIDs() => controller.Slots.Select(s => s.childCount == 0 ? 0 : s.GetChild(0).GetComponent<DeckCard>().CardID).ToArray();
+
+    DeckCard Grid(int id) => view.CardsGrid.GetComponentsInChildren<DeckCard>().First(c => c.CardID == id);
+
+    string Amount(DeckCard card) => Kit.Get<UILabel>(card, "amountLabel").text;
+
+    UIToggle Tab(int i) => Kit.Get<UIToggle[]>(controller, "tabs")[i];
+
+    [Fact]
+    public void D1_OpensOnTheSelectedDeck()
+    {
+        Open(0);
+
+        Assert.Equal(new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 0 }, SlotIDs());
+        Assert.Equal(4, controller.AllDeckCards.Count(c => c.CardID == 1));
+        Assert.Equal(13, controller.AllDeckCards.Count);
+        Assert.Equal(new[] { 1, 10 }, view.CardsGrid.GetComponentsInChildren<DeckCard>().Select(c => c.CardID).OrderBy(x => x));
+        Assert.Equal("5", Amount(Grid(1)));
+        Assert.Equal("1", Amount(Grid(10)));
+        Assert.True(Grid(10).NewText.activeSelf);
+        Assert.Empty(LocalSaveData.LocalData.NewCardsID);
+        Assert.Equal("Deck 1", Label("deckName"));
+        Assert.Equal("9/10", Label("cardsAmount"));
+        Assert.Equal("2.5", Label("manaCost"));
+        Assert.True(Tab(0).value);
+    }
+}
