@@ -133,9 +133,10 @@ public class DeckCard : MonoBehaviour
             mWidget.SetDimensions(originWidth, originHeight);
         }
 
+        // A spare copy hidden in the grid is inactive, so its visual is looked up among inactive children too.
         if (transform.childCount > 0)
         {
-            gameObject.GetComponentInChildren<CardVisual>().AnchorToParent();
+            gameObject.GetComponentInChildren<CardVisual>(true).AnchorToParent();
         }
     }
     #endregion

@@ -47,7 +47,7 @@ public class DeckJobsTests
         DeckScene.Register();
         Kit.Click(Object.FindObjectsOfType<UIButton>().First(b => b.name == "BtnDeckScreen"));
         Assert.True(EngineHost.RunUntil(() => Kit.Find<DeckScreenController>() != null, 5));
-        EngineHost.Step();
+        EngineHost.RunSeconds(0.2f);
         controller = Kit.Find<DeckScreenController>();
         view = Kit.Find<DeckScreenView>();
     }
@@ -59,6 +59,10 @@ public class DeckJobsTests
     DeckCard Grid(int id) => view.CardsGrid.GetComponentsInChildren<DeckCard>().First(c => c.CardID == id);
 
     string Amount(DeckCard card) => Kit.Get<UILabel>(card, "amountLabel").text;
+
+    UIButton Button(string name) => Object.FindObjectsOfType<UIButton>().First(b => b.name == name);
+
+    List<int> BackendDeck(int i) => GSBackend.PlayerData.GetGSData("deck").GetGSDataList("decks")[i].GetIntList("cardData");
 
     UIToggle Tab(int i) => Kit.Get<UIToggle[]>(controller, "tabs")[i];
 
@@ -79,5 +83,70 @@ public class DeckJobsTests
         Assert.Equal("9/10", Label("cardsAmount"));
         Assert.Equal("2.5", Label("manaCost"));
         Assert.True(Tab(0).value);
+    }
+
+    [Fact]
+    public void D2_TabSwitchesTheDeck()
+    {
+        Open(0);
+        Kit.Click(Tab(1));
+
+        Assert.Equal(new[] { 1, 1, 2, 3, 4, 5, 6, 7, 8, 9 }, SlotIDs());
+        Assert.Equal("4", Amount(Grid(1)));
+        Assert.Equal("Deck 2", Label("deckName"));
+        Assert.Equal("10/10", Label("cardsAmount"));
+        Assert.Equal("2.6", Label("manaCost"));
+    }
+
+    [Fact]
+    public void D3_CardGoesIntoTheFreeSlot()
+    {
+        Open(0);
+        view.SView.Scroll(1f);
+        float scrolled = view.SView.transform.localPosition.y;
+        DeckCard card = Grid(10);
+        Kit.Click(card);
+
+        Assert.Equal(10, SlotIDs()[9]);
+        Assert.Same(controller.Slots[9], card.transform.parent);
+        Assert.False(card.NewText.activeSelf);
+        Assert.Equal(14, LocalGameData.DeckData.Decks[0].cardsIndex[9]);
+        Assert.Equal("10/10", Label("cardsAmount"));
+        Assert.Equal("2.6", Label("manaCost"));
+        Assert.Equal(scrolled, view.SView.transform.localPosition.y);
+        Assert.Equal(-1, BackendDeck(0)[9]);
+    }
+
+    [Fact]
+    public void D4_FullDeckReplacesTheTappedSlotOrCancels()
+    {
+        Open(1);
+        Kit.Click(Grid(10));
+        UIButton slot2 = controller.Slots[2].GetComponent<UIButton>();
+        Assert.True(slot2.isEnabled);
+        Assert.True(controller.Slots[2].GetComponentInChildren<Animator>().enabled);
+        Assert.False(controller.Slots[2].GetComponentInChildren<BoxCollider>().enabled);
+        Assert.Equal(new[] { 10 }, view.SelectedGrid.GetComponentsInChildren<DeckCard>().Select(c => c.CardID));
+        Assert.False(Kit.Get<GameObject>(view, "cardsPanel").activeSelf);
+
+        Kit.Click(slot2);
+        Assert.Equal(new[] { 1, 1, 10, 3, 4, 5, 6, 7, 8, 9 }, SlotIDs());
+        Assert.Equal(14, LocalGameData.DeckData.Decks[1].cardsIndex[2]);
+        Assert.Equal("1", Amount(Grid(2)));
+        Assert.False(slot2.isEnabled);
+        Assert.True(Kit.Get<GameObject>(view, "cardsPanel").activeSelf);
+
+        // Card 1 into a slot that holds card 1 does nothing; the tap outside, or a tab switch, cancels.
+        Kit.Click(Grid(1));
+        Assert.Equal(2, controller.SelectedCards.Count);
+        Kit.Click(controller.Slots[0].GetComponent<UIButton>());
+        Assert.Equal(2, controller.SelectedCards.Count);
+        Kit.Click(Button("Outside"));
+        Assert.Empty(controller.SelectedCards);
+        Kit.Click(Grid(1));
+        Kit.Click(Tab(0));
+        Assert.Empty(controller.SelectedCards);
+        Assert.False(slot2.isEnabled);
+        Assert.Equal(new[] { 0, 1, 14, 7, 8, 9, 10, 11, 12, 13 }, LocalGameData.DeckData.Decks[1].cardsIndex);
     }
 }
