@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using com.zaltelio.standards;
 using GameSparks;
+using GameSparks.Core;
 using UnityEngine;
 using Xunit;
 
@@ -39,12 +40,12 @@ public class DeckJobsTests
         }).ToList();
         LocalGameData.DeckData.FromGSData("deck", GSBackend.PlayerData);
         LocalSaveData.LocalData.NewCardsID = new List<int> { 10 };
+        DeckScene.Register();
         ToDeckScreen();
     }
 
     void ToDeckScreen()
     {
-        DeckScene.Register();
         Kit.Click(Object.FindObjectsOfType<UIButton>().First(b => b.name == "BtnDeckScreen"));
         Assert.True(EngineHost.RunUntil(() => Kit.Find<DeckScreenController>() != null, 5));
         EngineHost.RunSeconds(0.2f);
@@ -62,7 +63,7 @@ public class DeckJobsTests
 
     UIButton Button(string name) => Object.FindObjectsOfType<UIButton>().First(b => b.name == name);
 
-    List<int> BackendDeck(int i) => GSBackend.PlayerData.GetGSData("deck").GetGSDataList("decks")[i].GetIntList("cardData");
+    GSData BackendDeck(int i) => GSBackend.PlayerData.GetGSData("deck").GetGSDataList("decks")[i];
 
     UIToggle Tab(int i) => Kit.Get<UIToggle[]>(controller, "tabs")[i];
 
@@ -114,7 +115,8 @@ public class DeckJobsTests
         Assert.Equal("10/10", Label("cardsAmount"));
         Assert.Equal("2.6", Label("manaCost"));
         Assert.Equal(scrolled, view.SView.transform.localPosition.y);
-        Assert.Equal(-1, BackendDeck(0)[9]);
+        // Nothing is sent before the editor is left.
+        Assert.Equal(-1, BackendDeck(0).GetIntList("cardData")[9]);
     }
 
     [Fact]
@@ -148,5 +150,85 @@ public class DeckJobsTests
         Assert.Empty(controller.SelectedCards);
         Assert.False(slot2.isEnabled);
         Assert.Equal(new[] { 0, 1, 14, 7, 8, 9, 10, 11, 12, 13 }, LocalGameData.DeckData.Decks[1].cardsIndex);
+    }
+
+    [Fact]
+    public void D5_RenameSendsTheNameAndKeepsCardEdits()
+    {
+        Open(0);
+        Kit.Click(Grid(10)); // an unsaved edit the rename's reply leaves alone
+        UIInput input = view.DeckNameInput;
+        Kit.Click(Kit.Get<UIButton>(controller, "editBtn"));
+        Assert.True(input.isSelected);
+        Assert.Equal("Deck 1", input.value);
+
+        input.value = "";
+        input.SendMessage("Submit");
+        Assert.True(input.isSelected);
+        input.value = "Fire";
+        input.SendMessage("Submit");
+        Assert.Equal("Fire", Label("deckName"));
+        Assert.False(input.isSelected);
+        EngineHost.RunSeconds(0.2f);
+        Assert.Equal("Fire", BackendDeck(0).GetString("name"));
+        Assert.Equal("Fire", LocalGameData.DeckData.Decks[0].name);
+        Assert.Equal(14, LocalGameData.DeckData.Decks[0].cardsIndex[9]);
+    }
+
+    [Fact]
+    public void D6_CardDescriptionPopup()
+    {
+        Open(1);
+        Kit.Click(Grid(1));
+        EngineHost.Step();
+        CardVisual[] copies = view.SelectedGrid.GetComponentsInChildren<CardVisual>();
+        Assert.True(copies[0].GetComponent<BoxCollider>().enabled);
+        Kit.Click(copies[0]);
+        Kit.Click(copies[1]);
+        Assert.False(copies[0].InfoIcon.activeSelf);
+        Assert.True(copies[1].InfoIcon.activeSelf);
+
+        Kit.Click(copies[1].InfoIcon.GetComponent<UIButton>());
+        ShowCardDescription popup = Modals.Instance.CardDescriptionPopup.GetComponent<ShowCardDescription>();
+        Assert.True(popup.gameObject.activeInHierarchy);
+        Assert.Equal("Quick Strike", Kit.Get<UILabel>(popup, "cardName").text);
+        Assert.Equal(Localization.Get("card1_desc"), Kit.Get<UILabel>(popup, "cardDescription").text);
+        Assert.Equal("1", Kit.Get<UILabel>(popup, "mana").text);
+        Assert.Equal("card1", Kit.Get<UISprite>(popup, "cardSprite").spriteName);
+        Assert.Equal("frame_common", Kit.Get<UISprite>(popup, "frameSprite").spriteName);
+        Assert.Equal("melee_common", Kit.Get<UISprite>(popup, "weaponSprite").spriteName);
+
+        EngineHost.KeysDown.Add(KeyCode.Escape);
+        EngineHost.Step();
+        Assert.False(popup.gameObject.activeSelf);
+        Assert.False(Modals.Instance.isPopupOpen);
+    }
+
+    [Fact]
+    public void D7_SavesOnlyACompleteDeckThenLeaves()
+    {
+        Open(1);
+        Kit.Click(Tab(0));
+        Kit.Click(Button("Back"));
+        Assert.Contains(Localization.Get("CompleteDeck"), Kit.Texts(Modals.Instance.currentPopupModal).First());
+        EngineHost.RunSeconds(0.5f);
+        Assert.NotNull(Kit.Find<DeckScreenController>());
+
+        Kit.Click(Grid(10));
+        Kit.Click(Button("Back"));
+        Assert.True(EngineHost.RunUntil(() => Kit.Find<MainScreenViewController>() != null, 10));
+        EngineHost.RunSeconds(0.5f);
+        Assert.Equal("MainScreen", SceneLoader.levelLoaderScene);
+        Assert.Equal(0.0, GSBackend.PlayerData.GetGSData("deck").GetDouble("selectedDeck"));
+        Assert.Equal(new[] { 0, 6, 7, 8, 9, 10, 11, 12, 13, 14 }, BackendDeck(0).GetIntList("cardData"));
+        Assert.Equal(FullDeck, BackendDeck(1).GetIntList("cardData"));
+        Assert.Equal(14, LocalGameData.DeckData.CurrentDeck.cardsIndex[9]);
+
+        // Opened from the arena, the editor goes back there.
+        Singleton<SceneHandler>.Instance.CanReturnToArena = true;
+        ToDeckScreen();
+        Kit.Click(Button("Back"));
+        Assert.Equal("Gameplay", SceneLoader.levelLoaderScene);
+        Assert.False(Singleton<SceneHandler>.Instance.CanReturnToArena);
     }
 }

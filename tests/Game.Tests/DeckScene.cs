@@ -29,7 +29,7 @@ public static class DeckScene
     {
         GameObject visual = Kit.Go("CardVisual");
         visual.AddComponent<UIWidget>();
-        visual.AddComponent<BoxCollider>();
+        visual.AddComponent<BoxCollider>().enabled = false;
         CardVisual cardVisual = visual.AddComponent<CardVisual>();
         Kit.Wire(cardVisual);
         cardVisual.InfoIcon.SetActive(false);
