@@ -22,6 +22,8 @@ public static class GameStart
         EngineHost.PersistentDataPath = folder;
         LocalSaveData.LocalData = new LocalData();
         LocalSaveData.TutorialData = new TutorialData();
+        // The signed-in user's ID is taken once per process.
+        LocalGameData.GeneralData = new Game.Backend.DataModels.GeneralData();
         SceneLoader.levelLoaderScene = null;
         MainScreenViewController.canShowIntro = true;
         Scenes.Register();
