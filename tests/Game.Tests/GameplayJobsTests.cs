@@ -88,7 +88,7 @@ public class GameplayJobsTests
         Assert.Equal(9, EngineHost.Log.Count(l => l.StartsWith("Trying to find: C0 BETWEEN")));
         Assert.Equal(LocalGameData.RankingData.Ranking, PhotonNetwork.room.CustomProperties["C0"]);
         Assert.Equal(LocalGameData.PersonalData.PlayerName, table.T1Player.playerName);
-        Assert.StartsWith("matchmaking_", Enumerable.Range(1, 8).Select(i => "matchmaking_" + i).First(k => Localization.Get(k) == Popup()));
+        Assert.Contains(Popup(), Enumerable.Range(1, 8).Select(i => Localization.Get("matchmaking_" + i)));
         Assert.True(Kit.Get<UIButton>(matchMaker.popup, "posBtn").isEnabled);
         EngineHost.RunSeconds(10);
         Assert.Null(table.T2Player);
@@ -181,6 +181,14 @@ public class GameplayJobsTests
         Kit.Click(Kit.Get<UIButton>(matchMaker.popup, "posBtn"));
         EngineHost.Step();
         Assert.Equal("MainScreen", SceneManager.GetActiveScene().name);
+        // An arena opened offline starts connecting from SimpleMatchMaker.Update (M1) and is left.
+        EngineHost.Reset();
+        Scenes.Register();
+        GameplayScene.Register();
+        EngineHost.LoadScene("Gameplay");
+        EngineHost.Step();
+        Assert.Equal(ConnectionState.Connecting, PhotonNetwork.connectionState);
+        Assert.Equal("Loading", SceneManager.GetActiveScene().name);
     }
 
     [Fact]
