@@ -26,6 +26,30 @@ public static class GamePrefabs
             EngineHost.RegisterPrefab("PopupModals/" + name, () => Kit.Add<PopupModal>(name).gameObject);
         }
         EngineHost.RegisterPrefab("PopupModals/ShowCardDescription", () => Kit.Add<ShowCardDescription>("ShowCardDescription").gameObject);
+        EngineHost.RegisterPrefab("PopupModals/Store/ShowStorePopup", Store);
+    }
+
+    // The store's packs: gold for diamonds, diamonds for money (product ids of the billing
+    // stand-in) and the promo bundles.
+    static GameObject Store()
+    {
+        StoreModal store = Kit.Add<StoreModal>("ShowStorePopup");
+        Kit.Set(store, "goldPacks", new[] { Pack(store, "Gold0", 1000, 0, 10, ""), Pack(store, "Gold1", 6000, 0, 50, "") });
+        Kit.Set(store, "diamondPacks", new[] { Pack(store, "Diamond0", 0, 50, 0, "diamonds_50"), Pack(store, "Diamond1", 0, 300, 0, "diamonds_300") });
+        Kit.Set(store, "promoPacks", new[] { Pack(store, "Promo0", 2000, 40, 0, "promo_0"), Pack(store, "Promo1", 5000, 100, 0, "promo_1") });
+        Kit.Wire(store.gameObject.AddComponent<PopupModal>());
+        return store.gameObject;
+    }
+
+    static StoreModal.Pack Pack(StoreModal store, string name, int gold, int diamond, int cost, string productID)
+    {
+        StorePack pack = Kit.Add<StorePack>(name, store);
+        pack.gameObject.AddComponent<UIButton>();
+        foreach (string sprites in new[] { "bgSpriteNames", "goldPackSpriteNames", "diamondPackSpriteNames", "promoPackSpriteNames" })
+        {
+            Kit.Set(pack, sprites, new[] { sprites + "0", sprites + "1", sprites + "2" });
+        }
+        return new StoreModal.Pack { pack = pack, goldReward = gold, diamondReward = diamond, cost = cost, productID = productID };
     }
 
     static GameObject Hero(int heroID)

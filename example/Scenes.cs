@@ -61,5 +61,15 @@ public static class Scenes
         Kit.Set(config, "creditsSV", Kit.Go("Credits", config).AddComponent<UIScrollView>());
         Kit.Get<UIScrollView>(config, "creditsSV").gameObject.AddComponent<UIPanel>();
         Kit.Wire(config);
+        // Saved hidden: the login panel, the settings popups and the Google Play buttons shown after sign-in.
+        foreach (GameObject hidden in new[] { Kit.Get<GameObject>(view, "loginPanel"), Kit.Get<GameObject>(view, "chooseNameBox"),
+            config.ConfigPopup, config.CreditsPopup, config.ChangeNamePopup, config.CloseOverlay,
+            Kit.Get<UIButton>(view, "btnLeaderboard").gameObject, Kit.Get<UIButton>(view, "btnAchievements").gameObject })
+        {
+            hidden.SetActive(false);
+        }
+        HeadingUI heading = Kit.Add<HeadingUI>("HeadingUI", root);
+        Kit.Set(heading, "btnBackCallback", new EventDelegate(null, null));
+        Kit.Label("Label", Kit.Get<UIButton>(heading, "btnStore"), Localization.Get("Store"));
     }
 }

@@ -35,7 +35,7 @@ public class HeroView : MonoBehaviour
 
         battleTextHandler = FindObjectOfType<BattleTextHandler>();
 
-        if (!LocalGameData.GameOptionsData.CanShowShadows && !heroModel.isDead)
+        if (LocalSaveData.LocalData.CanShowShadows && !heroModel.isDead)
         {
             heroShadowTransform.gameObject.SetActive(true);
         }

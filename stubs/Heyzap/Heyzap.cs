@@ -1,5 +1,6 @@
 // Stands in for the Heyzap ads SDK (HeyzapAds, HZIncentivizedAd and its display listener): a fetched
-// rewarded video is available and, when shown, plays to its end on the next frame.
+// rewarded video is available and, when shown, plays to its end on the next frame, unless a test has
+// taken the fill away or cut the next video short.
 using UnityEngine;
 
 namespace Heyzap
@@ -18,6 +19,19 @@ namespace Heyzap
 
         private static bool available;
         private static AdDisplayListener listener;
+        private static bool cutShort;
+
+        // Test-only: no video to show until the next one is fetched.
+        public static void TestNoFill()
+        {
+            available = false;
+        }
+
+        // Test-only: the next video is closed before its end.
+        public static void TestCutShortNextVideo()
+        {
+            cutShort = true;
+        }
 
         public static void Fetch()
         {
@@ -43,7 +57,8 @@ namespace Heyzap
             }
             available = false;
             Report("show");
-            Report("incentivized_result_complete");
+            Report(cutShort ? "incentivized_result_incomplete" : "incentivized_result_complete");
+            cutShort = false;
             Report("hide");
             // A new video is fetched once one has been shown.
             EngineHost.NextFrame(() => available = true);
