@@ -36,7 +36,12 @@ public static class GamePrefabs
         StoreModal store = Kit.Add<StoreModal>("ShowStorePopup");
         Kit.Set(store, "goldPacks", new[] { Pack(store, "Gold0", 1000, 0, 10, ""), Pack(store, "Gold1", 6000, 0, 50, "") });
         Kit.Set(store, "diamondPacks", new[] { Pack(store, "Diamond0", 0, 50, 0, "diamonds_50"), Pack(store, "Diamond1", 0, 300, 0, "diamonds_300") });
-        Kit.Set(store, "promoPacks", new[] { Pack(store, "Promo0", 2000, 40, 0, "promo_0"), Pack(store, "Promo1", 5000, 100, 0, "promo_1") });
+        StoreModal.Pack[] promos = { Pack(store, "Promo0", 2000, 40, 0, "promo_0"), Pack(store, "Promo1", 5000, 100, 0, "promo_1") };
+        foreach (StoreModal.Pack promo in promos)
+        {
+            promo.pack.gameObject.SetActive(false);
+        }
+        Kit.Set(store, "promoPacks", promos);
         Kit.Wire(store.gameObject.AddComponent<PopupModal>());
         return store.gameObject;
     }

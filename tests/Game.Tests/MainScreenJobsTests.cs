@@ -7,13 +7,15 @@ using GameSparks.Core;
 using UnityEngine;
 using Xunit;
 
-public class MainScreenJobsTests
+public class MainScreenJobsTests : IDisposable
 {
     public MainScreenJobsTests()
     {
         EngineHost.Reset();
-        Localization.language = "English";
     }
+
+    // The language is process-wide: later tests read English.
+    public void Dispose() => Localization.language = "English";
 
     /// <summary>
     /// A player past the tutorial who has chosen the name Ann, on the menu with the real balance.
