@@ -32,7 +32,10 @@ public static class GamePrefabs
     {
         HeroStats stats = Kit.Add<HeroStats>("Hero" + heroID);
         stats.heroID = heroID;
-        Kit.Wire(stats.gameObject.AddComponent<HeroAttack>());
+        HeroAttack attack = stats.gameObject.AddComponent<HeroAttack>();
+        // Every hero hits at least once: one plain damage order at its attack value.
+        attack.attackOrder = new[] { new HeroAttack.AttackOrder() };
+        Kit.Wire(attack);
         Kit.Go("Body", stats).AddComponent<Animator>();
         Kit.Add<HeroSpriteAppearence>("Appearence", stats).sprite = new Sprite();
         return stats.gameObject;

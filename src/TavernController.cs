@@ -413,8 +413,8 @@ public class TavernController : TavernElement
     {
         var curHeroesID = LocalGameData.HeroData.SelectedIndexes;
 
-        // Checks the saved team. If any saved slot is empty, a warning is shown instead of saving.
-        if (curHeroesID.All(x => x != -1)) {
+        // Checks the edited team. If any slot is empty, a warning is shown instead of saving.
+        if (CheckIfTeamIsFull()) {
             bool hasChanged = false;
 
             for (int i = 0; i < 6; i++) {
