@@ -152,4 +152,154 @@ public class TavernJobsTests
         // Six red heroes light only the red bonus.
         Assert.Equal(new[] { false, true, false, false, false, false }, Lit());
     }
+
+    [Fact]
+    public void T2_TabsFilterTheHeroesByFaction()
+    {
+        Open();
+        UIToggle[] tabs = Kit.Get<UIToggle[]>(controller, "tabs");
+        Kit.Click(tabs[(int)Faction.RED]);
+        Assert.Empty(Shown());
+        Assert.Equal(Faction.RED, view.FactionCards.Single(c => c.gameObject.activeSelf).Faction);
+        Kit.Click(tabs[(int)Faction.BLUE]);
+        Assert.Equal(new[] { 7, 8, 9, 10, 11, 12 }, Shown().Select(c => c.HeroID).OrderBy(id => id));
+        Assert.Equal(Faction.BLUE, view.FactionCards.Single(c => c.gameObject.activeSelf).Faction);
+    }
+
+    [Fact]
+    public void T3_DraggingAnOwnedHeroOntoASlotPutsItInTheTeam()
+    {
+        Open(7);
+        DragCard(Card(7), Slot(0));
+        Assert.Equal(7, Slot(0).HeroID);
+        Assert.DoesNotContain(Shown(), c => c.HeroID == 7);
+        // Hero 1 went back to the grid; five red heroes keep the red bonus.
+        Assert.Contains(view.GridTransform.GetComponentsInChildren<DragDropHeroCard>(true), c => c.PlayerHeroIndex == 0);
+        Assert.Equal(new[] { false, true, false, false, false, false }, Lit());
+        // A hero for sale cannot join the team.
+        DragCard(Card(8), Slot(1));
+        Assert.Equal(2, Slot(1).HeroID);
+        Assert.Contains(Shown(), c => c.HeroID == 8);
+    }
+
+    [Fact]
+    public void T4_DraggingATeamHeroSwapsOrMovesIt()
+    {
+        Open();
+        DragSlot(Slot(0), Slot(1));
+        Assert.Equal(new[] { 2, 1 }, new[] { Slot(0).HeroID, Slot(1).HeroID });
+        Assert.Equal(Slot(1).transform.position, Slot(1).HeroVisual.transform.position);
+        Assert.Equal(Slot(0).transform.position, Slot(0).HeroVisual.transform.position);
+        DragSlot(Slot(5), view.GridTransform);
+        DragSlot(Slot(0), Slot(5));
+        Assert.False(Slot(0).IsFull);
+        Assert.False(Slot(0).HeroVisual.activeSelf);
+        Assert.Equal(2, Slot(5).HeroID);
+        Assert.Equal(Slot(5).transform.position, Slot(5).HeroVisual.transform.position);
+    }
+
+    [Fact]
+    public void T5_DroppingATeamHeroOffTheSlotsReturnsItToTheGrid()
+    {
+        Open();
+        DragSlot(Slot(3), null);
+        Assert.Equal(4, Slot(3).HeroID);
+        DragSlot(Slot(2), view.GridTransform);
+        Assert.False(Slot(2).IsFull);
+        Assert.Equal(-1, Slot(2).PlayerHeroIndex);
+        Assert.Equal(3, Shown().Single().HeroID);
+        Assert.All(Lit(), lit => Assert.False(lit));
+    }
+
+    [Fact]
+    public void T6_ChoosingALitBonusSavesThatFaction()
+    {
+        Open(7, 8, 9);
+        DragCard(Card(7), Slot(3));
+        DragCard(Card(8), Slot(4));
+        DragCard(Card(9), Slot(5));
+        Assert.Equal(new[] { false, true, false, false, true, false }, Lit());
+        Assert.Same(controller.FactionIcons[(int)Faction.RED].transform, controller.FactionGrid.GetChild(0));
+        Kit.Click(controller.FactionIcons[(int)Faction.BLUE].transform);
+        Assert.Same(controller.FactionIcons[(int)Faction.BLUE].transform, controller.FactionGrid.GetChild(0));
+        controller.ExitCheck();
+        Kit.Click(Kit.Get<UIButton>(Popup("ShowQuestionPopup"), "posBtn"));
+        Assert.True(EngineHost.RunUntil(() => LocalGameData.HeroData.ChosenFaction == Faction.BLUE));
+        Assert.Equal(new[] { 0, 1, 2, 6, 7, 8 }, LocalGameData.HeroData.SelectedIndexes);
+    }
+
+    static PopupModal Popup(string name) => Object.FindObjectsOfType<PopupModal>().Single(p => p.name.StartsWith(name));
+
+    [Fact]
+    public void T7_TappingAFactionCardDescribesItsBonus()
+    {
+        Open();
+        Kit.Click(view.FactionCards.Single(c => c.gameObject.activeSelf));
+        FactionDescriptionHandler info = Kit.Find<FactionDescriptionHandler>();
+        Assert.Equal("Blue faction", Kit.Get<UILabel>(info, "title").text);
+        Assert.Equal(Localization.Get("factionSkill_4"), Kit.Get<UILabel>(info, "body").text);
+        EngineHost.KeysDown.Add(KeyCode.Escape);
+        EngineHost.Step();
+        Assert.False(info.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void T8_TappingAHeroShowsItsDetails()
+    {
+        Open();
+        HeroDescriptionHandler info = Kit.Get<HeroDescriptionHandler>(view, "heroDescription");
+        Kit.Click(Card(11));
+        Assert.True(view.PanelInfo.activeSelf);
+        Assert.Equal(Card(11).HeroStats.HP.ToString(), Kit.Get<UILabel>(info, "hp").text);
+        Assert.Equal("Special", Kit.Get<UILabel>(info, "atkStyle").text);
+        Assert.True(Kit.Get<UIButton>(info, "buyButton").gameObject.activeSelf);
+        Assert.Equal("500", Kit.Get<UILabel>(info, "price").text);
+        info.Close();
+        Kit.Click(Slot(0));
+        Assert.True(view.PanelInfo.activeSelf);
+        Assert.Equal("160", Kit.Get<UILabel>(info, "hp").text);
+        Assert.False(Kit.Get<UIButton>(info, "buyButton").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void T9_BuyingAHeroWithDiamonds()
+    {
+        Open();
+        UIButton buy = Kit.Get<UIButton>(Kit.Get<HeroDescriptionHandler>(view, "heroDescription"), "buyButton");
+        Kit.Click(Card(7));
+        EngineHost.Step();
+        Kit.Click(buy);
+        Kit.Click(Kit.Get<UIButton>(Popup("ShowPaymentConfirmation"), "posBtn"));
+        Assert.True(Popup("ShowNoMoneyPopup").gameObject.activeSelf);
+        Assert.Equal(Localization.Get("NoDiamond"), Kit.Get<UILabel>(Popup("ShowNoMoneyPopup"), "bodyText").text);
+        Assert.Equal(6, LocalGameData.HeroData.AllHeroes.Length);
+
+        LocalGameData.CurrencyData.AddDiamond(200);
+        Assert.True(EngineHost.RunUntil(() => LocalGameData.CurrencyData.Diamond == 220));
+        Kit.Click(buy);
+        Kit.Click(Kit.Get<UIButton>(Popup("ShowPaymentConfirmation"), "posBtn"));
+        Assert.True(EngineHost.RunUntil(() => LocalGameData.CurrencyData.Diamond == 120));
+        Assert.Equal(120, GameSparks.GSBackend.PlayerData.GetGSData("balance").GetInt("diamond"));
+        Assert.Equal(7, LocalGameData.HeroData.AllHeroes[6].HeroID);
+        Assert.False(view.PanelInfo.activeSelf);
+        Assert.Equal(6, Card(7).PlayerHeroIndex);
+    }
+
+    [Fact]
+    public void T10_LeavingSavesAFullTeamOnly()
+    {
+        Open();
+        DragSlot(Slot(5), view.GridTransform);
+        controller.ExitCheck();
+        Assert.Equal(Localization.Get("CompleteTeam"), Kit.Get<UILabel>(Popup("ShowWarningPopup"), "bodyText").text);
+        Kit.Click(Kit.Get<UIButton>(Popup("ShowWarningPopup"), "posBtn"));
+
+        DragCard(Shown().Single(), Slot(5));
+        DragSlot(Slot(0), Slot(1));
+        controller.ExitCheck();
+        Kit.Click(Kit.Get<UIButton>(Popup("ShowQuestionPopup"), "posBtn"));
+        Assert.True(EngineHost.RunUntil(() => Kit.Find<MainScreenViewController>() != null));
+        Assert.Equal(new[] { 1, 0, 2, 3, 4, 5 }, LocalGameData.HeroData.SelectedIndexes);
+        Assert.Equal(new[] { 1.0, 0, 2, 3, 4, 5 }, GameSparks.GSBackend.PlayerData.GetGSData("heroes").GetDoubleList("selectedIndexes"));
+    }
 }
