@@ -302,4 +302,55 @@ public class TavernJobsTests
         Assert.Equal(new[] { 1, 0, 2, 3, 4, 5 }, LocalGameData.HeroData.SelectedIndexes);
         Assert.Equal(new[] { 1.0, 0, 2, 3, 4, 5 }, GameSparks.GSBackend.PlayerData.GetGSData("heroes").GetDoubleList("selectedIndexes"));
     }
+
+    /// <summary>
+    /// A faction's skill card: a battle card whose one action is recorded by the test.
+    /// </summary>
+    static GameObject SkillCard(int faction)
+    {
+        CardModel card = Kit.Add<CardModel>("SkillCard" + faction);
+        card.isHuman = false;
+        card.CardVisual.gameObject.AddComponent<BoxCollider>();
+        card.gameObject.AddComponent<UIWidget>();
+        card.gameObject.AddComponent<ActionHandler>();
+        card.gameObject.AddComponent<CardViewController>();
+        return card.gameObject;
+    }
+
+    [Fact]
+    public void T11_TheChosenFactionSkillFiresOnceWhenTheBattleStarts()
+    {
+        GameStart.ToMainScreen(GameStart.NewFolder());
+        for (int i = 0; i < 6; i++)
+        {
+            int faction = i;
+            EngineHost.RegisterPrefab("Skills/Card" + faction, () => SkillCard(faction));
+        }
+        EngineHost.RegisterScene("Battle", () =>
+        {
+            UIRoot root = Scenes.Root();
+            Kit.Add<MatchFSM>("MatchFSM", root).gameObject.AddComponent<PhotonView>();
+            Kit.Add<TargetManager>("Targets", root).t1 = new[] { Kit.Add<Slot>("Ally0", root) };
+            FactionSkillController skill = Kit.Add<FactionSkillController>("FactionSkill", root);
+            skill.factionSkillCard = Enumerable.Range(0, 6).Select(i => Resources.Load<GameObject>("Skills/Card" + i)).ToArray();
+            skill.cardSlot.gameObject.AddComponent<UIWidget>();
+        });
+        EngineHost.LoadScene("Battle");
+        // The match clock runs on the room's master client (a first launch has made the tutorial room).
+        if (PhotonNetwork.room == null)
+            PhotonNetwork.CreateRoom("battle", null, null);
+        Assert.True(EngineHost.RunUntil(() => PhotonNetwork.isMasterClient));
+        EngineHost.RunSeconds(0.5f);
+
+        ActionHandler card = Kit.Find<FactionSkillController>().cardSlot.GetComponentInChildren<ActionHandler>();
+        Assert.StartsWith("SkillCard1", card.name);
+        var fired = new System.Collections.Generic.List<Slot>();
+        card.InsertAction(s => fired.Add(s), null);
+        MatchFSM fsm = Kit.Find<MatchFSM>();
+        fsm.state = FSMState.StartMatch;
+        EngineHost.RunSeconds(2);
+        Assert.Equal(new[] { TargetManager.GetAllies()[0] }, fired);
+        // It fires once: the skill no longer listens for the start of a match.
+        Assert.DoesNotContain(fsm.onStartMatch.GetInvocationList(), d => d.Target is FactionSkillController);
+    }
 }
