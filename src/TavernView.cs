@@ -66,9 +66,9 @@ public class TavernView : TavernElement
         card.HeroID = heroID;
         card.CanShowBuy = !isOwned;
         card.OnShowDescription = OnShowDescription;
-        if (isOwned) {
-            card.OnDragged = manager.controller.OnCardDragged;
-        }
+        card.OnDragged = manager.controller.OnCardDragged;
+        // A disabled drag item ignores drags but still takes taps for the details.
+        card.enabled = isOwned;
 
         go.GetComponent<HeroCardVisual>().SetVisuals(card.HeroStats, isOwned);
         manager.model.HeroesList.Add(go);
