@@ -22,7 +22,7 @@ public class NotificationHandler : Singleton<NotificationHandler>
             return;
         }
 
-        BlacksmithData.ForgeData[] forges = LocalGameData.BlacksmithData.ForgeList;
+        Game.Backend.DataModels.BlacksmithData.ForgeData[] forges = LocalGameData.BlacksmithData.ForgeList;
         int forgeIndex = -1;
         for (int i = 0; i < forges.Length; i++)
         {
