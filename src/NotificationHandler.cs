@@ -1,7 +1,5 @@
 using System;
-using System.Linq;
 using com.zaltelio.standards;
-using Game.Backend.DataModels;
 using UnityEngine;
 
 /// <summary>

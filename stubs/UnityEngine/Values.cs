@@ -272,6 +272,11 @@ namespace UnityEngine
             extents = (max - min) * 0.5f;
             center = min + extents;
         }
+
+        public bool Intersects(Bounds bounds)
+        {
+            return min.x <= bounds.max.x && max.x >= bounds.min.x && min.y <= bounds.max.y && max.y >= bounds.min.y && min.z <= bounds.max.z && max.z >= bounds.min.z;
+        }
     }
 
     public struct Ray

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using com.zaltelio.standards;
 using UnityEngine;
 using Xunit;
@@ -11,6 +12,25 @@ public class OwnClassesJobsTests
         EngineHost.Reset();
         EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "own-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(EngineHost.PersistentDataPath);
+    }
+
+    [Fact]
+    public void SignInRefreshesTheCachedHeroAndCardPrefabsFromTheBackend()
+    {
+        GamePrefabs.Register();
+
+        // GameSparksConnection signs in as soon as the backend is available, then refreshes the cache.
+        GameSparksConnection connection = new GameObject("GameSparks").AddComponent<GameSparksConnection>();
+        Assert.True(EngineHost.RunUntil(() => connection.IsDataLoaded() && connection.IsMetadataLoaded, 10));
+        EngineHost.RunSeconds(1);
+
+        Assert.Equal(Enumerable.Range(1, 12).Append(999), CachedResources.GetCachedHeroes().Keys.OrderBy(k => k));
+        Assert.Equal(160, CachedResources.GetCachedHeroes()[1].HP);
+        Assert.Equal(Faction.RED, CachedResources.GetCachedHeroes()[1].faction);
+        Assert.Equal(1, CachedResources.GetCachedHeroes()[999].HP);
+        Assert.Equal(10, CachedResources.GetCachedCards().Count);
+        Assert.Equal(1, CachedResources.GetCachedCards()[1].defaultApCost);
+        Assert.Equal("card1", CachedResources.GetCachedCards()[1].SpriteName);
     }
 
     [Fact]
