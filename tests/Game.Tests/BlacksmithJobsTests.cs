@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Game.Backend.DataModels;
 using GameSparks;
-using GameSparks.Core;
 using UnityEngine;
 using Xunit;
 
