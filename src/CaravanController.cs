@@ -37,7 +37,7 @@ public class CaravanController : CaravanElement
 
 	private void OnDisable()
 	{		
-		StopCoroutine (WaitUpdateTime ());
+		StopCoroutine ("WaitUpdateTime");
 	}
 
 	private void Start()
@@ -68,7 +68,7 @@ public class CaravanController : CaravanElement
 
 		// Ticks once per second; the first tick runs immediately so the label and price are set
 		// before any wait.
-		StartCoroutine (WaitUpdateTime ());
+		StartCoroutine ("WaitUpdateTime");
 	}
 
 	public IEnumerator WaitUpdateTime()
@@ -111,6 +111,7 @@ public class CaravanController : CaravanElement
 	{		
 		hasRefreshed = false;
 		manager.view.CreateHeroesCard ();
+		manager.view.CheckHiredHeroes ();
 		LocalSaveData.LocalData.CaravanTime = LocalGameData.CaravanData.CaravanTime;
 	}
 	#endregion
@@ -133,7 +134,7 @@ public class CaravanController : CaravanElement
 			if (LocalSaveData.TutorialData.IsTutorialActive) {
 				manager.model.IsSlotsActive [i] = false;
 				Singleton<SoundManager>.Instance.PlayCoinSound (1f);
-				StartCoroutine (manager.view.CoinsAnim (i));
+				manager.view.StartCoroutine (manager.view.CoinsAnim (i));
 			} else {
 				new LogEventRequest ().SetEventKey ("PURCHASE_CARAVAN_SLOT").SetEventAttribute ("slotIndex", i).Send ((x) => {
 					if (x.HasErrors) return;
@@ -142,7 +143,7 @@ public class CaravanController : CaravanElement
 						LocalGameData.CaravanData.FromGSData ("caravan", x.ScriptData);
 						LocalGameData.CurrencyData.FromGSData ("balance", x.ScriptData);
 						Singleton<SoundManager>.Instance.PlayCoinSound (1f);
-						StartCoroutine (manager.view.CoinsAnim (i));
+						manager.view.StartCoroutine (manager.view.CoinsAnim (i));
 					}
 				});
 			}
@@ -166,7 +167,7 @@ public class CaravanController : CaravanElement
 		// ReturnHeroToGrid.
 		if (canClose) {
 			canClose = false;
-			StartCoroutine(manager.view.ReturnHeroToGrid());
+			manager.view.StartCoroutine(manager.view.ReturnHeroToGrid());
 		}
 	}
 
@@ -189,7 +190,7 @@ public class CaravanController : CaravanElement
 		if (LocalSaveData.TutorialData.IsTutorialActive) {
 			Singleton<TutorialManager>.Instance.controller.HandPanel.SetActive (false);
 			canClose = false;
-			StartCoroutine(manager.view.ReturnHeroToGrid(false));
+			manager.view.StartCoroutine(manager.view.ReturnHeroToGrid(false));
 			StartCoroutine(manager.view.ShowHireEffects(manager.model.LocalHeroesStats[curClickedHero], curClickedHero));
 			manager.model.IsSlotsActive [curClickedHero] = false;
 			manager.view.CheckHiredHeroes ();
@@ -199,7 +200,7 @@ public class CaravanController : CaravanElement
 				var result = x.ScriptData.GetString ("result");
 				if (result == "hero") {
 					canClose = false;			
-					StartCoroutine(manager.view.ReturnHeroToGrid(false));
+					manager.view.StartCoroutine(manager.view.ReturnHeroToGrid(false));
 					// The hired hero's stats are read before the caravan data is replaced by the
 					// server response, so the effect matches the slot that was bought.
 					StartCoroutine(manager.view.ShowHireEffects(LocalGameData.CaravanData.caravanSlots[curClickedHero].HeroStats, curClickedHero));

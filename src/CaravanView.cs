@@ -53,8 +53,7 @@ public class CaravanView : CaravanElement {
 	#region basic
 	private void OnDisable()
 	{
-		StopCoroutine ("CoinsAnim");
-		StopCoroutine ("ReturnHeroToGrid");
+		StopAllCoroutines ();
 	}
 
 	private void Start()
