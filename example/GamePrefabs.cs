@@ -32,7 +32,9 @@ public static class GamePrefabs
     {
         HeroStats stats = Kit.Add<HeroStats>("Hero" + heroID);
         stats.heroID = heroID;
-        Kit.Wire(stats.gameObject.AddComponent<HeroAttack>());
+        // Every hero strikes at least once: a plain damage order, as a saved hero prefab holds.
+        stats.gameObject.AddComponent<HeroAttack>().attackOrder = new[] { new HeroAttack.AttackOrder() };
+        Kit.Wire(stats.GetComponent<HeroAttack>());
         Kit.Go("Body", stats).AddComponent<Animator>();
         Kit.Add<HeroSpriteAppearence>("Appearence", stats).sprite = new Sprite();
         return stats.gameObject;

@@ -1,0 +1,257 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using com.zaltelio.standards;
+using GameSparks;
+using UnityEngine;
+using Xunit;
+
+public class CaravanJobsTests
+{
+    CaravanView view;
+    CaravanController controller;
+
+    public CaravanJobsTests()
+    {
+        EngineHost.Reset();
+    }
+
+    /// <summary>
+    /// The Caravan scene as saved: the manager with its model, view and controller, three slot buttons
+    /// in a scroll view's grid, the hero info panel and the back button of the top bar.
+    /// </summary>
+    static void CaravanScene()
+    {
+        UIRoot root = Scenes.Root();
+        CaravanManager manager = Kit.Go("CaravanManager").AddComponent<CaravanManager>();
+        manager.model = Kit.Go("Model").AddComponent<CaravanModel>();
+        manager.controller = Kit.Add<CaravanController>("Controller", root);
+        Kit.Label("Price", Kit.Get<UIButton>(manager.controller, "btnRenew"));
+        CaravanView view = manager.view = Kit.Go("View", root).AddComponent<CaravanView>();
+        UIScrollView sView = Kit.Go("SView", view).AddComponent<UIScrollView>();
+        sView.gameObject.AddComponent<UIPanel>();
+        UIGrid grid = Kit.Go("Grid", sView).AddComponent<UIGrid>();
+        sView.gameObject.AddComponent<SVResizeItems>();
+        UIButton[] slots = new UIButton[3];
+        for (int i = 0; i < 3; i++)
+        {
+            UISprite box = Kit.Go("Slot" + i, grid).AddComponent<UISprite>();
+            box.spriteName = "generic_box";
+            slots[i] = box.gameObject.AddComponent<UIButton>();
+        }
+        HeroDescriptionHandler info = Kit.Add<HeroDescriptionHandler>("HeroInfo", view);
+        Kit.Set(info, "resistenceTitles", Enumerable.Range(0, 3).Select(i => Kit.Label("ResTitle" + i, info)).ToArray());
+        Kit.Set(info, "resistenceValues", Enumerable.Range(0, 3).Select(i => Kit.Label("ResValue" + i, info)).ToArray());
+        Kit.Set(view, "heroDescription", info);
+        Kit.Set(view, "heroCardPrefab", Resources.Load("Caravan/HeroCard"));
+        Kit.Set(view, "chestPrefab", Resources.Load("Caravan/Chest"));
+        Kit.Set(view, "heroesSlot", slots);
+        Kit.Set(view, "sView", sView);
+        Kit.Set(view, "grid", grid);
+        Kit.Set(view, "coins", Enumerable.Range(0, 10).Select(i => Kit.Go("Coin" + i, view).transform).ToArray());
+        Kit.Set(view, "hireParticles", Enumerable.Range(0, 4).Select(i => Kit.Go("Particle" + i, view)).ToArray());
+        Kit.Set(view, "heroContainer", Kit.Go("HeroContainer", view).AddComponent<UIWidget>().gameObject);
+        Kit.Wire(view);
+        EventDelegate.Set(view.BtnClose.onClick, manager.controller.OnClickClose);
+        EventDelegate.Set(Kit.Add<UIButton>("BtnBack", root).onClick, manager.controller.Exit);
+    }
+
+    /// <summary>
+    /// A player on the main screen (in the tutorial, or past it) taps the caravan button.
+    /// </summary>
+    void Open(bool tutorial = false, Action before = null)
+    {
+        string folder = GameStart.NewFolder();
+        GameStart.ToMainScreen(folder);
+        if (!tutorial)
+        {
+            LocalSaveData.TutorialData.IsTutorialActive = false;
+            GameStart.ToMainScreen(folder);
+        }
+        EngineHost.RegisterPrefab("Caravan/HeroCard", () => Kit.Add<HeroCardVisual>("HeroCard").gameObject.AddComponent<UIWidget>().gameObject);
+        EngineHost.RegisterPrefab("Caravan/Chest", () => { UISprite chest = Kit.Go("Chest").AddComponent<UISprite>(); chest.spriteName = "baus1"; return chest.gameObject; });
+        EngineHost.RegisterScene("Caravan", CaravanScene);
+        before?.Invoke();
+        Kit.Click(Button("BtnCaravan"));
+        Assert.True(EngineHost.RunUntil(() => Kit.Find<CaravanView>() != null));
+        EngineHost.RunSeconds(0.5f);
+        view = Kit.Find<CaravanView>();
+        controller = Kit.Find<CaravanController>();
+    }
+
+    static UIButton Button(string name) => UnityEngine.Object.FindObjectsOfType<UIButton>().First(b => b.name == name);
+
+    static T Field<T>(object o, string name) => Kit.Get<T>(o, name);
+
+    UIButton Slot(int i) => view.HeroesSlot[i];
+
+    static Dictionary<string, object> StoredCaravan => (Dictionary<string, object>)BackendData["caravan"];
+
+    static IDictionary<string, object> BackendData => GSBackend.PlayerData.BaseData;
+
+    /// <summary> Presses the positive (or negative) button of the popup Modals shows last. </summary>
+    static void Answer(bool yes = true)
+    {
+        Kit.Click(Field<UIButton>(Singleton<Modals>.Instance.currentPopupModal, yes ? "posBtn" : "negBtn"));
+        EngineHost.RunSeconds(1);
+    }
+
+    static void Age(double hours)
+    {
+        LocalGameData.CaravanData.CaravanTime = DateTime.UtcNow.AddHours(-hours);
+        StoredCaravan["refreshedTime"] = DateTime.UtcNow.AddHours(-hours).ToString("s") + "Z";
+    }
+
+    [Fact]
+    public void OpenShowsThreeOffersTheCountdownAndTheRestockPriceAndRefetchesWhenItRunsOut()
+    {
+        // A slot bought before the caravan was restocked on the server.
+        Open(before: () => LocalGameData.CaravanData.caravanSlots[1].isActive = false);
+        for (int i = 0; i < 3; i++)
+        {
+            var offer = LocalGameData.CaravanData.caravanSlots[i];
+            if (offer.HeroID == controller.ChestID)
+            {
+                Assert.Equal("baus1", Slot(i).transform.GetChild(0).GetComponent<UISprite>().spriteName);
+            }
+            else
+            {
+                Assert.Equal(offer.HeroStats.price.ToString(), Field<UILabel>(Slot(i).GetComponentInChildren<HeroCardVisual>(), "goldPriceLabel").text);
+            }
+        }
+        Assert.False(Slot(1).isEnabled);
+        Assert.StartsWith("3:59:", view.TimeText.text);
+        Assert.Equal("15", Field<UIButton>(controller, "btnRenew").GetComponentInChildren<UILabel>().text);
+
+        Age(5);
+        EngineHost.RunSeconds(2);
+        Assert.StartsWith("3:59:", view.TimeText.text);
+        Assert.True(LocalGameData.CaravanData.caravanSlots.All(s => s.isActive));
+        Assert.True(view.HeroesSlot.All(s => s.isEnabled));
+        Assert.Equal(Color.white, Slot(1).GetComponent<UISprite>().color);
+    }
+
+    [Fact]
+    public void OpeningTheChestPaysCoinsAndGreysTheSlot()
+    {
+        Open();
+        int gold = LocalGameData.CurrencyData.Gold;
+        Kit.Click(Slot(2));
+        EngineHost.RunSeconds(3);
+        Assert.Equal(gold + 50, LocalGameData.CurrencyData.Gold);
+        Assert.Equal(gold + 50.0, ((Dictionary<string, object>)BackendData["balance"])["gold"]);
+        Assert.False(Slot(2).isEnabled);
+        Assert.Equal("baus2", Slot(2).transform.GetChild(0).GetComponent<UISprite>().spriteName);
+        Assert.Equal(Color.grey, Slot(2).transform.GetChild(0).GetComponent<UISprite>().color);
+    }
+
+    [Fact]
+    public void AHeroOnOfferIsShownAndPutBack()
+    {
+        Open();
+        var hero = LocalGameData.CaravanData.caravanSlots[0].HeroStats;
+        Kit.Click(Slot(0));
+        GameObject panelHire = Field<GameObject>(view, "panelHire");
+        Assert.True(panelHire.activeSelf && Field<GameObject>(view, "hireBox").activeSelf);
+        Assert.Same(Field<GameObject>(view, "heroContainer").transform, Slot(0).transform.parent);
+        Assert.Equal(hero.HP.ToString(), Field<UILabel>(Field<HeroDescriptionHandler>(view, "heroDescription"), "hp").text);
+        Assert.False(Slot(0).GetComponentInChildren<HeroCardVisual>().PriceGO.activeSelf);
+
+        Kit.Click(view.BtnClose);
+        EngineHost.RunSeconds(1);
+        Assert.True(panelHire.activeSelf);
+
+        Kit.Click(view.BtnClose);
+        EngineHost.RunSeconds(1);
+        Assert.False(panelHire.activeSelf);
+        Assert.Same(Field<UIGrid>(view, "grid").transform, Slot(0).transform.parent);
+        Assert.True(Slot(0).isEnabled && Slot(0).GetComponentInChildren<HeroCardVisual>().PriceGO.activeSelf);
+    }
+
+    [Fact]
+    public void HiringAHeroAsksForGoldAndAddsTheHero()
+    {
+        Open();
+        var offer = LocalGameData.CaravanData.caravanSlots[0];
+        int heroes = LocalGameData.HeroData.AllHeroes.Length;
+        int gold = LocalGameData.CurrencyData.Gold;
+        LocalGameData.CurrencyData.RemoveGold(gold - offer.HeroStats.price + 1);
+        EngineHost.RunSeconds(1);
+        Kit.Click(Slot(0));
+        Kit.Click(view.BtnHire);
+        Assert.Equal(offer.HeroStats.price.ToString(), Field<UILabel>(Singleton<Modals>.Instance.currentPopupModal, "goldCostText").text);
+        Answer();
+        Assert.StartsWith("ShowNoMoneyPopup", Singleton<Modals>.Instance.currentPopupModal.name);
+        Assert.Equal(heroes, LocalGameData.HeroData.AllHeroes.Length);
+        Answer();
+
+        LocalGameData.CurrencyData.AddGold(1);
+        EngineHost.RunSeconds(1);
+        Kit.Click(view.BtnHire);
+        Answer();
+        Assert.Equal(heroes + 1, LocalGameData.HeroData.AllHeroes.Length);
+        Assert.Equal(offer.HeroID, LocalGameData.HeroData.AllHeroes.Last().HeroID);
+        Assert.Equal(0, LocalGameData.CurrencyData.Gold);
+        Assert.False(Slot(0).isEnabled);
+        Assert.Equal(Color.grey, Slot(0).GetComponentInChildren<HeroCardVisual>().AtkIcon.color);
+    }
+
+    [Fact]
+    public void RestockingWithAVideoThenWithDiamondsBringsNewOffersAndResetsTheTimer()
+    {
+        Open();
+        Kit.Click(Slot(2));
+        EngineHost.RunSeconds(3);
+        Age(2);
+        EngineHost.RunSeconds(1);
+        GameObject card = Slot(0).transform.GetChild(0).gameObject;
+        Kit.Click(Field<UIButton>(controller, "btnRenew"));
+        Answer();
+        Assert.True(card == null);
+        Assert.True(Slot(2).isEnabled);
+        Assert.StartsWith("3:59:", view.TimeText.text);
+
+        Age(1.9);
+        EngineHost.RunSeconds(1);
+        int diamonds = LocalGameData.CurrencyData.Diamond;
+        Kit.Click(Field<UIButton>(controller, "btnRenew"));
+        Assert.Equal("8", Field<UILabel>(Singleton<Modals>.Instance.currentPopupModal, "diamondCostText").text);
+        Answer();
+        Assert.Equal(diamonds - 8, LocalGameData.CurrencyData.Diamond);
+        Assert.StartsWith("3:59:", view.TimeText.text);
+        Assert.True(DateTime.UtcNow - LocalSaveData.LocalData.CaravanTime < TimeSpan.FromMinutes(1));
+    }
+
+    [Fact]
+    public void LeavingGoesToTheMainScreen()
+    {
+        Open();
+        Kit.Click(Button("BtnBack"));
+        Assert.True(EngineHost.RunUntil(() => Kit.Find<MainScreenViewController>() != null, 30));
+        Assert.Null(Kit.Find<CaravanView>());
+    }
+
+    [Fact]
+    public void TutorialOpensTheChestAndHiresLocally()
+    {
+        Open(tutorial: true);
+        var stored = GSBackend.PlayerData.JSON;
+        int part = LocalSaveData.TutorialData.TutorialPart;
+        GameObject hand = Singleton<TutorialManager>.Instance.controller.HandPanel;
+        Assert.True(hand.activeSelf);
+        Assert.Equal("hero7", Field<UISprite>(Slot(0).GetComponentInChildren<HeroCardVisual>(), "heroSprite").spriteName);
+
+        Kit.Click(Slot(2));
+        EngineHost.RunSeconds(3);
+        Assert.False(Slot(2).isEnabled);
+
+        Kit.Click(Slot(0));
+        EngineHost.RunSeconds(1);
+        Kit.Click(view.BtnHire);
+        Answer();
+        Assert.False(hand.activeSelf);
+        Assert.False(Slot(0).isEnabled);
+        Assert.Equal(part + 1, LocalSaveData.TutorialData.TutorialPart);
+        Assert.Equal(stored, GSBackend.PlayerData.JSON);
+    }
+}
