@@ -81,8 +81,6 @@ public class CaravanJobsTests
 
     static UIButton Button(string name) => UnityEngine.Object.FindObjectsOfType<UIButton>().First(b => b.name == name);
 
-    static T Field<T>(object o, string name) => Kit.Get<T>(o, name);
-
     UIButton Slot(int i) => view.HeroesSlot[i];
 
     static Dictionary<string, object> StoredCaravan => (Dictionary<string, object>)BackendData["caravan"];
@@ -92,7 +90,7 @@ public class CaravanJobsTests
     /// <summary> Presses the positive (or negative) button of the popup Modals shows last. </summary>
     static void Answer(bool yes = true)
     {
-        Kit.Click(Field<UIButton>(Singleton<Modals>.Instance.currentPopupModal, yes ? "posBtn" : "negBtn"));
+        Kit.Click(Kit.Get<UIButton>(Singleton<Modals>.Instance.currentPopupModal, yes ? "posBtn" : "negBtn"));
         EngineHost.RunSeconds(1);
     }
 
@@ -116,12 +114,12 @@ public class CaravanJobsTests
             }
             else
             {
-                Assert.Equal(offer.HeroStats.price.ToString(), Field<UILabel>(Slot(i).GetComponentInChildren<HeroCardVisual>(), "goldPriceLabel").text);
+                Assert.Equal(offer.HeroStats.price.ToString(), Kit.Get<UILabel>(Slot(i).GetComponentInChildren<HeroCardVisual>(), "goldPriceLabel").text);
             }
         }
         Assert.False(Slot(1).isEnabled);
         Assert.StartsWith("3:59:", view.TimeText.text);
-        Assert.Equal("15", Field<UIButton>(controller, "btnRenew").GetComponentInChildren<UILabel>().text);
+        Assert.Equal("15", Kit.Get<UIButton>(controller, "btnRenew").GetComponentInChildren<UILabel>().text);
 
         Age(5);
         EngineHost.RunSeconds(2);
@@ -151,10 +149,12 @@ public class CaravanJobsTests
         Open();
         var hero = LocalGameData.CaravanData.caravanSlots[0].HeroStats;
         Kit.Click(Slot(0));
-        GameObject panelHire = Field<GameObject>(view, "panelHire");
-        Assert.True(panelHire.activeSelf && Field<GameObject>(view, "hireBox").activeSelf);
-        Assert.Same(Field<GameObject>(view, "heroContainer").transform, Slot(0).transform.parent);
-        Assert.Equal(hero.HP.ToString(), Field<UILabel>(Field<HeroDescriptionHandler>(view, "heroDescription"), "hp").text);
+        GameObject panelHire = Kit.Get<GameObject>(view, "panelHire");
+        Assert.True(panelHire.activeSelf && Kit.Get<GameObject>(view, "hireBox").activeSelf);
+        Assert.Same(Kit.Get<GameObject>(view, "heroContainer").transform, Slot(0).transform.parent);
+        HeroDescriptionHandler info = Kit.Get<HeroDescriptionHandler>(view, "heroDescription");
+        Assert.Equal(hero.HP.ToString(), Kit.Get<UILabel>(info, "hp").text);
+        Assert.EndsWith("% chance", Kit.Get<UILabel>(info, "block").text);
         Assert.False(Slot(0).GetComponentInChildren<HeroCardVisual>().PriceGO.activeSelf);
 
         Kit.Click(view.BtnClose);
@@ -164,7 +164,7 @@ public class CaravanJobsTests
         Kit.Click(view.BtnClose);
         EngineHost.RunSeconds(1);
         Assert.False(panelHire.activeSelf);
-        Assert.Same(Field<UIGrid>(view, "grid").transform, Slot(0).transform.parent);
+        Assert.Same(Kit.Get<UIGrid>(view, "grid").transform, Slot(0).transform.parent);
         Assert.True(Slot(0).isEnabled && Slot(0).GetComponentInChildren<HeroCardVisual>().PriceGO.activeSelf);
     }
 
@@ -179,7 +179,7 @@ public class CaravanJobsTests
         EngineHost.RunSeconds(1);
         Kit.Click(Slot(0));
         Kit.Click(view.BtnHire);
-        Assert.Equal(offer.HeroStats.price.ToString(), Field<UILabel>(Singleton<Modals>.Instance.currentPopupModal, "goldCostText").text);
+        Assert.Equal(offer.HeroStats.price.ToString(), Kit.Get<UILabel>(Singleton<Modals>.Instance.currentPopupModal, "goldCostText").text);
         Answer();
         Assert.StartsWith("ShowNoMoneyPopup", Singleton<Modals>.Instance.currentPopupModal.name);
         Assert.Equal(heroes, LocalGameData.HeroData.AllHeroes.Length);
@@ -205,7 +205,7 @@ public class CaravanJobsTests
         Age(2);
         EngineHost.RunSeconds(1);
         GameObject card = Slot(0).transform.GetChild(0).gameObject;
-        Kit.Click(Field<UIButton>(controller, "btnRenew"));
+        Kit.Click(Kit.Get<UIButton>(controller, "btnRenew"));
         Answer();
         Assert.True(card == null);
         Assert.True(Slot(2).isEnabled);
@@ -214,8 +214,8 @@ public class CaravanJobsTests
         Age(1.9);
         EngineHost.RunSeconds(1);
         int diamonds = LocalGameData.CurrencyData.Diamond;
-        Kit.Click(Field<UIButton>(controller, "btnRenew"));
-        Assert.Equal("8", Field<UILabel>(Singleton<Modals>.Instance.currentPopupModal, "diamondCostText").text);
+        Kit.Click(Kit.Get<UIButton>(controller, "btnRenew"));
+        Assert.Equal("8", Kit.Get<UILabel>(Singleton<Modals>.Instance.currentPopupModal, "diamondCostText").text);
         Answer();
         Assert.Equal(diamonds - 8, LocalGameData.CurrencyData.Diamond);
         Assert.StartsWith("3:59:", view.TimeText.text);
@@ -239,7 +239,7 @@ public class CaravanJobsTests
         int part = LocalSaveData.TutorialData.TutorialPart;
         GameObject hand = Singleton<TutorialManager>.Instance.controller.HandPanel;
         Assert.True(hand.activeSelf);
-        Assert.Equal("hero7", Field<UISprite>(Slot(0).GetComponentInChildren<HeroCardVisual>(), "heroSprite").spriteName);
+        Assert.Equal("hero7", Kit.Get<UISprite>(Slot(0).GetComponentInChildren<HeroCardVisual>(), "heroSprite").spriteName);
 
         Kit.Click(Slot(2));
         EngineHost.RunSeconds(3);
