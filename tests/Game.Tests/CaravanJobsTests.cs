@@ -127,6 +127,12 @@ public class CaravanJobsTests
         Assert.True(LocalGameData.CaravanData.caravanSlots.All(s => s.isActive));
         Assert.True(view.HeroesSlot.All(s => s.isEnabled));
         Assert.Equal(Color.white, Slot(1).GetComponent<UISprite>().color);
+
+        // Turning the controller off stops its countdown: no more fetches.
+        controller.enabled = false;
+        Age(5);
+        EngineHost.RunSeconds(2);
+        Assert.True(LocalGameData.CaravanData.RemainingTime < TimeSpan.Zero);
     }
 
     [Fact]
@@ -166,6 +172,14 @@ public class CaravanJobsTests
         Assert.False(panelHire.activeSelf);
         Assert.Same(Kit.Get<UIGrid>(view, "grid").transform, Slot(0).transform.parent);
         Assert.True(Slot(0).isEnabled && Slot(0).GetComponentInChildren<HeroCardVisual>().PriceGO.activeSelf);
+
+        // Turning the view off midway stops the card's way back.
+        Kit.Click(Slot(0));
+        EngineHost.RunSeconds(1);
+        Kit.Click(view.BtnClose);
+        view.enabled = false;
+        EngineHost.RunSeconds(1);
+        Assert.True(panelHire.activeSelf);
     }
 
     [Fact]
