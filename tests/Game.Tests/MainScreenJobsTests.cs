@@ -64,7 +64,7 @@ public class MainScreenJobsTests : IDisposable
     [Fact]
     public void M3_FacebookSignInFromTheLoginBoxAndFromSettings()
     {
-        GameStart.ToMainScreen(GameStart.NewFolder());
+        GameStart.ToTapStart(GameStart.NewFolder());
         MainScreenViewController view = Kit.Find<MainScreenViewController>();
         view.ActivateLoginPanel();
         Assert.True(Of<GameObject>(view, "loginPanel").activeSelf);
@@ -313,7 +313,7 @@ public class MainScreenJobsTests : IDisposable
     public void M18_TheTopBarFollowsEveryCurrencyReply()
     {
         string folder = GameStart.NewFolder();
-        GameStart.ToMainScreen(folder);
+        GameStart.ToTapStart(folder);
         Assert.Equal("0", Bar("gold"));
         Assert.False(Btn(Kit.Find<HeadingUI>(), "btnStore").isEnabled);
 
