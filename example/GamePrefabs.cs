@@ -7,8 +7,6 @@ public static class GamePrefabs
     // Ids of the heroes and cards in the backend's catalogue (hero 999 is the caravan's chest).
     public static readonly int[] HeroIDs = { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 999 };
     public const int CardCount = 10;
-    // The mana cost each card prefab is saved with (the catalogue's defaultApCost).
-    static readonly int[] CardCosts = { 1, 2, 2, 2, 3, 3, 3, 4, 5, 1 };
 
     public static void Register()
     {
@@ -74,7 +72,7 @@ public static class GamePrefabs
         HeroStats stats = Kit.Add<HeroStats>("Hero" + heroID);
         stats.heroID = heroID;
         HeroAttack attack = stats.gameObject.AddComponent<HeroAttack>();
-        // Every hero hits at least once: one plain damage order at its attack value, on the enemy in front.
+        // Every hero hits at least once: one plain damage order on the enemy's front row.
         attack.attackOrder = new[] { new HeroAttack.AttackOrder { type = AttackType.DAMAGE, teamType = TeamType.ENEMY, targetType = TargetType.FRONT } };
         Kit.Wire(attack);
         attack.attackVisual = attack.localAttackVisual = null;
@@ -83,7 +81,8 @@ public static class GamePrefabs
         return stats.gameObject;
     }
 
-    // How the catalogue's cards play: the condition each leaves (fire burns) and its effect.
+    // The catalogue's cards: AP cost, how each is aimed, and the condition it leaves (Fire burns).
+    static readonly int[] CardCosts = { 1, 2, 2, 2, 3, 3, 3, 4, 5, 1 };
     static readonly string[] CardConditions = { null, null, "Burn", "Poison", null, "Freeze", "Stun", null, "Burn", null };
     static readonly string[] CardEffects = { "Slash", "Arrow", "Fire", "Poison", "Arrow", "Freeze", "Stun", "Slash", "Fire", null };
 
@@ -113,25 +112,18 @@ public static class GamePrefabs
         go.AddComponent<UIWidget>();
         go.AddComponent<BoxCollider>();
         ActionHandler handler = go.AddComponent<ActionHandler>();
-        // The volley hits the whole back row and the thunder every enemy; poison, frost and thunder
-        // only leave their condition.
-        TargetType aim = cardID == 5 ? TargetType.BACKROW : cardID == 7 ? TargetType.ALL_TEAM : card.targetType;
-        string condition = CardConditions[cardID - 1];
-        if (condition == null || condition == "Burn")
+        ActionDamage damage = go.AddComponent<ActionDamage>();
+        damage.attackOrder = new[] { new ActionDamage.AttackOrder { value = 10 * CardCosts[cardID - 1], type = AttackType.DAMAGE, teamType = TeamType.ENEMY, targetType = card.targetType } };
+        damage.actionHandler = handler;
+        damage.visualEffects = new GameObject[0];
+        if (CardConditions[cardID - 1] != null)
         {
-            ActionDamage damage = go.AddComponent<ActionDamage>();
-            damage.attackOrder = new[] { new ActionDamage.AttackOrder { value = 10 * CardCosts[cardID - 1], type = AttackType.DAMAGE, teamType = TeamType.ENEMY, targetType = aim } };
-            damage.actionHandler = handler;
-            damage.visualEffects = new GameObject[0];
-        }
-        if (condition != null)
-        {
-            ActionCondition action = go.AddComponent<ActionCondition>();
-            action.order = condition == "Burn" ? 1 : 0;
-            action.targetType = aim;
-            action.conditions = new[] { Resources.Load<GameObject>("Conditions/" + condition) };
-            action.actionHandler = handler;
-            action.visualEffects = new GameObject[0];
+            ActionCondition condition = go.AddComponent<ActionCondition>();
+            condition.order = 1;
+            condition.targetType = card.targetType;
+            condition.conditions = new[] { Resources.Load<GameObject>("Conditions/" + CardConditions[cardID - 1]) };
+            condition.actionHandler = handler;
+            condition.visualEffects = new GameObject[0];
         }
         return go;
     }
