@@ -1,5 +1,6 @@
 // The computer opponent, emojis and battle texts, and the tutorial's battle (jobs-battle.md §2.7-2.9),
 // on the Gameplay scene of GameplayScene.
+using System.Collections.Generic;
 using System.Linq;
 using com.zaltelio.standards;
 using GameSparks;
@@ -289,7 +290,7 @@ public class AiTutorialJobsTests
         Assert.Equal(LocalGameData.PersonalData.PlayerName, Table.T1Player.playerName);
         DeckManager deck = Kit.Find<DeckManager>();
         EngineHost.RunSeconds(0.5f);
-        Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, Kit.Get<System.Collections.Generic.List<GameObject>>(deck, "deckCards").Select(c => c.GetComponent<CardModel>().CardID).OrderBy(id => id));
+        Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, Kit.Get<List<GameObject>>(deck, "deckCards").Select(c => c.GetComponent<CardModel>().CardID).OrderBy(id => id));
         Assert.All(Kit.Get<GameObject[]>(deck, "cardsSlots"), s => Assert.Contains(s.GetComponentInChildren<CardModel>().CardID, Singleton<TutorialManager>.Instance.controller.tutorialArena.initialCards));
         fsm = Kit.Find<MatchFSM>();
         Assert.True(EngineHost.RunUntil(() => fsm.state == FSMState.StartMatch, 20));
