@@ -33,8 +33,8 @@ public static class GamePrefabs
         }
         EngineHost.RegisterPrefab("Conditions/Burn", () => Condition<Burn>("Burn", 1));
         EngineHost.RegisterPrefab("Conditions/Poison", () => Condition<Poison>("Poison", 2));
-        EngineHost.RegisterPrefab("Conditions/Freeze", () => Condition<Freeze>("Freeze", 3));
-        EngineHost.RegisterPrefab("Conditions/Stun", () => Condition<Stun>("Stun", 4));
+        EngineHost.RegisterPrefab("Conditions/Freeze", () => Condition<Freeze>("Freeze", 4));
+        EngineHost.RegisterPrefab("Conditions/Stun", () => Condition<Stun>("Stun", (int)ConditionType.STUN));
         EngineHost.RegisterPrefab("PopupModals/ShowCardDescription", () => Kit.Add<ShowCardDescription>("ShowCardDescription").gameObject);
     }
 
