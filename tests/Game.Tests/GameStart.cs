@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -20,17 +21,37 @@ public static class GameStart
     {
         EngineHost.Reset();
         EngineHost.PersistentDataPath = folder;
-        LocalSaveData.LocalData = new LocalData();
-        LocalSaveData.TutorialData = new TutorialData();
+        foreach (FieldInfo f in typeof(LocalGameData).GetFields().Concat(typeof(LocalSaveData).GetFields()))
+        {
+            f.SetValue(null, Activator.CreateInstance(f.FieldType));
+        }
         SceneLoader.levelLoaderScene = null;
         MainScreenViewController.canShowIntro = true;
         Scenes.Register();
     }
 
     /// <summary>
-    /// Launches on the folder and runs the Loading scene until the main screen reads TapStart.
+    /// Launches on the folder, runs the Loading scene until the main screen reads TapStart, then taps
+    /// to start as the player does (choosing a nickname the first time), which fetches the balance.
     /// </summary>
     public static void ToMainScreen(string folder)
+    {
+        ToTapStart(folder);
+        MainScreenViewController view = Kit.Find<MainScreenViewController>();
+        Kit.Click(view.transform.Find("TapToStart"));
+        if (Kit.Get<GameObject>(view, "loginPanel").activeSelf)
+        {
+            Kit.Click(Kit.Get<GameObject>(view, "loginBox").transform.Find("BtnGuest"));
+            Kit.Get<UIInput>(view, "nameInput").value = "Player";
+            Kit.Click(Kit.Get<GameObject>(view, "chooseNameBox").transform.Find("BtnLogin"));
+        }
+        Assert.True(EngineHost.RunUntil(() => !Kit.Get<GameObject>(view, "titleContainer").activeSelf, 5));
+    }
+
+    /// <summary>
+    /// Launches on the folder and runs the Loading scene until the main screen reads TapStart.
+    /// </summary>
+    public static void ToTapStart(string folder)
     {
         Launch(folder);
         EngineHost.LoadScene("Loading");
