@@ -644,6 +644,8 @@ public class BattleRulesTests
         Item("Spikes", EquipmentEffectTrigger.DAMAGE_TAKEN, EquipmentEffectType.NONE, EquipmentBreakType.WAVES, 1, true, Stat(AdaptableStats.ARMOR, 1));
         Item("Ghost", EquipmentEffectTrigger.NEXT_ATTACK_START, EquipmentEffectType.CHANGE_ATTACK_MODIFIER, EquipmentBreakType.WAVES, 1, true);
         Item("Ember", EquipmentEffectTrigger.ON_CRITICAL, EquipmentEffectType.APPLY_CONDITION_TARGET, EquipmentBreakType.WAVES, 1, true);
+        Item("Rage", EquipmentEffectTrigger.NEXT_ATTACK_END, EquipmentEffectType.NONE, EquipmentBreakType.WAVES, 1, true, Stat(AdaptableStats.ARMOR, 3));
+        Item("Buckler", EquipmentEffectTrigger.BLOCK, EquipmentEffectType.APPLY_CONDITION_SELF, EquipmentBreakType.WAVES, 1, true);
         HeroController hero = Mine[0].heroController;
         hero.InsertEquipment("Plate");
         Assert.Equal(25, hero.heroModel.armor);
@@ -653,14 +655,23 @@ public class BattleRulesTests
         Assert.Equal(26, hero.heroModel.armor);
         hero.InsertEquipment("Ghost");
         hero.InsertEquipment("Ember");
+        hero.InsertEquipment("Rage");
         hero.heroModel.criticalChance = 100;
-        // The next attack turns SPECTRAL (past the armour), and its critical hit sets the target burning.
+        // The next attack turns SPECTRAL (past the armour), its critical hit sets the target burning,
+        // and its end adds armour.
         hero.AttackNow();
         EngineHost.RunSeconds(0.1f);
         Assert.Equal(20, Hero(Theirs[0]).armor);
         Assert.Equal(160 - 21 - 5, Hero(Theirs[0]).hp);
         Assert.Single(Hero(Theirs[0]).conditions.OfType<Burn>());
-        Assert.Equal(4, hero.heroModel.equipments.Count);
+        Assert.Equal(29, hero.heroModel.armor);
+        Assert.Equal(5, hero.heroModel.equipments.Count);
+        // A block (on a hero without armour) sets its wearer burning.
+        Mine[1].heroController.InsertEquipment("Buckler");
+        Hero(Mine[1]).armor = 0;
+        Hero(Mine[1]).blockChance = 100;
+        Swing(Theirs[1]);
+        Assert.Single(Hero(Mine[1]).conditions.OfType<Burn>());
     }
 
     [Fact]
@@ -684,6 +695,12 @@ public class BattleRulesTests
         Assert.False(Mine[0].equipment.gameObject.activeSelf);
         Mine[1].heroController.DamageHp(1, false, false);
         EngineHost.Step();
+        Assert.Empty(Hero(Mine[1]).equipments);
+        Assert.Equal(0f, Hero(Mine[1]).blockChance);
+        Item("Buckler", EquipmentEffectTrigger.INSTANT, EquipmentEffectType.NONE, EquipmentBreakType.BLOCK, 1, false, Stat(AdaptableStats.BLOCK_CHANCE, 100));
+        Mine[1].heroController.InsertEquipment("Buckler");
+        Hero(Mine[1]).armor = 0;
+        Swing(Theirs[1]);
         Assert.Empty(Hero(Mine[1]).equipments);
         Assert.Equal(0f, Hero(Mine[1]).blockChance);
         Assert.Empty(Hero(Mine[2]).equipments);
