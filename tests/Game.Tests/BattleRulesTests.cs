@@ -24,8 +24,8 @@ public class BattleRulesTests
 
     /// <summary>
     /// A match against an idle computer, just after the fight starts. Block and critical chances are
-    /// 0 so every hit is exact, and a hero whose prefab has no attack delay never attacks on its own:
-    /// so are all, unless the player's heroes (1-6, front row 1-3) should attack.
+    /// 0 so every hit is exact. A hero whose prefab has no attack delay never attacks on its own:
+    /// every hero is set so, except the player's (1-6, front row 1-3) when they should attack.
     /// </summary>
     static void Battle(bool myHeroesAttack = false, Action prefabs = null)
     {
@@ -105,23 +105,28 @@ public class BattleRulesTests
 
     /// <summary>
     /// Card 10 (not in the player's deck) made into another card: aimed at the given side and slot,
-    /// its damage order dropped and the given action added.
+    /// with its damage order dropped.
     /// </summary>
-    static T Card10<T>(TeamType team, TargetType target) where T : BaseAction
+    static GameObject Card10(TeamType team, TargetType target)
     {
         GameObject card = Resources.Load<GameObject>("Cards/Card10");
-        CardModel model = card.GetComponent<CardModel>();
-        model.teamTarget = team;
-        model.targetType = target;
+        card.GetComponent<CardModel>().teamTarget = team;
+        card.GetComponent<CardModel>().targetType = target;
         card.GetComponent<ActionDamage>().attackOrder = new ActionDamage.AttackOrder[0];
-        T action = card.GetComponent<T>() ?? card.AddComponent<T>();
-        action.order = action is ActionDamage ? 0 : card.GetComponents<BaseAction>().Length - 1;
+        return card;
+    }
+
+    // A further action on a card, after those it has, aimed where the card is.
+    static T Add<T>(GameObject card) where T : BaseAction
+    {
+        T action = card.AddComponent<T>();
+        action.order = card.GetComponents<BaseAction>().Length - 1;
         action.visualEffects = new GameObject[0];
         action.actionHandler = card.GetComponent<ActionHandler>();
-        if (!(action is ActionDamage || action is ActionDeck))
+        if (!(action is ActionDeck))
         {
-            Kit.Set(action, "teamTarget", team);
-            Kit.Set(action, "targetType", target);
+            Kit.Set(action, "teamTarget", card.GetComponent<CardModel>().teamTarget);
+            Kit.Set(action, "targetType", card.GetComponent<CardModel>().targetType);
         }
         return action;
     }
@@ -143,7 +148,6 @@ public class BattleRulesTests
             item.statsChanges = stats;
             item.condition = new[] { Resources.Load<GameObject>("Conditions/Burn") };
             item.attackModifier = Modifier.SPECTRAL;
-            item.targetType = TargetType.NONE;
             item.equipmentID = id;
             item.sprite = new Sprite();
             return item.gameObject;
@@ -345,7 +349,7 @@ public class BattleRulesTests
         Play(Deal(1), Theirs[0]);
         Assert.Equal(150, Hero(Theirs[0]).hp);
         Assert.Equal(160, Hero(Mine[0]).hp);
-        ActionDamage heal = Card10<ActionDamage>(TeamType.ALLY, TargetType.FRONT);
+        ActionDamage heal = Card10(TeamType.ALLY, TargetType.FRONT).GetComponent<ActionDamage>();
         heal.attackOrder = new[] { new ActionDamage.AttackOrder { value = 30, type = AttackType.HEAL, teamType = TeamType.ALLY, targetType = TargetType.FRONT } };
         Mine[0].heroController.DamageHp(50, false, false);
         CardViewController card = Deal(10);
@@ -362,7 +366,7 @@ public class BattleRulesTests
     {
         Battle();
         AP.AddAP(10);
-        Card10<ActionDamage>(TeamType.ALLY, TargetType.FRONT).useHeroAttack = true;
+        Card10(TeamType.ALLY, TargetType.FRONT).GetComponent<ActionDamage>().useHeroAttack = true;
         Play(Deal(10), Mine[0], 1.5f);
         Assert.Equal(19, Hero(Theirs[0]).armor);
     }
@@ -380,7 +384,7 @@ public class BattleRulesTests
         Mine[0].heroController.InsertCondition("Poison");
         EngineHost.Step();
         Assert.Single(Hero(Mine[0]).conditions.OfType<Poison>());
-        Card10<ActionRemoveCondition>(TeamType.ALLY, TargetType.FRONT).conditionsTypeIDs = new[] { 2 };
+        Add<ActionRemoveCondition>(Card10(TeamType.ALLY, TargetType.FRONT)).conditionsTypeIDs = new[] { 2 };
         Play(Deal(10), Mine[0], 0.2f);
         Assert.Empty(Hero(Mine[0]).conditions);
         Assert.Empty(Object.FindObjectsOfType<Poison>());
@@ -396,7 +400,7 @@ public class BattleRulesTests
             Stat(AdaptableStats.CRITICAL_CHANCE, 10), Stat(AdaptableStats.RESISTENCE, (int)Modifier.FIRE, 0.5f));
         Item("Club", EquipmentEffectTrigger.INSTANT, EquipmentEffectType.NONE, EquipmentBreakType.WAVES, 1, false, Stat(AdaptableStats.ATTACK, 2));
         AP.AddAP(10);
-        ActionEquipment equip = Card10<ActionEquipment>(TeamType.ALLY, TargetType.FRONT);
+        ActionEquipment equip = Add<ActionEquipment>(Card10(TeamType.ALLY, TargetType.FRONT));
         equip.equipment = new[] { Resources.Load<GameObject>("Equipments/Axe") };
         equip.specialRequirement = new SpecialEquipmentRequirement[0];
         Play(Deal(10), Mine[0]);
@@ -426,7 +430,7 @@ public class BattleRulesTests
     {
         Battle();
         AP.AddAP(10);
-        ActionSlot move = Card10<ActionSlot>(TeamType.ALLY, TargetType.BACK);
+        ActionSlot move = Add<ActionSlot>(Card10(TeamType.ALLY, TargetType.BACK));
         move.type = ActionSlotType.SWAP;
         move.direction = SwipeDirection.RIGHT;
         HeroModel front = Hero(Mine[0]), back = Hero(Mine[3]);
@@ -441,15 +445,11 @@ public class BattleRulesTests
         Battle();
         AP.apGainFrequencyModifier = 0;
         AP.AddAP(2 - AP.currentAPValue);
-        Card10<ActionDeck>(TeamType.ALLY, TargetType.FRONT).type = ActionDeck.DeckActionType.CHANGE_AP_VALUE;
-        Resources.Load<GameObject>("Cards/Card10").GetComponent<ActionDeck>().value = 3;
-        GameObject card = Resources.Load<GameObject>("Cards/Card10");
-        foreach (var deal in new[] { (type: ActionDeck.DeckActionType.REDUCE_AP_COST_ALL, value: 1f), (type: ActionDeck.DeckActionType.AP_FREQUENCY, value: 2f) })
+        GameObject card = Card10(TeamType.ALLY, TargetType.FRONT);
+        foreach (var deal in new[] { (type: ActionDeck.DeckActionType.CHANGE_AP_VALUE, value: 3f),
+            (type: ActionDeck.DeckActionType.REDUCE_AP_COST_ALL, value: 1f), (type: ActionDeck.DeckActionType.AP_FREQUENCY, value: 2f) })
         {
-            ActionDeck action = card.AddComponent<ActionDeck>();
-            action.order = card.GetComponents<BaseAction>().Length - 1;
-            action.visualEffects = new GameObject[0];
-            action.actionHandler = card.GetComponent<ActionHandler>();
+            ActionDeck action = Add<ActionDeck>(card);
             action.type = deal.type;
             action.value = deal.value;
         }
@@ -571,6 +571,8 @@ public class BattleRulesTests
     {
         Battle();
         Mine[0].heroController.DamageHp(160, false, false);
+        EngineHost.Step();
+        Assert.True(Hero(Mine[0]).isKnockedOut);
         Hero(Mine[0]).bodyHP = 8;
         Mine[0].heroController.InsertCondition("Poison");
         EngineHost.RunSeconds(0.1f);
@@ -657,8 +659,8 @@ public class BattleRulesTests
         hero.InsertEquipment("Ember");
         hero.InsertEquipment("Rage");
         hero.heroModel.criticalChance = 100;
-        // The next attack turns SPECTRAL (past the armour), its critical hit sets the target burning,
-        // and its end adds armour.
+        // The next attack turns SPECTRAL (past the armour), its critical hit sets the enemy in front
+        // burning, and its end adds armour.
         hero.AttackNow();
         EngineHost.RunSeconds(0.1f);
         Assert.Equal(20, Hero(Theirs[0]).armor);
