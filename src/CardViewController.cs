@@ -149,7 +149,8 @@ public class CardViewController : UIDragDropItem
             apValue = Mathf.FloorToInt(apHandler.actionPoints);
         }
 
-        if (model == null)
+        // A card drawn this frame has no visual before its Start, which checks the cost itself.
+        if (model == null || cardVisualSprite == null)
         {
             return;
         }

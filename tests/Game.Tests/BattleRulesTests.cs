@@ -19,6 +19,7 @@ public class BattleRulesTests
     static Slot[] Theirs => TargetManager.GetEnemies();
     static HeroModel Hero(Slot slot) => slot.heroModel;
     static ActionPointsHandler AP => ActionPointsHandler.instance;
+    static string APShown => Kit.Get<UILabel>(AP, "apLabel").text;
     static DeckManager Deck => Kit.Find<DeckManager>();
     static HeroStats Stats(int heroID) => CachedResources.GetCachedHeroes()[heroID];
 
@@ -292,18 +293,18 @@ public class BattleRulesTests
         Play(card, Theirs[1]);
         Assert.Same(card, Hand()[0]);
         Assert.Equal(160, Hero(Theirs[0]).hp);
-        Assert.Equal(3, AP.currentAPValue);
+        Assert.Equal("3", APShown);
         Play(card, Theirs[0]);
         Assert.True(card == null);
         Assert.Equal(150, Hero(Theirs[0]).hp);
-        Assert.Equal(2, AP.currentAPValue);
+        Assert.Equal("2", APShown);
         Assert.False(Theirs[0].negativeCardFeedback.activeSelf);
         // C2: tapping the emptied slot draws the next card for 1 AP; with no AP it does nothing.
         GameObject slot = Kit.Get<GameObject[]>(Deck, "cardsSlots")[0];
         Kit.Click(slot.GetComponent<UIButton>());
         EngineHost.Step();
         Assert.NotNull(Hand()[0]);
-        Assert.Equal(1, AP.currentAPValue);
+        Assert.Equal("1", APShown);
         Deck.enabled = false;
         Deck.DiscardCard(true, Hand()[0].model.CardID);
         AP.AddAP(-10);
@@ -332,7 +333,7 @@ public class BattleRulesTests
         Assert.Equal(empty, Empty());
         EngineHost.RunSeconds(1.1f);
         Assert.Equal(empty - 1, Empty());
-        Assert.Equal(2, AP.currentAPValue);
+        Assert.Equal("2", APShown);
         Deck.enabled = false;
         Deck.DiscardCard(true, Hand().First(c => c != null).model.CardID);
         EngineHost.Step();
@@ -440,23 +441,26 @@ public class BattleRulesTests
     }
 
     [Fact]
-    public void C12ACardChangesTheAPTheHandsCostsAndTheAPRate()
+    public void C12ACardChangesTheAPTheHandsCostsAndTheAPRateAndDrawsAChosenCard()
     {
         Battle();
         AP.apGainFrequencyModifier = 0;
         AP.AddAP(2 - AP.currentAPValue);
         GameObject card = Card10(TeamType.ALLY, TargetType.FRONT);
         foreach (var deal in new[] { (type: ActionDeck.DeckActionType.CHANGE_AP_VALUE, value: 3f),
-            (type: ActionDeck.DeckActionType.REDUCE_AP_COST_ALL, value: 1f), (type: ActionDeck.DeckActionType.AP_FREQUENCY, value: 2f) })
+            (type: ActionDeck.DeckActionType.REDUCE_AP_COST_ALL, value: 1f), (type: ActionDeck.DeckActionType.AP_FREQUENCY, value: 2f),
+            (type: ActionDeck.DeckActionType.DRAW_CHOOSE, value: 0f) })
         {
             ActionDeck action = Add<ActionDeck>(card);
             action.type = deal.type;
             action.value = deal.value;
+            action.cardID = 1;
         }
         int[] costs = Hand().Skip(1).Select(c => c.model.apCost).ToArray();
         Play(Deal(10), Mine[0], 0.1f);
-        // 2 AP, +3 from the card, -1 for playing it.
-        Assert.Equal(4, AP.currentAPValue);
+        // 2 AP, +3 from the card, -1 for playing it; card 1 is drawn into the freed slot.
+        Assert.Equal("4", APShown);
+        Assert.Equal(1, Hand()[0].model.CardID);
         Assert.Equal(costs.Select(c => c - 1), Hand().Skip(1).Select(c => c.model.apCost));
         Assert.All(Hand().Skip(1), c => Assert.Equal(Color.blue, c.GetComponentInChildren<CardVisual>().manaLabel.color));
         Assert.Equal(2f, AP.apGainFrequencyModifier);
@@ -491,14 +495,14 @@ public class BattleRulesTests
         float before = AP.actionPoints;
         EngineHost.RunSeconds(2);
         Assert.InRange(AP.actionPoints - before, 0.9f, 1.1f);
-        Assert.Equal(AP.currentAPValue.ToString(), Kit.Get<UILabel>(AP, "apLabel").text);
+        Assert.Equal(AP.currentAPValue.ToString(), APShown);
         Kit.Find<MatchFSM>().state = FSMState.Fast;
         before = AP.actionPoints;
         EngineHost.RunSeconds(2);
         Assert.InRange(AP.actionPoints - before, 1.9f, 2.1f);
         EngineHost.RunSeconds(10);
         Assert.Equal(10f, AP.actionPoints);
-        Assert.Equal("10", Kit.Get<UILabel>(AP, "apLabel").text);
+        Assert.Equal("10", APShown);
     }
 
     [Fact]
@@ -524,7 +528,7 @@ public class BattleRulesTests
         // Card 2 aims at the enemy back row.
         Play(card, Theirs[3]);
         Assert.True(card == null);
-        Assert.Equal(0, AP.currentAPValue);
+        Assert.Equal("0", APShown);
     }
 
     [Fact]
