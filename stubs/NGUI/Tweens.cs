@@ -193,8 +193,7 @@ public class TweenColor : UITweener
         UIWidget w = GetComponent<UIWidget>();
         if (w != null)
         {
-            w.color = new Color(mFrom.r + (mTo.r - mFrom.r) * f, mFrom.g + (mTo.g - mFrom.g) * f,
-                mFrom.b + (mTo.b - mFrom.b) * f, mFrom.a + (mTo.a - mFrom.a) * f);
+            w.color = Color.Lerp(mFrom, mTo, f);
         }
     }
 
