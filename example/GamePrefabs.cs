@@ -6,7 +6,7 @@ public static class GamePrefabs
 {
     // Ids of the heroes and cards in the backend's catalogue (hero 999 is the caravan's chest).
     public static readonly int[] HeroIDs = { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 999 };
-    public const int CardCount = 10;
+    public const int CardCount = 16;
 
     public static void Register()
     {
@@ -82,13 +82,13 @@ public static class GamePrefabs
     }
 
     // The catalogue's cards: AP cost, how each is aimed, and the condition it leaves (Fire burns).
-    static readonly int[] CardCosts = { 1, 2, 2, 2, 3, 3, 3, 4, 5, 1 };
+    static readonly int[] CardCosts = { 1, 2, 2, 2, 3, 3, 3, 4, 5, 1, 2, 2, 2, 3, 2, 1 };
     static readonly string[] CardConditions = { null, null, "Burn", "Poison", null, "Freeze", "Stun", null, "Burn", null };
     static readonly string[] CardEffects = { "Slash", "Arrow", "Fire", "Poison", "Arrow", "Freeze", "Stun", "Slash", "Fire", null };
 
     /// <summary>
     /// A hand card: its model, the drag-and-drop view, a damage action on the catalogue's target and,
-    /// for the cards that leave one, a condition on the same target.
+    /// for the cards that leave one, a condition on the same target. Cards 11-16 act on the own team.
     /// </summary>
     static GameObject Card(int cardID)
     {
@@ -100,11 +100,11 @@ public static class GamePrefabs
         Kit.Set(card, "cardVisual", CardVisualPrefab());
         bool instant = cardID == 3 || cardID == 5 || cardID == 7 || cardID == 9;
         card.cardType = instant ? CardType.INSTANT : CardType.TARGETABLE;
-        card.targetType = cardID == 2 || cardID == 5 || cardID == 8 ? TargetType.BACK : TargetType.FRONT;
-        card.teamTarget = TeamType.ENEMY;
-        card.negativeHighlight = true;
+        card.targetType = cardID == 2 || cardID == 5 || cardID == 8 || cardID == 15 ? TargetType.BACK : TargetType.FRONT;
+        card.teamTarget = cardID > 10 ? TeamType.ALLY : TeamType.ENEMY;
+        card.negativeHighlight = cardID <= 10;
         Kit.Wire(card);
-        if (CardEffects[cardID - 1] != null)
+        if (cardID <= 10 && CardEffects[cardID - 1] != null)
         {
             card.visualEffects = new[] { Resources.Load<GameObject>("Effects/" + CardEffects[cardID - 1]) };
         }
@@ -112,6 +112,11 @@ public static class GamePrefabs
         go.AddComponent<UIWidget>();
         go.AddComponent<BoxCollider>();
         ActionHandler handler = go.AddComponent<ActionHandler>();
+        if (cardID > 10)
+        {
+            OwnTeamCard(cardID, handler);
+            return go;
+        }
         ActionDamage damage = go.AddComponent<ActionDamage>();
         damage.attackOrder = new[] { new ActionDamage.AttackOrder { value = 10 * CardCosts[cardID - 1], type = AttackType.DAMAGE, teamType = TeamType.ENEMY, targetType = card.targetType } };
         damage.actionHandler = handler;
@@ -129,14 +134,69 @@ public static class GamePrefabs
     }
 
     /// <summary>
-    /// The face every card shows in the hand and in the played-card history.
+    /// One kind of action a card each: 11 heals the hero in front, 12 makes it attack at once, 13
+    /// cleanses it, 14 equips it with the Axe, 15 moves a back-row hero to the front and 16 gives 3 AP
+    /// and makes the hand 1 AP cheaper.
     /// </summary>
-    static CardVisual CardVisualPrefab()
+    static void OwnTeamCard(int cardID, ActionHandler handler)
+    {
+        switch (cardID)
+        {
+            case 11:
+            case 12:
+                ActionDamage heal = Action<ActionDamage>(handler, 0);
+                heal.useHeroAttack = cardID == 12;
+                heal.attackOrder = new[] { new ActionDamage.AttackOrder { value = 30, type = AttackType.HEAL, teamType = TeamType.ALLY, targetType = TargetType.FRONT } };
+                break;
+            case 13:
+                ActionRemoveCondition cleanse = Action<ActionRemoveCondition>(handler, 0);
+                cleanse.conditionsTypeIDs = new[] { 1, 2, 3, 4 };
+                cleanse.teamTarget = TeamType.ALLY;
+                break;
+            case 14:
+                ActionEquipment equip = Action<ActionEquipment>(handler, 0);
+                equip.equipment = new[] { Resources.Load<GameObject>("Equipments/Axe") };
+                equip.specialRequirement = new SpecialEquipmentRequirement[0];
+                equip.teamTarget = TeamType.ALLY;
+                break;
+            case 15:
+                ActionSlot move = Action<ActionSlot>(handler, 0);
+                move.type = ActionSlotType.SWAP;
+                move.direction = SwipeDirection.RIGHT;
+                move.teamTarget = TeamType.ALLY;
+                move.targetType = TargetType.BACK;
+                break;
+            case 16:
+                ActionDeck points = Action<ActionDeck>(handler, 0);
+                points.type = ActionDeck.DeckActionType.CHANGE_AP_VALUE;
+                points.value = 3;
+                ActionDeck cheaper = Action<ActionDeck>(handler, 1);
+                cheaper.type = ActionDeck.DeckActionType.REDUCE_AP_COST_ALL;
+                cheaper.value = 1;
+                break;
+        }
+    }
+
+    public static T Action<T>(ActionHandler handler, int order) where T : BaseAction
+    {
+        T action = handler.gameObject.AddComponent<T>();
+        action.order = order;
+        action.actionHandler = handler;
+        action.visualEffects = new GameObject[0];
+        return action;
+    }
+
+    /// <summary>
+    /// The face every card shows in the hand and in the played-card history: its root sprite is the
+    /// card's art.
+    /// </summary>
+    public static CardVisual CardVisualPrefab()
     {
         GameObject visual = Kit.Go("CardVisual");
-        visual.AddComponent<UISprite>();
+        UISprite art = visual.AddComponent<UISprite>();
         visual.AddComponent<BoxCollider>();
         CardVisual cardVisual = visual.AddComponent<CardVisual>();
+        Kit.Set(cardVisual, "cardSprite", art);
         Kit.Wire(cardVisual);
         return cardVisual;
     }
@@ -153,11 +213,29 @@ public static class GamePrefabs
         return condition.gameObject;
     }
 
+    /// <summary>
+    /// An effect over a slot (by team ID): the arrow flies in from the shooter's side, the stun
+    /// shakes the screen.
+    /// </summary>
     static GameObject Effect(string name)
     {
         VisualEffect effect = Kit.Add<VisualEffect>(name);
         effect.isLocalStartPosition = true;
         effect.startPosition = new Vector3[3];
+        if (name == "Arrow")
+        {
+            effect.startPosition = new[] { Vector3.zero, new Vector3(0, 40, 0), new Vector3(0, -40, 0) };
+            effect.EndPosition = new Vector3[3];
+            effect.isLocalEndPosition = effect.tweenToEnd = true;
+            effect.tweenDuration = 0.3f;
+        }
+        if (name == "Stun")
+        {
+            effect.hasShakeScreen = true;
+            effect.shakeDuration = 0.5f;
+            effect.shakeSpeed = 10;
+            effect.shakeMagnitude = 3;
+        }
         return effect.gameObject;
     }
 }

@@ -8,6 +8,7 @@ public static class Scenes
         GamePrefabs.Register();
         EngineHost.RegisterScene("Loading", Loading);
         EngineHost.RegisterScene("MainScreen", MainScreen);
+        Gameplay.Register();
     }
 
     /// <summary>

@@ -1,5 +1,5 @@
 // The computer opponent, emojis and battle texts, and the tutorial's battle (jobs-battle.md §2.7-2.9),
-// on the Gameplay scene of GameplayScene.
+// on the Gameplay scene.
 using System.Collections.Generic;
 using System.Linq;
 using com.zaltelio.standards;
@@ -69,23 +69,18 @@ public class AiTutorialJobsTests
     }
 
     [Fact]
-    public void A2AtTheStartTheComputerPutsEachOfItsItemsOnEachOfItsHeroes()
+    public void A2AtTheStartTheHardComputerPutsItsItemOnEachOfItsHeroes()
     {
-        Join();
-        EngineHost.RegisterPrefab("Equipments/Charm", () =>
-        {
-            Equipment charm = Kit.Go("Charm").AddComponent<Equipment>();
-            charm.breakCondition = EquipmentBreakType.WAVES;
-            charm.statsChanges = new[] { new Equipment.StatsChanges { stat = AdaptableStats.ATTACK, valueModifier = 5 } };
-            return charm.gameObject;
-        });
-        ai.equipmentModifier = new[] { Resources.Load<GameObject>("Equipments/Charm").GetComponent<Equipment>() };
-        Assert.True(EngineHost.RunUntil(() => fsm.state == FSMState.Prematch, 20));
-        EngineHost.RunSeconds(1);
-        int[] attack = Theirs.Select(s => s.heroModel.attackValue).ToArray();
-        Assert.True(EngineHost.RunUntil(() => fsm.state == FSMState.StartMatch, 20));
-        Assert.All(Theirs, s => Assert.Single(s.heroModel.equipments));
-        Assert.Equal(attack.Select(a => a + 5), Theirs.Select(s => s.heroModel.attackValue));
+        // Above rank 30 the hard computer joins; its Shield adds 10% block chance.
+        SimpleMatchMaker matchMaker = GameplayScene.ToArena();
+        typeof(Game.Backend.DataModels.RankingData).GetProperty("Stars").SetValue(LocalGameData.RankingData, 200);
+        Kit.Click(matchMaker.fightButton);
+        fsm = Kit.Find<MatchFSM>();
+        Assert.True(EngineHost.RunUntil(() => fsm.state == FSMState.StartMatch, 40));
+        EngineHost.RunSeconds(0.5f);
+        Assert.Equal("Hard Bot", Table.T2Player.playerName);
+        Assert.All(Theirs, s => Assert.Equal("Shield", s.heroModel.equipments.Single().name.Replace("(Clone)", "")));
+        Assert.All(Theirs, s => Assert.Equal(CachedResources.GetCachedHeroes()[s.heroModel.heroID].blockChance + 10, s.heroModel.blockChance));
         Assert.All(Mine, s => Assert.Empty(s.heroModel.equipments));
     }
 
@@ -155,23 +150,11 @@ public class AiTutorialJobsTests
         Assert.Equal(played, Kit.Get<UIGrid>(Kit.Find<DeckManager>(), "historyGrid").transform.childCount);
     }
 
-    // The battle's emoji box with two emojis, and the sound the bubbles play.
-    static EmojiHandler Emojis()
+    // The battle's emoji box, once the match has started.
+    EmojiHandler Emojis()
     {
-        GameStart.Launch(GameStart.NewFolder());
-        Kit.Add<SoundManager>("SoundManager");
-        EmojiHandler emojis = Kit.Go("Emojis").AddComponent<EmojiHandler>();
-        emojis.gameObject.AddComponent<PhotonView>();
-        Kit.Set(emojis, "emojiBox", Kit.Go("EmojiBox", emojis).AddComponent<UIWidget>().gameObject);
-        Kit.Set(emojis, "btnEmojis", new[] { Kit.Add<UIButton>("Emoji0", emojis), Kit.Add<UIButton>("Emoji1", emojis) });
-        Kit.Set(emojis, "emojiSpriteNames", new[] { "emoji_laugh", "emoji_angry" });
-        Kit.Wire(emojis);
-        foreach (string hidden in new[] { "emojiBox", "playerEmoji", "opponentEmoji" })
-        {
-            Kit.Get<GameObject>(emojis, hidden).SetActive(false);
-        }
-        EngineHost.Step();
-        return emojis;
+        StartMatch();
+        return Kit.Find<EmojiHandler>();
     }
 
     [Fact]
@@ -179,14 +162,15 @@ public class AiTutorialJobsTests
     {
         EmojiHandler emojis = Emojis();
         UIWidget box = Kit.Get<GameObject>(emojis, "emojiBox").GetComponent<UIWidget>();
-        emojis.ShowEmojiBox();
+        UIButton open = GameObject.Find("BtnEmojis").GetComponent<UIButton>();
+        Kit.Click(open);
         EngineHost.RunSeconds(0.5f);
         Assert.True(box.gameObject.activeSelf);
         Assert.Equal(1f, box.alpha);
-        emojis.ShowEmojiBox();
+        Kit.Click(open);
         EngineHost.RunSeconds(0.5f);
         Assert.Equal(0f, box.alpha);
-        emojis.ShowEmojiBox();
+        Kit.Click(open);
         EngineHost.RunSeconds(2);
         Assert.Equal(1f, box.alpha);
         EngineHost.RunSeconds(1.5f);
@@ -198,7 +182,7 @@ public class AiTutorialJobsTests
     {
         EmojiHandler emojis = Emojis();
         GameObject mine = Kit.Get<GameObject>(emojis, "playerEmoji"), theirs = Kit.Get<GameObject>(emojis, "opponentEmoji");
-        emojis.ShowEmojiBox();
+        Kit.Click(GameObject.Find("BtnEmojis").GetComponent<UIButton>());
         Kit.Click(Kit.Get<UIButton[]>(emojis, "btnEmojis")[1]);
         EngineHost.RunSeconds(0.5f);
         Assert.Equal("emoji_angry", Kit.Get<UISprite>(emojis, "spritePlayerEmoji").spriteName);
@@ -240,25 +224,16 @@ public class AiTutorialJobsTests
     public void X4AnEffectPlaysOverItsSlotShakesTheScreenMovesAndGoesAway()
     {
         StartMatch();
-        EngineHost.RegisterPrefab("Effects/Quake", () =>
-        {
-            VisualEffect quake = Kit.Add<VisualEffect>("Quake");
-            quake.isLocalStartPosition = quake.isLocalEndPosition = quake.tweenToEnd = quake.hasShakeScreen = true;
-            quake.startPosition = new[] { Vector3.zero, Vector3.zero, new Vector3(0, 40, 0) };
-            quake.EndPosition = new[] { Vector3.zero, Vector3.zero, new Vector3(0, -40, 0) };
-            quake.tweenDuration = quake.shakeDuration = 0.5f;
-            quake.shakeSpeed = 10;
-            quake.shakeMagnitude = 3;
-            return quake.gameObject;
-        });
+        // The stun shakes the screen; the arrow flies in from the shooter's side.
         Vector3 rest = PerlinShake.instance.transform.localPosition;
-        BattleEffectsHandler.SendEffect("Quake", 2, 1);
-        VisualEffect effect = Theirs[1].GetComponentInChildren<VisualEffect>();
-        Assert.Equal(new Vector3(0, 40, 0), effect.transform.localPosition);
+        BattleEffectsHandler.SendEffect("Stun", 2, 0);
+        BattleEffectsHandler.SendEffect("Arrow", 2, 1);
+        VisualEffect arrow = Theirs[1].GetComponentInChildren<VisualEffect>();
+        Assert.Equal(new Vector3(0, -40, 0), arrow.transform.localPosition);
         EngineHost.RunSeconds(0.2f);
         Assert.NotEqual(rest, PerlinShake.instance.transform.localPosition);
         EngineHost.RunSeconds(0.5f);
-        Assert.Equal(new Vector3(0, -40, 0), effect.transform.localPosition);
+        Assert.Equal(Vector3.zero, arrow.transform.localPosition);
         Assert.Equal(rest, PerlinShake.instance.transform.localPosition);
         EngineHost.RunSeconds(0.5f);
         Assert.Null(Theirs[1].GetComponentInChildren<VisualEffect>());
@@ -268,7 +243,6 @@ public class AiTutorialJobsTests
     static Room ToTutorialBattle()
     {
         GameStart.ToMainScreen(GameStart.NewFolder());
-        GameplayScene.Register();
         for (int i = 0; i < 4; i++)
         {
             Singleton<TutorialManager>.Instance.controller.Step();

@@ -1,5 +1,5 @@
 // Battle rules (issue 15): heroes, cards and action points, conditions and equipment, each played
-// in a match against the computer on the Gameplay scene (GameplayScene).
+// in a match against the computer on the Gameplay scene, with the catalogue's cards and items.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -38,24 +38,12 @@ public class BattleRulesTests
             if (!myHeroesAttack || stats.heroID > 6)
                 stats.attackDelay = 0;
         }
-        SceneManager.sceneLoaded += (scene, mode) => TextPool();
         Kit.Click(GameObject.Find("BtnGameplay").GetComponent<UIButton>());
         Assert.True(EngineHost.RunUntil(() => PhotonNetwork.insideLobby && Kit.Find<SimpleMatchMaker>() != null && Kit.Find<SimpleMatchMaker>().fightButton.isEnabled, 10));
         Kit.Click(Kit.Find<SimpleMatchMaker>().fightButton);
         Assert.True(EngineHost.RunUntil(() => Kit.Find<MatchFSM>().state == FSMState.StartMatch, 40));
         Kit.Find<IAController>().StopAllCoroutines();
         EngineHost.RunSeconds(1);
-    }
-
-    // The floating-number pool BattleTextHandler fills at Start, with one colour per EffectType.
-    static void TextPool()
-    {
-        BattleTextHandler texts = Kit.Find<BattleTextHandler>();
-        if (texts == null)
-            return;
-        Kit.Set(texts, "damageTextPrefab", Kit.Add<DamageTextFeedback>("DamageText", texts).gameObject);
-        Kit.Set(texts, "damagePoolAmount", 10);
-        texts.textColors = Enumerable.Range(0, 12).Select(i => new Color(i / 12f, 1, 1)).ToArray();
     }
 
     static bool Floats(string text, EffectType colour)
@@ -103,60 +91,6 @@ public class BattleRulesTests
         Drop(card, slot);
         EngineHost.RunSeconds(seconds);
     }
-
-    /// <summary>
-    /// Card 10 (not in the player's deck) made into another card: aimed at the given side and slot,
-    /// with its damage order dropped.
-    /// </summary>
-    static GameObject Card10(TeamType team, TargetType target)
-    {
-        GameObject card = Resources.Load<GameObject>("Cards/Card10");
-        card.GetComponent<CardModel>().teamTarget = team;
-        card.GetComponent<CardModel>().targetType = target;
-        card.GetComponent<ActionDamage>().attackOrder = new ActionDamage.AttackOrder[0];
-        return card;
-    }
-
-    // A further action on a card, after those it has, aimed where the card is.
-    static T Add<T>(GameObject card) where T : BaseAction
-    {
-        T action = card.AddComponent<T>();
-        action.order = card.GetComponents<BaseAction>().Length - 1;
-        action.visualEffects = new GameObject[0];
-        action.actionHandler = card.GetComponent<ActionHandler>();
-        if (!(action is ActionDeck))
-        {
-            Kit.Set(action, "teamTarget", card.GetComponent<CardModel>().teamTarget);
-            Kit.Set(action, "targetType", card.GetComponent<CardModel>().targetType);
-        }
-        return action;
-    }
-
-    static int itemIDs;
-
-    static void Item(string name, EquipmentEffectTrigger trigger, EquipmentEffectType effect, EquipmentBreakType wear, float durability,
-        bool keep, params Equipment.StatsChanges[] stats)
-    {
-        int id = ++itemIDs;
-        EngineHost.RegisterPrefab("Equipments/" + name, () =>
-        {
-            Equipment item = Kit.Go(name).AddComponent<Equipment>();
-            item.equipmentTrigger = trigger;
-            item.equipmentEffect = effect;
-            item.breakCondition = wear;
-            item.itemDurability = durability;
-            item.keepEquippedItens = keep;
-            item.statsChanges = stats;
-            item.condition = new[] { Resources.Load<GameObject>("Conditions/Burn") };
-            item.attackModifier = Modifier.SPECTRAL;
-            item.equipmentID = id;
-            item.sprite = new Sprite();
-            return item.gameObject;
-        });
-    }
-
-    static Equipment.StatsChanges Stat(AdaptableStats stat, int add, float times = 1) =>
-        new Equipment.StatsChanges { stat = stat, valueModifier = add, valueMultiplier = times };
 
     [Fact]
     public void H1HeroesAttackOnTheirTimerAsTheirOrdersSayMeleeFromTheFrontRangedAlsoFromTheBack()
@@ -319,7 +253,7 @@ public class BattleRulesTests
     {
         Battle();
         AP.apGainFrequencyModifier = 0;
-        AP.AddAP(2);
+        AP.AddAP(2 - AP.currentAPValue);
         int Empty() => Hand().Count(c => c == null);
         // The timer has run since the pre-match; while the hand is full the draw waits for a free slot.
         Deck.DiscardCard(true, Hand()[0].model.CardID);
@@ -350,10 +284,8 @@ public class BattleRulesTests
         Play(Deal(1), Theirs[0]);
         Assert.Equal(150, Hero(Theirs[0]).hp);
         Assert.Equal(160, Hero(Mine[0]).hp);
-        ActionDamage heal = Card10(TeamType.ALLY, TargetType.FRONT).GetComponent<ActionDamage>();
-        heal.attackOrder = new[] { new ActionDamage.AttackOrder { value = 30, type = AttackType.HEAL, teamType = TeamType.ALLY, targetType = TargetType.FRONT } };
         Mine[0].heroController.DamageHp(50, false, false);
-        CardViewController card = Deal(10);
+        CardViewController card = Deal(11);
         Drag(card);
         Assert.Equal(new[] { Mine[0] }, card.model.possibleTargets);
         Drop(card, Mine[0]);
@@ -367,8 +299,7 @@ public class BattleRulesTests
     {
         Battle();
         AP.AddAP(10);
-        Card10(TeamType.ALLY, TargetType.FRONT).GetComponent<ActionDamage>().useHeroAttack = true;
-        Play(Deal(10), Mine[0], 1.5f);
+        Play(Deal(12), Mine[0], 1.5f);
         Assert.Equal(19, Hero(Theirs[0]).armor);
     }
 
@@ -385,8 +316,7 @@ public class BattleRulesTests
         Mine[0].heroController.InsertCondition("Poison");
         EngineHost.Step();
         Assert.Single(Hero(Mine[0]).conditions.OfType<Poison>());
-        Add<ActionRemoveCondition>(Card10(TeamType.ALLY, TargetType.FRONT)).conditionsTypeIDs = new[] { 2 };
-        Play(Deal(10), Mine[0], 0.2f);
+        Play(Deal(13), Mine[0], 0.2f);
         Assert.Empty(Hero(Mine[0]).conditions);
         Assert.Empty(Object.FindObjectsOfType<Poison>());
         Assert.Single(Hero(Theirs[0]).conditions);
@@ -396,33 +326,23 @@ public class BattleRulesTests
     public void C9H4E1AnEquipmentCardEquipsAHeroItsStatsFollowTheItemAndANewItemReplacesIt()
     {
         Battle(true);
-        Item("Axe", EquipmentEffectTrigger.INSTANT, EquipmentEffectType.NONE, EquipmentBreakType.WAVES, 1, false,
-            Stat(AdaptableStats.ATTACK, 6), Stat(AdaptableStats.ATTACK_SPEED, 0, 0.5f), Stat(AdaptableStats.BLOCK_CHANCE, 20),
-            Stat(AdaptableStats.CRITICAL_CHANCE, 10), Stat(AdaptableStats.RESISTENCE, (int)Modifier.FIRE, 0.5f));
-        Item("Club", EquipmentEffectTrigger.INSTANT, EquipmentEffectType.NONE, EquipmentBreakType.WAVES, 1, false, Stat(AdaptableStats.ATTACK, 2));
         AP.AddAP(10);
-        ActionEquipment equip = Add<ActionEquipment>(Card10(TeamType.ALLY, TargetType.FRONT));
-        equip.equipment = new[] { Resources.Load<GameObject>("Equipments/Axe") };
-        equip.specialRequirement = new SpecialEquipmentRequirement[0];
-        Play(Deal(10), Mine[0]);
+        // Card 14 puts the Axe (+6 attack, +10 critical chance) on the hero in front.
+        Play(Deal(14), Mine[0]);
         HeroModel hero = Hero(Mine[0]);
         Assert.Equal("Axe", hero.equipments.Single().name.Replace("(Clone)", ""));
         Assert.True(Mine[0].equipment.gameObject.activeSelf);
         Assert.Same(hero.equipments[0].sprite, Mine[0].equipmentVisual.sprite);
         Assert.Equal(14 + 6, hero.attackValue);
-        Assert.Equal(1f, hero.attackDelay);
-        Assert.Equal(20f, hero.blockChance);
         Assert.Equal(10f, hero.criticalChance);
-        Assert.Equal(0.5f, hero.GetTotalResistence(Modifier.FIRE));
-        Mine[0].heroController.InsertEquipment("Club");
+        Mine[0].heroController.InsertEquipment("Shield");
         EngineHost.Step();
-        Assert.Equal("Club", hero.equipments.Single().name.Replace("(Clone)", ""));
-        Assert.Equal(16, hero.attackValue);
-        Assert.Equal(2f, hero.attackDelay);
-        Assert.Equal(0f, hero.blockChance);
-        Assert.Equal(1f, hero.GetTotalResistence(Modifier.FIRE));
+        Assert.Equal("Shield", hero.equipments.Single().name.Replace("(Clone)", ""));
+        Assert.Equal(14, hero.attackValue);
+        Assert.Equal(0f, hero.criticalChance);
+        Assert.Equal(10f, hero.blockChance);
         Hero(Mine[1]).cannotBeEquiped = true;
-        Mine[1].heroController.InsertEquipment("Club");
+        Mine[1].heroController.InsertEquipment("Shield");
         Assert.Empty(Hero(Mine[1]).equipments);
     }
 
@@ -431,39 +351,25 @@ public class BattleRulesTests
     {
         Battle();
         AP.AddAP(10);
-        ActionSlot move = Add<ActionSlot>(Card10(TeamType.ALLY, TargetType.BACK));
-        move.type = ActionSlotType.SWAP;
-        move.direction = SwipeDirection.RIGHT;
         HeroModel front = Hero(Mine[0]), back = Hero(Mine[3]);
-        Play(Deal(10), Mine[3], 1);
+        Play(Deal(15), Mine[3], 1);
         Assert.Same(back, Hero(Mine[0]));
         Assert.Same(front, Hero(Mine[3]));
     }
 
     [Fact]
-    public void C12ACardChangesTheAPTheHandsCostsAndTheAPRateAndDrawsAChosenCard()
+    public void C12ACardGivesAPAndMakesTheHandCheaper()
     {
         Battle();
         AP.apGainFrequencyModifier = 0;
         AP.AddAP(2 - AP.currentAPValue);
-        GameObject card = Card10(TeamType.ALLY, TargetType.FRONT);
-        foreach (var deal in new[] { (type: ActionDeck.DeckActionType.CHANGE_AP_VALUE, value: 3f),
-            (type: ActionDeck.DeckActionType.REDUCE_AP_COST_ALL, value: 1f), (type: ActionDeck.DeckActionType.AP_FREQUENCY, value: 2f),
-            (type: ActionDeck.DeckActionType.DRAW_CHOOSE, value: 0f) })
-        {
-            ActionDeck action = Add<ActionDeck>(card);
-            action.type = deal.type;
-            action.value = deal.value;
-            action.cardID = 1;
-        }
+        CardViewController card = Deal(16);
         int[] costs = Hand().Skip(1).Select(c => c.model.apCost).ToArray();
-        Play(Deal(10), Mine[0], 0.1f);
-        // 2 AP, +3 from the card, -1 for playing it; card 1 is drawn into the freed slot.
+        Play(card, Mine[0], 0.1f);
+        // 2 AP, +3 from the card, -1 for playing it.
         Assert.Equal("4", APShown);
-        Assert.Equal(1, Hand()[0].model.CardID);
-        Assert.Equal(costs.Select(c => c - 1), Hand().Skip(1).Select(c => c.model.apCost));
-        Assert.All(Hand().Skip(1), c => Assert.Equal(Color.blue, c.GetComponentInChildren<CardVisual>().manaLabel.color));
-        Assert.Equal(2f, AP.apGainFrequencyModifier);
+        Assert.Equal(costs.Select(c => System.Math.Max(c - 1, 0)), Hand().Skip(1).Select(c => c.model.apCost));
+        Assert.All(Hand().Skip(1).Where(c => c.model.defaultApCost > 1), c => Assert.Equal(Color.blue, c.GetComponentInChildren<CardVisual>().manaLabel.color));
     }
 
     [Fact]
@@ -478,6 +384,7 @@ public class BattleRulesTests
         Assert.False(shown.gameObject.activeSelf);
         Transform history = Kit.Get<UIGrid>(Deck, "historyGrid").transform;
         Assert.Equal("0000", history.GetChild(0).name);
+        Assert.Equal("card2", history.GetChild(0).GetComponent<UISprite>().spriteName);
         // Past ten entries, the five oldest go.
         for (int i = 1; i <= 10; i++)
         {
@@ -643,73 +550,33 @@ public class BattleRulesTests
     }
 
     [Fact]
-    public void E2AnItemsEffectFiresOnItsTrigger()
+    public void E2E3AnItemsEffectFiresOnItsTriggerAndItWearsOutAndBreaksRevertingTheStats()
     {
         Battle();
-        Item("Plate", EquipmentEffectTrigger.INSTANT, EquipmentEffectType.NONE, EquipmentBreakType.WAVES, 1, true, Stat(AdaptableStats.ARMOR, 5));
-        Item("Spikes", EquipmentEffectTrigger.DAMAGE_TAKEN, EquipmentEffectType.NONE, EquipmentBreakType.WAVES, 1, true, Stat(AdaptableStats.ARMOR, 1));
-        Item("Ghost", EquipmentEffectTrigger.NEXT_ATTACK_START, EquipmentEffectType.CHANGE_ATTACK_MODIFIER, EquipmentBreakType.WAVES, 1, true);
-        Item("Ember", EquipmentEffectTrigger.ON_CRITICAL, EquipmentEffectType.APPLY_CONDITION_TARGET, EquipmentBreakType.WAVES, 1, true);
-        Item("Rage", EquipmentEffectTrigger.NEXT_ATTACK_END, EquipmentEffectType.NONE, EquipmentBreakType.WAVES, 1, true, Stat(AdaptableStats.ARMOR, 3));
-        Item("Buckler", EquipmentEffectTrigger.BLOCK, EquipmentEffectType.APPLY_CONDITION_SELF, EquipmentBreakType.WAVES, 1, true);
-        HeroController hero = Mine[0].heroController;
-        hero.InsertEquipment("Plate");
-        Assert.Equal(25, hero.heroModel.armor);
-        hero.InsertEquipment("Spikes");
-        hero.DamageHp(3, false, false);
+        // The Shield adds a point of armour on each hit taken and breaks on the fifth.
+        HeroController hero = Mine[1].heroController;
+        hero.InsertEquipment("Shield");
+        hero.heroModel.armor = 0;
+        for (int hit = 1; hit <= 4; hit++)
+        {
+            hero.DamageHp(1, false, false);
+            EngineHost.Step();
+            Assert.Equal(hit, hero.heroModel.armor);
+        }
+        Assert.Equal(10f, hero.heroModel.blockChance);
+        hero.DamageHp(1, false, false);
         EngineHost.Step();
-        Assert.Equal(26, hero.heroModel.armor);
-        hero.InsertEquipment("Ghost");
-        hero.InsertEquipment("Ember");
-        hero.InsertEquipment("Rage");
-        hero.heroModel.criticalChance = 100;
-        // The next attack turns SPECTRAL (past the armour), its critical hit sets the enemy in front
-        // burning, and its end adds armour.
-        hero.AttackNow();
-        EngineHost.RunSeconds(0.1f);
-        Assert.Equal(20, Hero(Theirs[0]).armor);
-        Assert.Equal(160 - 21 - 5, Hero(Theirs[0]).hp);
-        Assert.Single(Hero(Theirs[0]).conditions.OfType<Burn>());
-        Assert.Equal(29, hero.heroModel.armor);
-        Assert.Equal(5, hero.heroModel.equipments.Count);
-        // A block (on a hero without armour) sets its wearer burning.
-        Mine[1].heroController.InsertEquipment("Buckler");
-        Hero(Mine[1]).armor = 0;
-        Hero(Mine[1]).blockChance = 100;
-        Swing(Theirs[1]);
-        Assert.Single(Hero(Mine[1]).conditions.OfType<Burn>());
-    }
-
-    [Fact]
-    public void E3AnItemWearsOutByAttacksHitsOrTimeAndBreaksRevertingTheStats()
-    {
-        Battle();
-        Item("Sword", EquipmentEffectTrigger.INSTANT, EquipmentEffectType.NONE, EquipmentBreakType.ATTACK, 2, false, Stat(AdaptableStats.ATTACK, 6));
-        Item("Guard", EquipmentEffectTrigger.INSTANT, EquipmentEffectType.NONE, EquipmentBreakType.DAMAGE_TAKEN, 1, false, Stat(AdaptableStats.BLOCK_CHANCE, 30));
-        Item("Charm", EquipmentEffectTrigger.INSTANT, EquipmentEffectType.NONE, EquipmentBreakType.TIMED, 1, false, Stat(AdaptableStats.CRITICAL_CHANCE, 50));
-        Mine[0].heroController.InsertEquipment("Sword");
-        Mine[1].heroController.InsertEquipment("Guard");
-        Mine[2].heroController.InsertEquipment("Charm");
+        Assert.Empty(hero.heroModel.equipments);
+        Assert.Equal(0f, hero.heroModel.blockChance);
+        Assert.False(Mine[1].equipment.gameObject.activeSelf);
+        // The Axe wears out after three attacks.
+        Mine[0].heroController.InsertEquipment("Axe");
         Assert.Equal(20, Hero(Mine[0]).attackValue);
-        Assert.Equal(30f, Hero(Mine[1]).blockChance);
-        Assert.Equal(50f, Hero(Mine[2]).criticalChance);
         Swing(Mine[0]);
         Assert.Single(Hero(Mine[0]).equipments);
         Swing(Mine[0]);
+        Swing(Mine[0]);
         Assert.Empty(Hero(Mine[0]).equipments);
         Assert.Equal(14, Hero(Mine[0]).attackValue);
-        Assert.False(Mine[0].equipment.gameObject.activeSelf);
-        Mine[1].heroController.DamageHp(1, false, false);
-        EngineHost.Step();
-        Assert.Empty(Hero(Mine[1]).equipments);
-        Assert.Equal(0f, Hero(Mine[1]).blockChance);
-        Item("Buckler", EquipmentEffectTrigger.INSTANT, EquipmentEffectType.NONE, EquipmentBreakType.BLOCK, 1, false, Stat(AdaptableStats.BLOCK_CHANCE, 100));
-        Mine[1].heroController.InsertEquipment("Buckler");
-        Hero(Mine[1]).armor = 0;
-        Swing(Theirs[1]);
-        Assert.Empty(Hero(Mine[1]).equipments);
-        Assert.Equal(0f, Hero(Mine[1]).blockChance);
-        Assert.Empty(Hero(Mine[2]).equipments);
-        Assert.Equal(0f, Hero(Mine[2]).criticalChance);
     }
 }

@@ -185,7 +185,6 @@ public class GameplayJobsTests
         // An arena opened offline starts connecting from SimpleMatchMaker.Update (M1) and is left.
         EngineHost.Reset();
         Scenes.Register();
-        GameplayScene.Register();
         EngineHost.LoadScene("Gameplay");
         EngineHost.Step();
         Assert.Equal(ConnectionState.Connecting, PhotonNetwork.connectionState);
@@ -272,6 +271,21 @@ public class GameplayJobsTests
         EngineHost.RunSeconds(3);
         Assert.Equal(0, Backend("ranking", "matchesWon"));
         Assert.Equal(1, Backend("general", "rewardsWin"));
+    }
+
+    [Fact]
+    public void TheChosenFactionsSkillCardGivesTwoAPOnceWhenTheFightStarts()
+    {
+        Arena();
+        Kit.Click(matchMaker.fightButton);
+        Assert.True(EngineHost.RunUntil(() => fsm.state == FSMState.Prematch, 20));
+        // The new player's faction is red.
+        Assert.StartsWith("SkillCard1", Kit.Find<FactionSkillController>().cardSlot.GetChild(0).name);
+        Assert.True(EngineHost.RunUntil(() => fsm.state == FSMState.StartMatch, 20));
+        Assert.Equal("2", Kit.Get<UILabel>(ActionPointsHandler.instance, "apLabel").text);
+        EngineHost.RunSeconds(1);
+        Assert.Equal(0, Kit.Find<FactionSkillController>().cardSlot.childCount);
+        Assert.DoesNotContain(fsm.onStartMatch.GetInvocationList(), d => d.Target is FactionSkillController);
     }
 
     [Fact]

@@ -28,7 +28,7 @@ public class OwnClassesJobsTests
         Assert.Equal(160, CachedResources.GetCachedHeroes()[1].HP);
         Assert.Equal(Faction.RED, CachedResources.GetCachedHeroes()[1].faction);
         Assert.Equal(1, CachedResources.GetCachedHeroes()[999].HP);
-        Assert.Equal(10, CachedResources.GetCachedCards().Count);
+        Assert.Equal(GamePrefabs.CardCount, CachedResources.GetCachedCards().Count);
         Assert.Equal(1, CachedResources.GetCachedCards()[1].apCost);
         Assert.Equal("card1", CachedResources.GetCachedCards()[1].SpriteName);
     }
