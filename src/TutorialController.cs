@@ -1,11 +1,13 @@
 using System.Collections;
+using com.zaltelio.standards;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
 /// The tutorial's progress, kept in LocalSaveData.TutorialData: the screens take their tutorial
 /// branches while IsTutorialActive is set, and the battle deals in part 4. The Gameplay scene opened
-/// during the tutorial plays the tutorial battle against the tutorial computer.
+/// during the tutorial plays the tutorial battle against the tutorial computer, and the tutorial is
+/// over when that battle ends.
 /// </summary>
 public class TutorialController : MonoBehaviour
 {
@@ -53,6 +55,9 @@ public class TutorialController : MonoBehaviour
             return;
         }
         matchMaker.isTutorialMatch = true;
+        // The tutorial battle is part 4, whether or not the caravan's steps came first.
+        LocalSaveData.TutorialData.TutorialPart = 4;
+        FindObjectOfType<MatchFSM>().onEndMatch += EndTutorial;
         StartCoroutine(StartTutorialBattle(matchMaker));
     }
 
@@ -71,6 +76,13 @@ public class TutorialController : MonoBehaviour
         {
             matchMaker.StartTutorialIA();
         }
+    }
+
+    void EndTutorial()
+    {
+        FindObjectOfType<MatchFSM>().onEndMatch -= EndTutorial;
+        LocalSaveData.TutorialData.IsTutorialActive = false;
+        Singleton<AnalyticsController>.Instance.TrackTutorial();
     }
 
     /// <summary>

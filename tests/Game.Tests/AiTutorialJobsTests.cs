@@ -239,24 +239,21 @@ public class AiTutorialJobsTests
         Assert.Null(Theirs[1].GetComponentInChildren<VisualEffect>());
     }
 
-    // A first play on the main screen with the tutorial at its battle part, then the arena button.
-    static Room ToTutorialBattle()
+    // A first play on the main screen (in the tutorial's room), then the arena button.
+    static string ToTutorialBattle(out Room room)
     {
-        GameStart.ToMainScreen(GameStart.NewFolder());
-        for (int i = 0; i < 4; i++)
-        {
-            Singleton<TutorialManager>.Instance.controller.Step();
-        }
-        Room room = PhotonNetwork.room;
+        string folder = GameStart.NewFolder();
+        GameStart.ToMainScreen(folder);
+        room = PhotonNetwork.room;
         Kit.Click(GameObject.Find("BtnGameplay").GetComponent<UIButton>());
         Assert.True(EngineHost.RunUntil(() => Kit.Find<TableController>() != null && Table.T2Player != null, 10));
-        return room;
+        return folder;
     }
 
     [Fact]
-    public void U2InTheTutorialTheArenaPlaysTheTutorialComputerWithTheTutorialCardsAndReportsNoResult()
+    public void U2InTheTutorialTheArenaPlaysTheTutorialComputerWithTheTutorialCardsReportsNoResultAndEndsTheTutorial()
     {
-        Room room = ToTutorialBattle();
+        string folder = ToTutorialBattle(out Room room);
         Assert.Same(room, PhotonNetwork.room);
         Assert.True(Kit.Find<SimpleMatchMaker>().isTutorialMatch);
         Assert.Equal(GameMode.TRAINING, Table.gameMode);
@@ -273,12 +270,24 @@ public class AiTutorialJobsTests
         EngineHost.RunSeconds(3);
         Assert.Equal(0, GSBackend.PlayerData.GetGSData("ranking").GetInt("matchesWon"));
         Assert.Equal(1, GSBackend.PlayerData.GetGSData("general").GetInt("rewardsWin"));
+        // The battle's end ends the tutorial; the next launch fights ranked with the player's deck.
+        Assert.False(LocalSaveData.TutorialData.IsTutorialActive);
+        Assert.Single(EngineHost.Log, l => l == "FirebaseAnalytics.LogEvent TUTORIAL_COMPLETED");
+        GameStart.ToMainScreen(folder);
+        Assert.False(LocalSaveData.TutorialData.IsTutorialActive);
+        Kit.Click(GameObject.Find("BtnGameplay").GetComponent<UIButton>());
+        Assert.True(EngineHost.RunUntil(() => PhotonNetwork.insideLobby && Kit.Find<SimpleMatchMaker>() != null && Kit.Find<SimpleMatchMaker>().fightButton.isEnabled, 10));
+        Kit.Click(Kit.Find<SimpleMatchMaker>().fightButton);
+        Assert.True(EngineHost.RunUntil(() => Kit.Find<MatchFSM>().state == FSMState.StartMatch, 40));
+        Assert.Equal(GameMode.RANKED, Table.gameMode);
+        Assert.Equal(LocalGameData.DeckData.DeckCards(LocalGameData.DeckData.SelectedDeck).Select(c => c.CardID).OrderBy(id => id),
+            Kit.Get<List<GameObject>>(Kit.Find<DeckManager>(), "deckCards").Select(c => c.GetComponent<CardModel>().CardID).OrderBy(id => id));
     }
 
     [Fact]
     public void U4ALostConnectionInTheTutorialDropsTheTutorialAndGoesStraightToLoading()
     {
-        ToTutorialBattle();
+        ToTutorialBattle(out Room room);
         TutorialManager tutorial = Singleton<TutorialManager>.Instance;
         EngineHost.SendMessageToAll("OnDisconnectedFromPhoton");
         EngineHost.Step();

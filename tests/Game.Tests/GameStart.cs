@@ -13,6 +13,32 @@ public static class GameStart
 {
     public static string NewFolder() => Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
 
+    static string template;
+
+    /// <summary>
+    /// A new device folder of a player past the tutorial, copied from one made once: a first launch
+    /// that plays the tutorial battle from the main screen's Gameplay button to its end.
+    /// </summary>
+    public static string PastTutorial()
+    {
+        if (template == null)
+        {
+            string first = NewFolder();
+            ToMainScreen(first);
+            Kit.Click(GameObject.Find("BtnGameplay").GetComponent<UIButton>());
+            Assert.True(EngineHost.RunUntil(() => !LocalSaveData.TutorialData.IsTutorialActive, 300));
+            EngineHost.RunSeconds(3);
+            template = first;
+        }
+        string folder = NewFolder();
+        Directory.CreateDirectory(folder);
+        foreach (string file in Directory.GetFiles(template))
+        {
+            File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+        }
+        return folder;
+    }
+
     /// <summary>
     /// What a new process of the game starts with: the engine, the saved data of the folder, and the
     /// static state the game keeps between scenes.
