@@ -57,12 +57,21 @@ public class UIButton : UIButtonColor
 public class UIToggle : UIWidgetContainer
 {
     public List<EventDelegate> onChange = new List<EventDelegate>();
+    // Toggles sharing a group number other than 0 are one set of tabs: one on turns the others off,
+    // and the one that is on is not turned off through value.
+    public int group;
     [SerializeField] bool mValue;
 
     public bool value
     {
         get { return mValue; }
-        set { Set(value, true); }
+        set
+        {
+            if (group == 0 || value)
+            {
+                Set(value, true);
+            }
+        }
     }
 
     public void Set(bool state, bool notify)
@@ -70,6 +79,16 @@ public class UIToggle : UIWidgetContainer
         if (mValue == state)
         {
             return;
+        }
+        if (group != 0 && state)
+        {
+            foreach (UIToggle other in FindObjectsOfType<UIToggle>())
+            {
+                if (other != this && other.group == group)
+                {
+                    other.Set(false, true);
+                }
+            }
         }
         mValue = state;
         if (notify)
