@@ -8,12 +8,27 @@ public static class Scenes
         GamePrefabs.Register();
         EngineHost.RegisterScene("Loading", Loading);
         EngineHost.RegisterScene("MainScreen", MainScreen);
+        DeckScreen.Register();
+        Tavern.Register();
+        Blacksmith.Register();
+        Caravan.Register();
     }
 
     /// <summary>
     /// The NGUI root every popup is created under.
     /// </summary>
     public static UIRoot Root() => Kit.Go("UI Root").AddComponent<UIRoot>();
+
+    /// <summary>
+    /// The top bar of a menu screen, its back button bound to the screen's own exit.
+    /// </summary>
+    public static HeadingUI Heading(UIRoot root, MonoBehaviour screen, string exit)
+    {
+        HeadingUI heading = Kit.Add<HeadingUI>("HeadingUI", root);
+        Kit.Set(heading, "btnBackCallback", new EventDelegate(screen, exit));
+        Kit.Label("Label", Kit.Get<UIButton>(heading, "btnStore"), Localization.Get("Store"));
+        return heading;
+    }
 
     static void Loading()
     {

@@ -18,68 +18,6 @@ public class BlacksmithJobsTests
     }
 
     /// <summary>
-    /// The Blacksmith scene: manager, model with the booster prices, view and controller; the forge,
-    /// break item and card prefabs.
-    /// </summary>
-    static void Scene()
-    {
-        UIRoot root = Scenes.Root();
-        BlacksmithManager manager = Kit.Go("BlacksmithManager").AddComponent<BlacksmithManager>();
-        manager.model = Kit.Add<BlacksmithModel>("Model");
-        manager.model.BoostersPrice = new[] { 0, 100, 10 };
-        BlacksmithView v = Kit.Go("View", root).AddComponent<BlacksmithView>();
-        manager.view = v;
-        UIPanel sv = Kit.Go("ForgeSV", v).AddComponent<UIPanel>();
-        sv.gameObject.AddComponent<SVResizeItems>();
-        Kit.Set(v, "forgeGrid", Kit.Go("ForgeGrid", sv).AddComponent<UIGrid>());
-        Kit.Set(v, "forgePrefab", Resources.Load("Blacksmith/Forge"));
-        Kit.Set(v, "breakItemPrefab", Resources.Load("Blacksmith/BreakItem"));
-        Kit.Set(v, "cardPrefab", Resources.Load("Blacksmith/Card"));
-        GameObject panelBooster = Kit.Go("panelBoosterType", v);
-        Kit.Set(v, "panelBoosterType", panelBooster);
-        Kit.Set(v, "boosterTypes", Enumerable.Range(0, 3).Select(i => { UIButton b = Kit.Add<UIButton>("Booster" + i, panelBooster.transform); Kit.Label("Price", b); return b.gameObject; }).ToArray());
-        foreach (string field in new[] { "smithLocks", "smithAlerts", "forgeAnims" })
-        {
-            Kit.Set(v, field, Enumerable.Range(0, 5).Select(i => Kit.Go(field + i, v)).ToArray());
-        }
-        Kit.Set(v, "smithTimeLabels", Enumerable.Range(0, 5).Select(i => Kit.Label("Time" + i, v)).ToArray());
-        Kit.Set(v, "coins", Enumerable.Range(0, 3).Select(i => Kit.Go("Coin" + i, v).transform).ToArray());
-        Kit.Wire(v);
-        foreach (string panel in new[] { "panelBoosterType", "panelUpgrade", "panelCollect", "unlockEffect" })
-        {
-            Kit.Get<GameObject>(v, panel).SetActive(false);
-        }
-        manager.controller = Kit.Go("Controller", root).AddComponent<BlacksmithController>();
-        Kit.Set(manager.controller, "smithBtns", Enumerable.Range(0, 5).Select(i => { UIButton b = Kit.Add<UIButton>("Smith" + i, v); Kit.Go("Highlight", b); return b; }).ToArray());
-        Kit.Wire(manager.controller);
-    }
-
-    static void Prefabs()
-    {
-        EngineHost.RegisterScene("Blacksmith", Scene);
-        EngineHost.RegisterPrefab("Blacksmith/Forge", () =>
-        {
-            ForgeObj forge = Kit.Add<ForgeObj>("Forge");
-            forge.gameObject.AddComponent<UIWidget>();
-            Kit.Set(forge, "unlockPrices", new[] { 0, 500, 50, 0, 0 });
-            return forge.gameObject;
-        });
-        EngineHost.RegisterPrefab("Blacksmith/BreakItem", () =>
-        {
-            UIButton item = Kit.Add<UIButton>("BreakItem");
-            Kit.Go("Sprite", item).AddComponent<UISprite>();
-            new[] { "Name", "Amount", "Broken" }.ToList().ForEach(l => Kit.Label(l, item));
-            return item.gameObject;
-        });
-        EngineHost.RegisterPrefab("Blacksmith/Card", () =>
-        {
-            CardVisual card = Kit.Add<CardVisual>("Card");
-            card.gameObject.AddComponent<UIWidget>();
-            return card.gameObject;
-        });
-    }
-
-    /// <summary>
     /// A player past the tutorial, whose stored data `change` edits, opens the blacksmith from the
     /// main screen.
     /// </summary>
@@ -91,7 +29,6 @@ public class BlacksmithJobsTests
         LocalGameData.BlacksmithData.Refresh();
         EngineHost.RunSeconds(0.2f);
         GameStart.ToMainScreen(folder);
-        Prefabs();
         Kit.Click(GameObject.Find("BtnBlacksmith").GetComponent<UIButton>());
         Assert.True(EngineHost.RunUntil(() => Kit.Find<ForgeObj>() != null, 5));
         EngineHost.RunSeconds(0.2f);
@@ -142,7 +79,7 @@ public class BlacksmithJobsTests
         Assert.Matches("^0[34]:[0-5][0-9]$", view.SmithTimeLabels[1].text);
         Assert.True(view.SmithTimeLabels[1].gameObject.activeSelf);
         Assert.Equal(ForgeObj.ForgeStatus.COMPLETED, forges[2].CurrentForgeStatus);
-        Assert.True(view.SmithAlerts[2].activeSelf);
+        Assert.Equal(new[] { false, false, true, false, false }, view.SmithAlerts.Select(a => a.activeSelf));
         // Rank 20 unlocks forge 3 for free; forge 4 waits for rank 40.
         Assert.Equal(Localization.Get("ForgeUnlockCongratulations"), Kit.Find<PopupModal>().GetBodyText());
         Assert.True((bool)Stored(3)["isUnlocked"]);
@@ -289,12 +226,12 @@ public class BlacksmithJobsTests
     {
         Open();
         Press(Button(forges[0], "btnUpgrade"));
-        controller.OnClickedExit();
+        Press(GameObject.Find("btnBack").GetComponent<UIButton>());
         Assert.False(view.PanelUpgrade.activeSelf);
         Press(Button(forges[0], "btnForge"));
-        controller.OnClickedExit();
+        Press(GameObject.Find("btnBack").GetComponent<UIButton>());
         Assert.False(view.PanelBoosterType.activeSelf);
-        controller.OnClickedExit();
+        Press(GameObject.Find("btnBack").GetComponent<UIButton>());
         Assert.True(EngineHost.RunUntil(() => Kit.Find<MainScreenManager>() != null, 10));
     }
 }

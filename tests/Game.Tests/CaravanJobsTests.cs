@@ -17,46 +17,6 @@ public class CaravanJobsTests
     }
 
     /// <summary>
-    /// The Caravan scene as saved: the manager with its model, view and controller, three slot buttons
-    /// in a scroll view's grid, the hero info panel and the back button of the top bar.
-    /// </summary>
-    static void CaravanScene()
-    {
-        UIRoot root = Scenes.Root();
-        CaravanManager manager = Kit.Go("CaravanManager").AddComponent<CaravanManager>();
-        manager.model = Kit.Go("Model").AddComponent<CaravanModel>();
-        manager.controller = Kit.Add<CaravanController>("Controller", root);
-        Kit.Label("Price", Kit.Get<UIButton>(manager.controller, "btnRenew"));
-        CaravanView view = manager.view = Kit.Go("View", root).AddComponent<CaravanView>();
-        UIScrollView sView = Kit.Go("SView", view).AddComponent<UIScrollView>();
-        sView.gameObject.AddComponent<UIPanel>();
-        UIGrid grid = Kit.Go("Grid", sView).AddComponent<UIGrid>();
-        sView.gameObject.AddComponent<SVResizeItems>();
-        UIButton[] slots = new UIButton[3];
-        for (int i = 0; i < 3; i++)
-        {
-            UISprite box = Kit.Go("Slot" + i, grid).AddComponent<UISprite>();
-            box.spriteName = "generic_box";
-            slots[i] = box.gameObject.AddComponent<UIButton>();
-        }
-        HeroDescriptionHandler info = Kit.Add<HeroDescriptionHandler>("HeroInfo", view);
-        Kit.Set(info, "resistenceTitles", Enumerable.Range(0, 3).Select(i => Kit.Label("ResTitle" + i, info)).ToArray());
-        Kit.Set(info, "resistenceValues", Enumerable.Range(0, 3).Select(i => Kit.Label("ResValue" + i, info)).ToArray());
-        Kit.Set(view, "heroDescription", info);
-        Kit.Set(view, "heroCardPrefab", Resources.Load("Caravan/HeroCard"));
-        Kit.Set(view, "chestPrefab", Resources.Load("Caravan/Chest"));
-        Kit.Set(view, "heroesSlot", slots);
-        Kit.Set(view, "sView", sView);
-        Kit.Set(view, "grid", grid);
-        Kit.Set(view, "coins", Enumerable.Range(0, 10).Select(i => Kit.Go("Coin" + i, view).transform).ToArray());
-        Kit.Set(view, "hireParticles", Enumerable.Range(0, 4).Select(i => Kit.Go("Particle" + i, view)).ToArray());
-        Kit.Set(view, "heroContainer", Kit.Go("HeroContainer", view).AddComponent<UIWidget>().gameObject);
-        Kit.Wire(view);
-        EventDelegate.Set(view.BtnClose.onClick, manager.controller.OnClickClose);
-        EventDelegate.Set(Kit.Add<UIButton>("BtnBack", root).onClick, manager.controller.Exit);
-    }
-
-    /// <summary>
     /// A player on the main screen (in the tutorial, or past it) taps the caravan button.
     /// </summary>
     void Open(bool tutorial = false, Action before = null)
@@ -68,9 +28,6 @@ public class CaravanJobsTests
             LocalSaveData.TutorialData.IsTutorialActive = false;
             GameStart.ToMainScreen(folder);
         }
-        EngineHost.RegisterPrefab("Caravan/HeroCard", () => Kit.Add<HeroCardVisual>("HeroCard").gameObject.AddComponent<UIWidget>().gameObject);
-        EngineHost.RegisterPrefab("Caravan/Chest", () => { UISprite chest = Kit.Go("Chest").AddComponent<UISprite>(); chest.spriteName = "baus1"; return chest.gameObject; });
-        EngineHost.RegisterScene("Caravan", CaravanScene);
         before?.Invoke();
         Kit.Click(Button("BtnCaravan"));
         Assert.True(EngineHost.RunUntil(() => Kit.Find<CaravanView>() != null));
@@ -240,7 +197,7 @@ public class CaravanJobsTests
     public void LeavingGoesToTheMainScreen()
     {
         Open();
-        Kit.Click(Button("BtnBack"));
+        Kit.Click(Button("btnBack"));
         Assert.True(EngineHost.RunUntil(() => Kit.Find<MainScreenViewController>() != null, 30));
         Assert.Null(Kit.Find<CaravanView>());
     }

@@ -40,7 +40,6 @@ public class DeckJobsTests
         }).ToList();
         LocalGameData.DeckData.FromGSData("deck", GSBackend.PlayerData);
         LocalSaveData.LocalData.NewCardsID = new List<int> { 10 };
-        DeckScene.Register();
         ToDeckScreen();
     }
 
@@ -97,6 +96,11 @@ public class DeckJobsTests
         Assert.Equal("Deck 2", Label("deckName"));
         Assert.Equal("10/10", Label("cardsAmount"));
         Assert.Equal("2.6", Label("manaCost"));
+        // The tabs are one group: a tap on the earlier deck's tab switches back, a tap on the tab that is on leaves it on.
+        Kit.Click(Tab(0));
+        Kit.Click(Tab(0));
+        Assert.Equal(new[] { true, false }, new[] { Tab(0).value, Tab(1).value });
+        Assert.Equal("Deck 1", Label("deckName"));
     }
 
     [Fact]
@@ -209,13 +213,13 @@ public class DeckJobsTests
     {
         Open(1);
         Kit.Click(Tab(0));
-        Kit.Click(Button("Back"));
+        Kit.Click(Button("btnBack"));
         Assert.Contains(Localization.Get("CompleteDeck"), Kit.Texts(Modals.Instance.currentPopupModal).First());
         EngineHost.RunSeconds(0.5f);
         Assert.NotNull(Kit.Find<DeckScreenController>());
 
         Kit.Click(Grid(10));
-        Kit.Click(Button("Back"));
+        Kit.Click(Button("btnBack"));
         Assert.True(EngineHost.RunUntil(() => Kit.Find<MainScreenViewController>() != null, 10));
         EngineHost.RunSeconds(0.5f);
         Assert.Equal("MainScreen", SceneLoader.levelLoaderScene);
@@ -227,7 +231,7 @@ public class DeckJobsTests
         // Opened from the arena, the editor goes back there.
         Singleton<SceneHandler>.Instance.CanReturnToArena = true;
         ToDeckScreen();
-        Kit.Click(Button("Back"));
+        Kit.Click(Button("btnBack"));
         Assert.Equal("Gameplay", SceneLoader.levelLoaderScene);
         Assert.False(Singleton<SceneHandler>.Instance.CanReturnToArena);
     }

@@ -14,58 +14,6 @@ public class TavernJobsTests
     }
 
     /// <summary>
-    /// The tavern's objects as the scene holds them: six slots on colliders, six tabs and bonus
-    /// icons, the hero grid (a collider too) and the two description popups.
-    /// </summary>
-    static void TavernScene()
-    {
-        UIRoot root = Scenes.Root();
-        TavernManager manager = Kit.Go("TavernManager").AddComponent<TavernManager>();
-        manager.model = Kit.Add<TavernModel>("Model");
-        manager.controller = Kit.Go("Controller", root).AddComponent<TavernController>();
-        manager.view = Kit.Go("View", root).AddComponent<TavernView>();
-        var surfaces = new DragDropHeroSurface[6];
-        var tabs = new UIToggle[6];
-        var icons = new GameObject[6];
-        UIGrid factionGrid = Kit.Add<UIGrid>("FactionGrid", root);
-        for (int i = 0; i < 6; i++)
-        {
-            surfaces[i] = Kit.Add<DragDropHeroSurface>("Surface" + i, root);
-            surfaces[i].transform.position = new Vector3(i * 10, 0, 0);
-            surfaces[i].gameObject.AddComponent<BoxCollider>();
-            surfaces[i].tag = "Surface";
-            tabs[i] = Kit.Add<UIToggle>("Tab" + i, root);
-            tabs[i].gameObject.AddComponent<UIButton>();
-            icons[i] = Kit.Add<UIButton>("FactionIcon" + i, factionGrid).gameObject;
-            icons[i].AddComponent<IntParamHelper>().num = i;
-        }
-        Kit.Set(manager.controller, "surfaces", surfaces);
-        Kit.Set(manager.controller, "tabs", tabs);
-        Kit.Set(manager.controller, "factionGrid", factionGrid);
-        Kit.Set(manager.controller, "factionIcons", icons);
-
-        UIGrid grid = Kit.Add<UIGrid>("Grid", root);
-        grid.transform.position = new Vector3(0, -1000, 0);
-        grid.gameObject.AddComponent<BoxCollider>();
-        Kit.Set(manager.view, "grid", grid);
-        Kit.Set(manager.view, "heroCardPrefab", Resources.Load<GameObject>("Tavern/HeroCard"));
-        Kit.Set(manager.view, "factionCardPrefab", Resources.Load<GameObject>("Tavern/FactionCard"));
-        HeroDescriptionHandler info = Kit.Go("PanelInfo", root).AddComponent<HeroDescriptionHandler>();
-        Kit.Set(info, "panelHeroInfo", info.gameObject);
-        Kit.Set(info, "resistenceTitles", Enumerable.Range(0, 3).Select(i => Kit.Label("ResTitle" + i, info)).ToArray());
-        Kit.Set(info, "resistenceValues", Enumerable.Range(0, 3).Select(i => Kit.Label("ResValue" + i, info)).ToArray());
-        Kit.Wire(info);
-        Kit.Label("BuyPrice", Kit.Get<UIButton>(info, "buyButton"));
-        info.gameObject.SetActive(false);
-        Kit.Set(manager.view, "panelInfo", info.gameObject);
-        Kit.Set(manager.view, "heroDescription", info);
-        FactionDescriptionHandler faction = Kit.Add<FactionDescriptionHandler>("FactionInfo", root);
-        faction.gameObject.SetActive(false);
-        Kit.Set(manager.view, "factionDescription", faction);
-        Kit.Wire(manager.view);
-    }
-
-    /// <summary>
     /// A signed-in player past the tutorial, who also owns the given heroes, opens the tavern.
     /// </summary>
     void Open(params int[] boughtHeroes)
@@ -82,21 +30,15 @@ public class TavernJobsTests
             });
             Assert.True(EngineHost.RunUntil(() => done));
         }
-        EngineHost.RegisterPrefab("Tavern/HeroCard", () =>
-        {
-            HeroCardVisual card = Kit.Add<HeroCardVisual>("HeroCard");
-            card.gameObject.AddComponent<DragDropHeroCard>();
-            return card.gameObject;
-        });
-        EngineHost.RegisterPrefab("Tavern/FactionCard", () => Kit.Add<UIButton>("FactionCard").gameObject.AddComponent<FactionCard>().gameObject);
-        EngineHost.RegisterScene("Tavern", TavernScene);
-        EngineHost.LoadScene("Tavern");
+        Kit.Click(GameObject.Find("BtnTavern").GetComponent<UIButton>());
         EngineHost.RunSeconds(0.2f);
         controller = Kit.Find<TavernController>();
         view = Kit.Find<TavernView>();
     }
 
     DragDropHeroSurface Slot(int i) => controller.Surfaces[i];
+
+    static void Back() => Kit.Click(Kit.Get<UIButton>(Kit.Find<HeadingUI>(), "btnBack"));
 
     DragDropHeroCard[] Shown() => view.GridTransform.GetComponentsInChildren<DragDropHeroCard>();
 
@@ -222,7 +164,7 @@ public class TavernJobsTests
         Assert.Same(controller.FactionIcons[(int)Faction.RED].transform, controller.FactionGrid.GetChild(0));
         Kit.Click(controller.FactionIcons[(int)Faction.BLUE].transform);
         Assert.Same(controller.FactionIcons[(int)Faction.BLUE].transform, controller.FactionGrid.GetChild(0));
-        controller.ExitCheck();
+        Back();
         Kit.Click(Kit.Get<UIButton>(Popup("ShowQuestionPopup"), "posBtn"));
         Assert.True(EngineHost.RunUntil(() => LocalGameData.HeroData.ChosenFaction == Faction.BLUE));
         Assert.Equal(new[] { 0, 1, 2, 6, 7, 8 }, LocalGameData.HeroData.SelectedIndexes);
@@ -239,7 +181,11 @@ public class TavernJobsTests
         Assert.Equal("Blue faction", Kit.Get<UILabel>(info, "title").text);
         Assert.Equal(Localization.Get("factionSkill_4"), Kit.Get<UILabel>(info, "body").text);
         EngineHost.KeysDown.Add(KeyCode.Escape);
-        EngineHost.Step();
+        EngineHost.RunSeconds(0.5f);
+        Assert.False(info.gameObject.activeSelf);
+        Assert.NotNull(Kit.Find<TavernView>());
+        Kit.Click(view.FactionCards.Single(c => c.gameObject.activeSelf));
+        Kit.Click(info.transform.Find("BtnClose"));
         Assert.False(info.gameObject.activeSelf);
     }
 
@@ -254,7 +200,8 @@ public class TavernJobsTests
         Assert.Equal("Special", Kit.Get<UILabel>(info, "atkStyle").text);
         Assert.True(Kit.Get<UIButton>(info, "buyButton").gameObject.activeSelf);
         Assert.Equal("500", Kit.Get<UILabel>(info, "price").text);
-        info.Close();
+        Kit.Click(info.transform.Find("BtnClose"));
+        Assert.False(view.PanelInfo.activeSelf);
         Kit.Click(Slot(0));
         Assert.True(view.PanelInfo.activeSelf);
         Assert.Equal("160", Kit.Get<UILabel>(info, "hp").text);
@@ -290,13 +237,13 @@ public class TavernJobsTests
     {
         Open();
         DragSlot(Slot(5), view.GridTransform);
-        controller.ExitCheck();
+        Back();
         Assert.Equal(Localization.Get("CompleteTeam"), Kit.Get<UILabel>(Popup("ShowWarningPopup"), "bodyText").text);
         Kit.Click(Kit.Get<UIButton>(Popup("ShowWarningPopup"), "posBtn"));
 
         DragCard(Shown().Single(), Slot(5));
         DragSlot(Slot(0), Slot(1));
-        controller.ExitCheck();
+        Back();
         Kit.Click(Kit.Get<UIButton>(Popup("ShowQuestionPopup"), "posBtn"));
         Assert.True(EngineHost.RunUntil(() => Kit.Find<MainScreenViewController>() != null));
         Assert.Equal(new[] { 1, 0, 2, 3, 4, 5 }, LocalGameData.HeroData.SelectedIndexes);

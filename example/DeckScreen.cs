@@ -1,7 +1,7 @@
 // The "DeckScreen" scene and its card prefabs, holding the objects and fields the deck editor's scripts read.
 using UnityEngine;
 
-public static class DeckScene
+public static class DeckScreen
 {
     public static void Register()
     {
@@ -60,16 +60,18 @@ public static class DeckScene
             slot.AddComponent<UIButton>();
             manager.controller.Slots.Add(slot.transform);
         }
+        // The deck tabs: one toggle group.
         UIToggle[] tabs = new UIToggle[6];
         for (int i = 0; i < tabs.Length; i++)
         {
             tabs[i] = Kit.Go("Tab" + i, root).AddComponent<UIToggle>();
+            tabs[i].group = 1;
         }
         Kit.Set(manager.controller, "tabs", tabs);
         Kit.Wire(manager.controller);
 
         // The scene's own bindings: the top bar's back button and the tap outside the cards.
-        EventDelegate.Set(Kit.Add<UIButton>("Back", root).onClick, new EventDelegate(manager.controller, "ExitCheck"));
+        Scenes.Heading(root, manager.controller, "ExitCheck");
         EventDelegate.Set(Kit.Add<UIButton>("Outside", root).onClick, new EventDelegate(manager.controller, "OnClickedOutside"));
     }
 }
