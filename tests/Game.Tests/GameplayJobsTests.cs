@@ -227,6 +227,8 @@ public class GameplayJobsTests
     public void T6T9AWipedOutTeamEndsTheMatchAndTheResultPaysOut()
     {
         StartMatch();
+        // Signed in to Google Play, as the main screen's sign-in button does.
+        com.zaltelio.standards.GamePlatform.Init("GAME_SERVICES_APP_ID");
         int gold = Backend("balance", "gold");
         Kill(Theirs);
         Assert.True(EngineHost.RunUntil(() => result.victory.activeSelf, 10));

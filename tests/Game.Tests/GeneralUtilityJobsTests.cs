@@ -348,24 +348,10 @@ public class GeneralUtilityJobsTests
         }
     }
 
-    private static T Child<T>(Component parent) where T : Component
-    {
-        T c = Make<T>();
-        c.transform.SetParent(parent.transform);
-        return c;
-    }
-
     [Fact]
     public void PopupSceneTestShowsAPopupAfterARewardedVideoAndChangesScene()
     {
-        EngineHost.RegisterPrefab("PopupModals/ShowWarningPopup", () =>
-        {
-            PopupModal modal = Make<PopupModal>();
-            Set(modal, "bodyText", Child<UILabel>(modal));
-            Set(modal, "posBtnText", Child<UILabel>(modal));
-            Set(modal, "posBtn", Child<UIButton>(modal));
-            return modal.gameObject;
-        });
+        Scenes.Register();
         Make<UIRoot>();
         PopupSceneTest test = Make<PopupSceneTest>();
         EngineHost.Step();
@@ -373,11 +359,11 @@ public class GeneralUtilityJobsTests
 
         test.TestUnityAds();
         EngineHost.RunSeconds(0.2f);
-        UILabel[] labels = Modals.Instance.currentPopupModal.GetComponentsInChildren<UILabel>();
-        Assert.Equal(new[] { Localization.Get("VideoCongratulations"), Localization.Get("Ok") }, labels.Select(l => l.text));
+        PopupModal popup = Modals.Instance.currentPopupModal;
+        Assert.Equal(new[] { Localization.Get("VideoCongratulations"), Localization.Get("Ok") }, new[] { popup.GetBodyText(), Kit.Get<UILabel>(popup, "posBtnText").text });
         test.TestAdmobAds2();
         EngineHost.RunSeconds(0.2f);
-        Assert.Equal(Localization.Get("ForgeUnlockCongratulations"), labels[0].text);
+        Assert.Equal(Localization.Get("ForgeUnlockCongratulations"), popup.GetBodyText());
 
         test.ChangeScene();
         EngineHost.Step();

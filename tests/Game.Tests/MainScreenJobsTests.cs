@@ -51,6 +51,7 @@ public class MainScreenJobsTests : IDisposable
     internal static string Bar(string label) => Of<UILabel>(Kit.Find<HeadingUI>(), label).text;
     static ConfigViewController Config => Kit.Find<ConfigViewController>();
     static UIButton Setting(string field) => Btn(Config, field);
+    static UIButton In(GameObject parent, string name) => parent.transform.Find(name).GetComponent<UIButton>();
 
     static T Load<T>(string scene, Func<T> build)
     {
@@ -85,11 +86,8 @@ public class MainScreenJobsTests : IDisposable
     static void StartWithGooglePlay(string folder, int signedBefore)
     {
         GameStart.Launch(folder);
-        // What the device kept from the last run, and a platform object that does not sign in by itself.
+        // What the device kept from the last run.
         PlayerPrefs.SetInt("GPSigned", signedBefore);
-        GameObject platform = Kit.Go("GamePlatform");
-        UnityEngine.Object.DontDestroyOnLoad(platform);
-        platform.AddComponent<GamePlatform>().autoInit = false;
         EngineHost.LoadScene("Loading");
         Assert.True(EngineHost.RunUntil(() => GameStart.Intro() != null && GameStart.Intro().text == Localization.Get("TapStart"), 30));
         EngineHost.RunSeconds(0.5f);
@@ -125,13 +123,11 @@ public class MainScreenJobsTests : IDisposable
         Menu();
         MainScreenViewController view = Kit.Find<MainScreenViewController>();
         ConfigViewController config = Config;
-        // On the main screen the top bar's back is the screen's own exit.
-        Kit.Set(Kit.Find<HeadingUI>(), "btnBackCallback", new EventDelegate(view, "OnClickedExit"));
         Press(Setting("btnConfig"));
         Assert.True(config.ConfigPopup.activeSelf && config.CloseOverlay.activeSelf);
         Assert.Equal(1, config.OpenedPanel);
+        Press(In(config.ConfigPopup, "BtnChangeName"));
         Press(Setting("btnCredits"));
-        config.ChangeNamePopup.SetActive(true);
 
         Press(Setting("btnConfigClose"));
         Assert.False(config.CreditsPopup.activeSelf);
@@ -254,21 +250,20 @@ public class MainScreenJobsTests : IDisposable
     public void M15_RenameFromSettingsWarnsOnAnEmptyName()
     {
         string folder = Menu();
-        UIInput input = Kit.Go("NameInput", Config).AddComponent<UIInput>();
         GameObject popup = Config.ChangeNamePopup;
-        popup.SetActive(true);
-        Config.OnClickedChangeName(input);
+        Press(Setting("btnConfig"));
+        Press(In(Config.ConfigPopup, "BtnChangeName"));
+        UIInput input = popup.GetComponentInChildren<UIInput>();
+        Assert.True(popup.activeSelf);
         Assert.Equal("Ann", input.value);
 
         input.value = "";
-        Config.OnConfirmChangeName(input, popup);
-        EngineHost.RunSeconds(0.5f);
+        Press(In(popup, "BtnConfirm"));
         Assert.Equal(Localization.Get("PleaseChooseNick"), Popup.GetBodyText());
         Assert.True(popup.activeSelf);
 
         input.value = "Bob";
-        Config.OnConfirmChangeName(input, popup);
-        EngineHost.RunSeconds(0.5f);
+        Press(In(popup, "BtnConfirm"));
         Assert.False(popup.activeSelf);
         GameStart.ToMainScreen(folder);
         Assert.Equal("Bob", LocalGameData.PersonalData.PlayerName);
@@ -277,36 +272,34 @@ public class MainScreenJobsTests : IDisposable
     [Fact]
     public void M16_StudioLinksOpenTheirUrls()
     {
-        OpenZalteLioLink[] links = Load("Links", () => Enum.GetValues(typeof(OpenZalteLioLink.LinkType)).Cast<OpenZalteLioLink.LinkType>()
-            .Select(type => { OpenZalteLioLink link = Kit.Go(type.ToString()).AddComponent<OpenZalteLioLink>(); link.linkType = type; return link; }).ToArray());
-        foreach (OpenZalteLioLink link in links)
+        GameStart.ToMainScreen(GameStart.NewFolder());
+        Press(Setting("btnConfig"));
+        foreach (OpenZalteLioLink link in Config.ConfigPopup.GetComponentsInChildren<OpenZalteLioLink>())
         {
             Kit.Click(link);
         }
         Assert.Equal(new[] { ZalteLio_URLs.MoreGamesURL, ZalteLio_URLs.Facebook, ZalteLio_URLs.Twitter }, EngineHost.OpenedUrls);
     }
 
-    static MainScreenAlertController Alerts() => Load("Alerts", () =>
-    {
-        MainScreenAlertController alerts = Kit.Add<MainScreenAlertController>("Alerts");
-        Of<GameObject>(alerts, "caravanAlertIcon").SetActive(false);
-        Of<GameObject>(alerts, "blacksmithAlertIcon").SetActive(false);
-        return alerts;
-    });
+    static bool Alert(string icon) => Of<GameObject>(Kit.Find<MainScreenAlertController>(), icon).activeSelf;
 
     [Fact]
     public void M17_BuildingAlertsShowOutsideTheTutorial()
     {
-        GameStart.ToMainScreen(GameStart.NewFolder());
-        MainScreenAlertController alerts = Alerts();
-        Assert.False(Of<GameObject>(alerts, "caravanAlertIcon").activeSelf || Of<GameObject>(alerts, "blacksmithAlertIcon").activeSelf);
+        string folder = GameStart.NewFolder();
+        GameStart.ToMainScreen(folder);
+        Assert.False(Alert("caravanAlertIcon") || Alert("blacksmithAlertIcon"));
 
         LocalSaveData.TutorialData.IsTutorialActive = false;
-        alerts = Alerts();
+        GameStart.ToMainScreen(folder);
         // A new caravan since the last visit, and an idle forge.
-        Assert.True(Of<GameObject>(alerts, "caravanAlertIcon").activeSelf && Of<GameObject>(alerts, "blacksmithAlertIcon").activeSelf);
-        LocalSaveData.LocalData.CaravanTime = LocalGameData.CaravanData.CaravanTime;
-        Assert.False(Of<GameObject>(Alerts(), "caravanAlertIcon").activeSelf);
+        Assert.True(Alert("caravanAlertIcon") && Alert("blacksmithAlertIcon"));
+        // A visit to the caravan, left by the top bar's back.
+        Press(GameObject.Find("BtnCaravan").GetComponent<UIButton>());
+        Press(Btn(Kit.Find<HeadingUI>(), "btnBack"));
+        Assert.True(EngineHost.RunUntil(() => Kit.Find<MainScreenAlertController>() != null, 30));
+        EngineHost.Step();
+        Assert.False(Alert("caravanAlertIcon"));
     }
 
     [Fact]
@@ -332,23 +325,18 @@ public class MainScreenJobsTests : IDisposable
     }
 
     [Fact]
-    public void M19_BackButtonAndBackKeyRunTheCallbackOrGoToTheMainScreen()
+    public void M19_TheBackKeyRunsTheScreensBackOutsideTheTutorialAndNotOverAPopup()
     {
         string folder = GameStart.NewFolder();
         GameStart.ToMainScreen(folder);
+        Press(Setting("btnConfig"));
         Escape();
-        Assert.Null(SceneLoader.levelLoaderScene);
+        Assert.True(Config.ConfigPopup.activeSelf);
 
         LocalSaveData.TutorialData.IsTutorialActive = false;
         GameStart.ToMainScreen(folder);
+        Press(Setting("btnConfig"));
         Escape();
-        Assert.Equal("MainScreen", SceneLoader.levelLoaderScene);
-        Assert.True(EngineHost.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "MainScreen", 30));
-        EngineHost.RunSeconds(0.5f);
-
-        Kit.Set(Kit.Find<HeadingUI>(), "btnBackCallback", new EventDelegate(Kit.Find<MainScreenViewController>(), "OnClickedExit"));
-        Config.ConfigPopup.SetActive(true);
-        Press(Btn(Kit.Find<HeadingUI>(), "btnBack"));
         Assert.False(Config.ConfigPopup.activeSelf);
         Escape();
         Assert.Equal(Localization.Get("ConfirmExit"), Popup.GetBodyText());
@@ -399,24 +387,9 @@ public class MainScreenJobsTests : IDisposable
         Menu();
         // The track as left by two wins on an earlier day.
         LocalGameData.GeneralData.FromGSData("general", General(2, "2000-01-01T00:00:00Z"));
-        RewardsHandler rewards = Load("Rewards", () =>
-        {
-            RewardsHandler handler = Kit.Add<RewardsHandler>("Rewards");
-            GameObject[] slots = new GameObject[8], done = new GameObject[8];
-            UILabel[] labels = new UILabel[8];
-            for (int i = 0; i < 8; i++)
-            {
-                slots[i] = Kit.Go("Slot" + i, handler);
-                labels[i] = Kit.Label("Amount", slots[i].transform);
-                Kit.Go("Icon", slots[i].transform).AddComponent<UISprite>();
-                done[i] = Kit.Go("Done", slots[i].transform);
-                done[i].SetActive(false);
-            }
-            Kit.Set(handler, "rewards", slots);
-            Kit.Set(handler, "doneSprites", done);
-            Kit.Set(handler, "rewardsLabels", labels);
-            return handler;
-        });
+        EngineHost.LoadScene("MainScreen");
+        EngineHost.Step();
+        RewardsHandler rewards = Kit.Find<RewardsHandler>();
         GameObject[] doneSprites = Of<GameObject[]>(rewards, "doneSprites");
         UILabel[] amounts = Of<UILabel[]>(rewards, "rewardsLabels");
         Assert.Equal("Ann", Of<UILabel>(rewards, "nameLabel").text);
@@ -439,24 +412,11 @@ public class MainScreenJobsTests : IDisposable
         LocalGameData.CurrencyData.Refresh();
         EngineHost.RunSeconds(0.5f);
         GameStart.ToMainScreen(folder);
+        // Signed in to Google Play, the menu posts the rank when it next opens.
+        Press(Btn(Kit.Find<MainScreenViewController>(), "btnServicesLogin"));
+        EngineHost.LoadScene("MainScreen");
         EngineHost.RunSeconds(0.5f);
-
-        RankingStars stars = Load("Ranking", () =>
-        {
-            RankingHandler handler = Kit.Go("Ranking").AddComponent<RankingHandler>();
-            Kit.Set(handler, "ranks", Enumerable.Range(0, 10).Select(i => Kit.Label("Badge" + i, handler).gameObject).ToArray());
-            RankingStars strip = handler.gameObject.AddComponent<RankingStars>();
-            Kit.Set(strip, "starsGroup", Enumerable.Range(0, 5).Select(g =>
-            {
-                GameObject group = Kit.Go("Group" + g, strip);
-                for (int i = 0; i < 3 + g; i++)
-                {
-                    Kit.Go("Star" + i, group.transform).AddComponent<UISprite>();
-                }
-                return group;
-            }).ToArray());
-            return strip;
-        });
+        RankingStars stars = Kit.Find<RankingStars>();
         // 30 stars: rank 10, two stars into the 4-star ranks of the second band.
         GameObject[] badges = Of<GameObject[]>(stars.GetComponent<RankingHandler>(), "ranks");
         Assert.Equal(new[] { 2 }, Enumerable.Range(0, 10).Where(i => badges[i].activeSelf));

@@ -143,7 +143,7 @@ public class StartJobsTests
         Kit.Get<UIInput>(View, "nameInput").value = "Ana";
         Kit.Click(login);
         EngineHost.RunSeconds(1);
-        Assert.False(loginPanel.activeSelf);
+        Assert.False(loginPanel.activeSelf || Kit.Get<GameObject>(View, "chooseNameBox").activeInHierarchy);
         Assert.Equal("Ana", LocalGameData.PersonalData.PlayerName);
         Assert.False(Kit.Get<GameObject>(View, "titleContainer").activeSelf);
     }
