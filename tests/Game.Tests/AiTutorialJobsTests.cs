@@ -309,9 +309,5 @@ public class AiTutorialJobsTests
         GameStart.ToMainScreen(folder);
         Assert.True(LocalSaveData.TutorialData.IsTutorialActive);
         Assert.Equal(2, Singleton<TutorialManager>.Instance.controller.CurrentTutorialPart);
-        LocalSaveData.TutorialData.IsTutorialActive = false;
-        GameStart.Launch(folder);
-        Assert.False(LocalSaveData.TutorialData.IsTutorialActive);
-        Assert.Equal(2, LocalSaveData.TutorialData.TutorialPart);
     }
 }

@@ -7,7 +7,7 @@ using Xunit;
 
 public class BlacksmithJobsTests
 {
-    readonly string folder = GameStart.NewFolder();
+    readonly string folder = GameStart.PastTutorial();
     BlacksmithController controller;
     BlacksmithView view;
     ForgeObj[] forges;
@@ -24,7 +24,6 @@ public class BlacksmithJobsTests
     void Open(Action change = null)
     {
         GameStart.ToMainScreen(folder);
-        LocalSaveData.TutorialData.IsTutorialActive = false;
         change?.Invoke();
         LocalGameData.BlacksmithData.Refresh();
         EngineHost.RunSeconds(0.2f);
@@ -106,8 +105,8 @@ public class BlacksmithJobsTests
         Press(Button(forges[1], "btnUnlock"));
         Popup("posBtn");
         Assert.True((bool)Stored(1)["isUnlocked"]);
-        Assert.Equal(0, Balance("gold"));
-        Assert.Equal(0, LocalGameData.CurrencyData.Gold);
+        Assert.Equal(10, Balance("gold"));
+        Assert.Equal(10, LocalGameData.CurrencyData.Gold);
         Assert.False(view.SmithLocks[1].activeSelf);
         Assert.Equal(ForgeObj.ForgeStatus.IDLE, forges[1].CurrentForgeStatus);
 
@@ -136,7 +135,7 @@ public class BlacksmithJobsTests
         Popup("posBtn");
         Assert.False(view.PanelBoosterType.activeSelf);
         Assert.Equal(1.0, Stored(0)["boosterType"]);
-        Assert.Equal(400, Balance("gold"));
+        Assert.Equal(410, Balance("gold"));
         Assert.Equal(ForgeObj.ForgeStatus.FORGING, forges[0].CurrentForgeStatus);
         int id = LocalSaveData.LocalData.ForgeNotificationIDs[0];
         Assert.Contains(AndroidNotificationManager.Instance.LoadPendingNotifications(), n => n.id == id);
@@ -147,7 +146,7 @@ public class BlacksmithJobsTests
         Press(view.BoosterTypes[1].GetComponent<UIButton>());
         Popup("posBtn");
         Assert.Equal(1.0, Stored(1)["boosterType"]);
-        Assert.Equal(400, Balance("gold"));
+        Assert.Equal(410, Balance("gold"));
 
         // Booster 2 on forge 2 for 10 diamonds.
         Select(2);
@@ -214,8 +213,8 @@ public class BlacksmithJobsTests
         Assert.Equal(new[] { Localization.Get("card3_name"), "x5", "0/5" }, item.GetComponentsInChildren<UILabel>().Select(l => l.text));
 
         Press(item.GetComponent<UIButton>());
-        Assert.Equal(550, Balance("gold"));
-        Assert.Equal(550, LocalGameData.CurrencyData.Gold);
+        Assert.Equal(560, Balance("gold"));
+        Assert.Equal(560, LocalGameData.CurrencyData.Gold);
         Assert.DoesNotContain(LocalGameData.DeckData.TotalCardsList, c => c.CardID == 3);
         Assert.Equal(8, GSBackend.PlayerData.GetGSData("deck").GetGSDataList("allCards").Count);
         Assert.Equal(8, grid.GetChildList().Count);

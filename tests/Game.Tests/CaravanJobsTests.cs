@@ -21,13 +21,7 @@ public class CaravanJobsTests
     /// </summary>
     void Open(bool tutorial = false, Action before = null)
     {
-        string folder = GameStart.NewFolder();
-        GameStart.ToMainScreen(folder);
-        if (!tutorial)
-        {
-            LocalSaveData.TutorialData.IsTutorialActive = false;
-            GameStart.ToMainScreen(folder);
-        }
+        GameStart.ToMainScreen(tutorial ? GameStart.NewFolder() : GameStart.PastTutorial());
         before?.Invoke();
         Kit.Click(Button("BtnCaravan"));
         Assert.True(EngineHost.RunUntil(() => Kit.Find<CaravanView>() != null));

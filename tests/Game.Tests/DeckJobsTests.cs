@@ -8,7 +8,7 @@ using Xunit;
 
 public class DeckJobsTests
 {
-    readonly string folder = GameStart.NewFolder();
+    readonly string folder = GameStart.PastTutorial();
     DeckScreenController controller;
     DeckScreenView view;
 
@@ -29,7 +29,6 @@ public class DeckJobsTests
     void Open(int selectedDeck)
     {
         GameStart.ToMainScreen(folder);
-        LocalSaveData.TutorialData.IsTutorialActive = false;
         IDictionary<string, object> deck = GSBackend.PlayerData.GetGSData("deck").BaseData;
         deck["selectedDeck"] = (double)selectedDeck;
         deck["allCards"] = Owned.Select(id => (object)new Dictionary<string, object> { ["cardID"] = (double)id }).ToList();

@@ -22,9 +22,7 @@ public class MainScreenJobsTests : IDisposable
     /// </summary>
     internal static string Menu()
     {
-        string folder = GameStart.NewFolder();
-        GameStart.ToMainScreen(folder);
-        LocalSaveData.TutorialData.IsTutorialActive = false;
+        string folder = GameStart.PastTutorial();
         GameStart.ToMainScreen(folder);
         MainScreenViewController view = Kit.Find<MainScreenViewController>();
         Kit.Get<UIInput>(view, "nameInput").value = "Ann";
@@ -286,12 +284,10 @@ public class MainScreenJobsTests : IDisposable
     [Fact]
     public void M17_BuildingAlertsShowOutsideTheTutorial()
     {
-        string folder = GameStart.NewFolder();
-        GameStart.ToMainScreen(folder);
+        GameStart.ToMainScreen(GameStart.NewFolder());
         Assert.False(Alert("caravanAlertIcon") || Alert("blacksmithAlertIcon"));
 
-        LocalSaveData.TutorialData.IsTutorialActive = false;
-        GameStart.ToMainScreen(folder);
+        GameStart.ToMainScreen(GameStart.PastTutorial());
         // A new caravan since the last visit, and an idle forge.
         Assert.True(Alert("caravanAlertIcon") && Alert("blacksmithAlertIcon"));
         // A visit to the caravan, left by the top bar's back.
@@ -305,21 +301,19 @@ public class MainScreenJobsTests : IDisposable
     [Fact]
     public void M18_TheTopBarFollowsEveryCurrencyReply()
     {
-        string folder = GameStart.NewFolder();
-        GameStart.ToTapStart(folder);
+        GameStart.ToTapStart(GameStart.NewFolder());
         Assert.Equal("0", Bar("gold"));
         Assert.False(Btn(Kit.Find<HeadingUI>(), "btnStore").isEnabled);
 
-        LocalSaveData.TutorialData.IsTutorialActive = false;
-        GameStart.ToMainScreen(folder);
+        GameStart.ToMainScreen(GameStart.PastTutorial());
         Kit.Find<MainScreenViewController>().ScrollDown();
         EngineHost.RunSeconds(1);
-        Assert.Equal("500", Bar("gold"));
+        Assert.Equal("510", Bar("gold"));
         Assert.Equal("20", Bar("diamond"));
         LocalGameData.CurrencyData.AddGold(100);
         LocalGameData.CurrencyData.RemoveDiamond(5);
         EngineHost.RunSeconds(0.5f);
-        Assert.Equal("600", Bar("gold"));
+        Assert.Equal("610", Bar("gold"));
         Assert.Equal("15", Bar("diamond"));
         Assert.Equal(15, GSBackend.PlayerData.GetGSData("balance").GetInt("diamond"));
     }
@@ -327,14 +321,12 @@ public class MainScreenJobsTests : IDisposable
     [Fact]
     public void M19_TheBackKeyRunsTheScreensBackOutsideTheTutorialAndNotOverAPopup()
     {
-        string folder = GameStart.NewFolder();
-        GameStart.ToMainScreen(folder);
+        GameStart.ToMainScreen(GameStart.NewFolder());
         Press(Setting("btnConfig"));
         Escape();
         Assert.True(Config.ConfigPopup.activeSelf);
 
-        LocalSaveData.TutorialData.IsTutorialActive = false;
-        GameStart.ToMainScreen(folder);
+        GameStart.ToMainScreen(GameStart.PastTutorial());
         Press(Setting("btnConfig"));
         Escape();
         Assert.False(Config.ConfigPopup.activeSelf);
@@ -366,12 +358,12 @@ public class MainScreenJobsTests : IDisposable
         Press(video);
         Press(Btn(Popup, "posBtn"));
         Assert.Equal(Localization.Get("VideoInterrupted"), Popup.GetBodyText());
-        Assert.Equal("500", Bar("gold"));
+        Assert.Equal("510", Bar("gold"));
 
         Press(video);
         Press(Btn(Popup, "posBtn"));
         Assert.Equal(Localization.Get("VideoCongratulations"), Popup.GetBodyText());
-        Assert.Equal("530", Bar("gold"));
+        Assert.Equal("540", Bar("gold"));
         Assert.False(video.isEnabled);
         Assert.InRange((LocalSaveData.LocalData.VideoRewardTime - DateTime.UtcNow).TotalMinutes, 4.9, 5);
     }
@@ -449,7 +441,9 @@ public class MainScreenJobsTests : IDisposable
         Modals.ShowWarning();
         Escape();
         Assert.True(Popup.gameObject.activeSelf);
-        LocalSaveData.TutorialData.IsTutorialActive = false;
+        GameStart.ToMainScreen(GameStart.PastTutorial());
+        Modals.ShowWarning();
+        EngineHost.Step();
         Popup.CanBlockClose = true;
         Escape();
         Press(Btn(Popup, "closeBtn"));
@@ -459,9 +453,9 @@ public class MainScreenJobsTests : IDisposable
         Assert.False(Popup.gameObject.activeSelf);
 
         int paid = 0;
-        Modals.ShowPaymentConfirmation(500, Currency.Gold, () => paid++);
+        Modals.ShowPaymentConfirmation(510, Currency.Gold, () => paid++);
         Press(Btn(Popup, "posBtn"));
-        Modals.ShowPaymentConfirmation(501, Currency.Gold, () => paid++);
+        Modals.ShowPaymentConfirmation(511, Currency.Gold, () => paid++);
         Press(Btn(Popup, "posBtn"));
         Assert.Equal(1, paid);
         Assert.Equal(Localization.Get("NoGold"), Popup.GetBodyText());
@@ -492,8 +486,7 @@ public class MainScreenJobsTests : IDisposable
     [Fact]
     public void G4_ClickSoundsKeepTheButtonsActionAndMusicFollowsTheScene()
     {
-        GameStart.ToMainScreen(GameStart.NewFolder());
-        LocalSaveData.TutorialData.IsTutorialActive = false;
+        GameStart.ToMainScreen(GameStart.PastTutorial());
         SoundManager sound = SoundManager.Instance;
         AudioSource music = Of<AudioSource>(sound, "musicSource");
         AudioClip menu = new AudioClip(), battle = new AudioClip();

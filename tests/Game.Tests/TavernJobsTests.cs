@@ -18,8 +18,7 @@ public class TavernJobsTests
     /// </summary>
     void Open(params int[] boughtHeroes)
     {
-        GameStart.ToMainScreen(GameStart.NewFolder());
-        LocalSaveData.TutorialData.IsTutorialActive = false;
+        GameStart.ToMainScreen(GameStart.PastTutorial());
         foreach (int id in boughtHeroes)
         {
             bool done = false;
