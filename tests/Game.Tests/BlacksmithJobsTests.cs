@@ -153,6 +153,13 @@ public class BlacksmithJobsTests
     }
 
     [Fact]
+    public void B1_PastTheLastTierTheTopRankUnlocksForgesThreeAndFour()
+    {
+        Open(() => ((Dictionary<string, object>)GSBackend.PlayerData.GetGSData("ranking").BaseData)["stars"] = 300.0);
+        Assert.True((bool)Stored(3)["isUnlocked"] && (bool)Stored(4)["isUnlocked"]);
+    }
+
+    [Fact]
     public void B2_SelectingAForgeShowsOnlyIt()
     {
         Open();

@@ -12,7 +12,7 @@ namespace Game.Backend.DataModels {
         /// <summary>
         /// Walks the tiers from index 1, spending each tier's stars; e.g. 7 stars: 7 &gt; 3 leaves
         /// 4, 4 &gt; 3 leaves 1, 1 &lt;= 3 returns 3. Index 0 is never spent, and running past the
-        /// last tier gives 0.
+        /// last tier gives the top tier.
         /// </summary>
         public int Ranking
         {
@@ -30,7 +30,7 @@ namespace Game.Backend.DataModels {
                         return i;
                     }
                 }
-                return 0;
+                return requiredStars.Length - 1;
             }
         }
 
