@@ -67,12 +67,12 @@ public class ForgeObj : MonoBehaviour
     }
 
     /// <summary>
-    /// Diamonds for the time left, every started hour's share charged, at least one.
+    /// Diamonds for the time left, floored as the caravan's rush and the backend price it, at least one.
     /// </summary>
     int RushPrice()
     {
         double hours = (finishTime - DateTime.UtcNow).TotalHours;
-        return Mathf.Max(1, Mathf.CeilToInt((float)hours * LocalGameData.MetaData.ForgeRushPricePerHour));
+        return Mathf.Max(1, Mathf.FloorToInt((float)hours * LocalGameData.MetaData.ForgeRushPricePerHour));
     }
 
     void ShowStatus()

@@ -213,7 +213,7 @@ namespace GameSparks
             Pay("diamond", Num(price, "diamond") * times);
         }
 
-        /// <summary> Rushing costs the started hours left times the hourly price, at least 1 diamond. </summary>
+        /// <summary> Rushing costs the hours left times the hourly price, floored, at least 1 diamond. </summary>
         private void PayRush(DateTime ready, string hourPrice)
         {
             Pay("diamond", Math.Max(1, Math.Floor((ready - Now).TotalHours * Meta(hourPrice))));

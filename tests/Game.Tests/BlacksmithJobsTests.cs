@@ -239,11 +239,11 @@ public class BlacksmithJobsTests
         Popup("posBtn");
         Assert.Single(AndroidNotificationManager.Instance.LoadPendingNotifications());
 
-        // One hour left at 6 diamonds an hour.
+        // Just under one hour left at 6 diamonds an hour: 5, floored as the backend takes it.
         Press(Button(forges[0], "btnFinish"));
-        Assert.Equal("6", Kit.Get<UILabel>(Kit.Find<PopupModal>(), "diamondCostText").text);
+        Assert.Equal("5", Kit.Get<UILabel>(Kit.Find<PopupModal>(), "diamondCostText").text);
         Popup("posBtn");
-        Assert.InRange(Balance("diamond"), 14, 15);
+        Assert.Equal(15, Balance("diamond"));
         Assert.Equal(-1.0, Stored(0)["boosterType"]);
         Assert.Equal(3, Kit.Get<UIGrid>(view, "collectGrid").GetComponentsInChildren<CardVisual>().Length);
         Assert.Equal(ForgeObj.ForgeStatus.IDLE, forges[0].CurrentForgeStatus);
