@@ -68,10 +68,10 @@ public class RewardsHandler : MonoBehaviour
                 rewardsLabels[i].text = LocalGameData.GeneralData.RewardsResources[i].Gold.ToString();
             }
             // Slots below RewardsWin are done. Slot RewardsWin itself is the next reward and keeps
-            // full colour. Slots past it are greyed out.
+            // full colour. Slots past it are greyed out. Both are set either way, so a reset clears them.
+            doneSprites[i].SetActive(i < LocalGameData.GeneralData.RewardsWin);
             if (i < LocalGameData.GeneralData.RewardsWin)
             {
-                doneSprites[i].SetActive(true);
                 // The punch plays only on the most recently earned slot, and only once, because
                 // CanShowFeedback is cleared right away.
                 if (i == LocalGameData.GeneralData.RewardsWin - 1 && LocalSaveData.LocalData.CanShowFeedback)
@@ -84,13 +84,11 @@ public class RewardsHandler : MonoBehaviour
                     }
                 }
             }
-            else if (i > LocalGameData.GeneralData.RewardsWin)
+            Color shade = i > LocalGameData.GeneralData.RewardsWin ? Color.grey : Color.white;
+            rewards[i].GetComponentInChildren<UILabel>().color = shade;
+            foreach (var item in rewards[i].GetComponentsInChildren<UISprite>())
             {
-                rewards[i].GetComponentInChildren<UILabel>().color = Color.grey;
-                foreach (var item in rewards[i].GetComponentsInChildren<UISprite>())
-                {
-                    item.color = Color.grey;
-                }
+                item.color = shade;
             }
         }
     }
