@@ -137,8 +137,8 @@ public class PopupModal : MonoBehaviour {
         EventDelegate.Set(posBtn.onClick, delegate() { ConfirmCallback1(false); });
         callback1 = ClosePopup;
 
-        EventDelegate.Set(negBtn.onClick, delegate () { Modals.ShowStorePopup(true);
-            ClosePopup(); });
+        EventDelegate.Set(negBtn.onClick, delegate () { ClosePopup();
+            Modals.ShowStorePopup(true); });
     }
 
     /// <summary>

@@ -528,6 +528,15 @@ public class MainScreenJobsTests : IDisposable
     }
 
     [Fact]
+    public void G1_TheNoMoneyPopupsShopButtonLeavesTheStoreOpenAsAPopup()
+    {
+        GameStart.ToMainScreen(GameStart.NewFolder());
+        Modals.ShowNoMoneyPopup(LangKeys.NoGold);
+        Press(Btn(Popup, "negBtn"));
+        Assert.True(Modals.Instance.StorePopupGO.activeSelf && Modals.Instance.isPopupOpen);
+    }
+
+    [Fact]
     public void G2_TheBackKeyReturnsAlongThePanelsThenQuits()
     {
         GameObject main = null, shop = null;
