@@ -67,6 +67,6 @@ public class CurrencyData
     private void ChangedMoney()
     {
         if (this.OnChangeMoney != null)
-            OnChangeMoney(gold.PersistentData, diamond.PersistentData);
+            OnChangeMoney(Gold, Diamond);
     }
 }

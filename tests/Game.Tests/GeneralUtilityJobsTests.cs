@@ -126,6 +126,16 @@ public class GeneralUtilityJobsTests
     }
 
     [Fact]
+    public void LegacyCurrencyReportsItsBalancesNotTheUnsavedMinusOne()
+    {
+        CurrencyData money = new CurrencyData();
+        int[] told = null;
+        money.OnChangeMoney += (gold, diamond) => told = new[] { gold, diamond };
+        money.Gold = 250;
+        Assert.Equal(new[] { 250, 0 }, told);
+    }
+
+    [Fact]
     public void GSSerializerTurnsAnObjectIntoGSDataAndBack()
     {
         var options = new Game.Backend.DataModels.GameOptionsData { SfxVolume = 0.25f, CanNotify = true, ChosenLanguage = "Spanish" };
