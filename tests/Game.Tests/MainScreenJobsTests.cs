@@ -396,6 +396,25 @@ public class MainScreenJobsTests : IDisposable
     }
 
     [Fact]
+    public void R1_AResetWhileOpenClearsTheChecksAndGreysTheTrack()
+    {
+        Menu();
+        LocalGameData.GeneralData.FromGSData("general", General(3, "2000-01-01T00:00:00Z"));
+        RewardsHandler rewards = Load("Rewards", () =>
+        {
+            RewardsHandler handler = Kit.Add<RewardsHandler>("Rewards");
+            GameObject[] slots = Enumerable.Range(0, 8).Select(i => Kit.Go("Slot" + i, handler)).ToArray();
+            Kit.Set(handler, "rewards", slots);
+            Kit.Set(handler, "rewardsLabels", slots.Select(s => Kit.Label("Amount", s.transform)).ToArray());
+            Kit.Set(handler, "doneSprites", slots.Select(s => Kit.Go("Done", s.transform)).ToArray());
+            return handler;
+        });
+        EngineHost.RunSeconds(16);
+        Assert.DoesNotContain(Of<GameObject[]>(rewards, "doneSprites"), d => d.activeSelf);
+        Assert.Equal(new[] { Color.white, Color.grey, Color.grey }, Of<UILabel[]>(rewards, "rewardsLabels").Take(3).Select(l => l.color));
+    }
+
+    [Fact]
     public void R2_RankBadgeAndStarsFromTheRankingData()
     {
         string folder = GameStart.NewFolder();
@@ -460,6 +479,15 @@ public class MainScreenJobsTests : IDisposable
         Assert.Equal(1, paid);
         Assert.Equal(Localization.Get("NoGold"), Popup.GetBodyText());
         Assert.True(Modals.Instance.isPopupOpen);
+    }
+
+    [Fact]
+    public void G1_TheNoMoneyPopupsShopButtonLeavesTheStoreOpenAsAPopup()
+    {
+        GameStart.ToMainScreen(GameStart.NewFolder());
+        Modals.ShowNoMoneyPopup(LangKeys.NoGold);
+        Press(Btn(Popup, "negBtn"));
+        Assert.True(Modals.Instance.StorePopupGO.activeSelf && Modals.Instance.isPopupOpen);
     }
 
     [Fact]
