@@ -393,25 +393,9 @@ public class MainScreenJobsTests : IDisposable
         EngineHost.RunSeconds(16);
         Assert.Equal(0, LocalGameData.GeneralData.RewardsWin);
         Assert.Equal("23:59", Of<UILabel>(rewards, "rewardTime").text);
-    }
-
-    [Fact]
-    public void R1_AResetWhileOpenClearsTheChecksAndGreysTheTrack()
-    {
-        Menu();
-        LocalGameData.GeneralData.FromGSData("general", General(3, "2000-01-01T00:00:00Z"));
-        RewardsHandler rewards = Load("Rewards", () =>
-        {
-            RewardsHandler handler = Kit.Add<RewardsHandler>("Rewards");
-            GameObject[] slots = Enumerable.Range(0, 8).Select(i => Kit.Go("Slot" + i, handler)).ToArray();
-            Kit.Set(handler, "rewards", slots);
-            Kit.Set(handler, "rewardsLabels", slots.Select(s => Kit.Label("Amount", s.transform)).ToArray());
-            Kit.Set(handler, "doneSprites", slots.Select(s => Kit.Go("Done", s.transform)).ToArray());
-            return handler;
-        });
-        EngineHost.RunSeconds(16);
-        Assert.DoesNotContain(Of<GameObject[]>(rewards, "doneSprites"), d => d.activeSelf);
-        Assert.Equal(new[] { Color.white, Color.grey, Color.grey }, Of<UILabel[]>(rewards, "rewardsLabels").Take(3).Select(l => l.color));
+        // The reset clears the checkmarks and the colours follow the new count.
+        Assert.DoesNotContain(doneSprites, d => d.activeSelf);
+        Assert.Equal(new[] { Color.white, Color.grey, Color.grey }, amounts.Take(3).Select(l => l.color));
     }
 
     [Fact]
