@@ -195,7 +195,7 @@ public class BattleRulesTests
     {
         Battle();
         int[] deck = LocalGameData.DeckData.DeckCards(LocalGameData.DeckData.SelectedDeck).Select(c => c.CardID).ToArray();
-        Assert.Equal(9, Kit.Get<List<GameObject>>(Deck, "deckCards").Count);
+        Assert.Equal(10, Kit.Get<List<GameObject>>(Deck, "deckCards").Count);
         Assert.All(Hand(), card => Assert.Contains(card.model.CardID, deck));
         UISprite next = Kit.Get<UISprite>(Deck, "nextCardSprite");
         Assert.True(next.enabled);

@@ -195,9 +195,9 @@ public class BlacksmithJobsTests
 
         int[] shown = Kit.Get<UIGrid>(view, "collectGrid").GetComponentsInChildren<CardVisual>().Select(c => c.Card.CardID).ToArray();
         Assert.Equal(8, shown.Length);
-        Assert.Equal(shown, LocalGameData.DeckData.TotalCardsList.Skip(9).Select(c => c.CardID));
+        Assert.Equal(shown, LocalGameData.DeckData.TotalCardsList.Skip(10).Select(c => c.CardID));
         Assert.Equal(shown, LocalSaveData.LocalData.NewCardsID);
-        Assert.Equal(17, GSBackend.PlayerData.GetGSData("deck").GetGSDataList("allCards").Count);
+        Assert.Equal(18, GSBackend.PlayerData.GetGSData("deck").GetGSDataList("allCards").Count);
         Assert.Equal(-1.0, Stored(0)["boosterType"]);
         Assert.False(view.SmithAlerts[0].activeSelf);
 
@@ -223,8 +223,8 @@ public class BlacksmithJobsTests
         Assert.Equal(560, Balance("gold"));
         Assert.Equal(560, LocalGameData.CurrencyData.Gold);
         Assert.DoesNotContain(LocalGameData.DeckData.TotalCardsList, c => c.CardID == 3);
-        Assert.Equal(8, GSBackend.PlayerData.GetGSData("deck").GetGSDataList("allCards").Count);
-        Assert.Equal(8, grid.GetChildList().Count);
+        Assert.Equal(9, GSBackend.PlayerData.GetGSData("deck").GetGSDataList("allCards").Count);
+        Assert.Equal(9, grid.GetChildList().Count);
     }
 
     [Fact]

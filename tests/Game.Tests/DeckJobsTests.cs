@@ -208,6 +208,17 @@ public class DeckJobsTests
     }
 
     [Fact]
+    public void D7_ANewPlayersDeckIsCompleteAndSavedAsItIs()
+    {
+        GameStart.ToMainScreen(folder);
+        ToDeckScreen();
+        Kit.Click(Button("btnBack"));
+        Assert.True(EngineHost.RunUntil(() => Kit.Find<MainScreenViewController>() != null, 10));
+        EngineHost.RunSeconds(0.5f);
+        Assert.Equal(Enumerable.Range(0, 10), BackendDeck(0).GetIntList("cardData"));
+    }
+
+    [Fact]
     public void D7_SavesOnlyACompleteDeckThenLeaves()
     {
         Open(1);

@@ -181,29 +181,30 @@ public class MainScreenJobsTests : IDisposable
         Assert.Equal(60, Application.targetFrameRate);
     }
 
-    static GameObject HeroShadow() => Load("Hero", () =>
+    // Fights from the main screen: whether the player's heroes stand with their shadows.
+    static bool[] BattleShadows()
     {
-        HeroView hero = Kit.Go("Hero").AddComponent<HeroView>();
-        hero.heroModel = hero.gameObject.AddComponent<HeroModel>();
-        hero.heroShadowTransform = Kit.Go("Shadow", hero).transform;
-        hero.heroShadowTransform.gameObject.SetActive(false);
-        return hero.heroShadowTransform.gameObject;
-    });
+        Press(GameObject.Find("BtnGameplay").GetComponent<UIButton>());
+        Assert.True(EngineHost.RunUntil(() => PhotonNetwork.insideLobby && Kit.Find<SimpleMatchMaker>() != null && Kit.Find<SimpleMatchMaker>().fightButton.isEnabled, 10));
+        Kit.Click(Kit.Find<SimpleMatchMaker>().fightButton);
+        Assert.True(EngineHost.RunUntil(() => Kit.Find<MatchFSM>().state == FSMState.StartMatch, 40));
+        return TargetManager.GetAllies().Select(s => s.heroModel.GetComponent<HeroView>().heroShadowTransform.gameObject.activeSelf).ToArray();
+    }
 
     [Fact]
     public void M12_ShadowsAreSavedAndShownOnTheHeroes()
     {
-        string folder = GameStart.NewFolder();
+        string folder = GameStart.PastTutorial();
         GameStart.ToMainScreen(folder);
         Assert.False(LocalSaveData.LocalData.CanShowShadows);
-        Assert.False(HeroShadow().activeSelf);
+        Assert.DoesNotContain(true, BattleShadows());
 
         GameStart.ToMainScreen(folder);
         Press(Setting("btnShadow"));
         Assert.True(LocalSaveData.LocalData.CanShowShadows);
         GameStart.ToMainScreen(folder);
         Assert.True(Setting("btnShadow").GetComponent<UIToggle>().value);
-        Assert.True(HeroShadow().activeSelf);
+        Assert.DoesNotContain(false, BattleShadows());
     }
 
     [Fact]

@@ -52,7 +52,7 @@ public class StartJobsTests
         Assert.Equal(new[] { "25%", "50%" }, shown.Skip(1).Take(2));
         Assert.Equal("99%", shown.Last());
         Assert.Equal(500, LocalGameData.CurrencyData.Gold);
-        Assert.Equal(9, LocalGameData.DeckData.DeckCards(0).Count());
+        Assert.Equal(10, LocalGameData.DeckData.DeckCards(0).Count());
         Assert.Equal(6, LocalGameData.HeroData.AllHeroes.Length);
         Assert.True(LocalGameData.BlacksmithData.ForgeList[0].IsUnlocked);
         Assert.Equal(999, LocalGameData.CaravanData.caravanSlots[2].HeroID);

@@ -195,6 +195,7 @@ public class TavernJobsTests
         HeroDescriptionHandler info = Kit.Get<HeroDescriptionHandler>(view, "heroDescription");
         Kit.Click(Card(11));
         Assert.True(view.PanelInfo.activeSelf);
+        Assert.Equal("Blue Mage", Kit.Get<UILabel>(info, "heroName").text);
         Assert.Equal(Card(11).HeroStats.HP.ToString(), Kit.Get<UILabel>(info, "hp").text);
         Assert.Equal("Special", Kit.Get<UILabel>(info, "atkStyle").text);
         Assert.True(Kit.Get<UIButton>(info, "buyButton").gameObject.activeSelf);
