@@ -66,8 +66,6 @@ public static class Localization
     static string mFolder = AppDomain.CurrentDomain.BaseDirectory;
     static Dictionary<string, string[]> mDictionary;
     static string[] mLanguages;
-    static string mLanguage;
-    static int mIndex;
 
     public static string csvFolder
     {
@@ -97,24 +95,26 @@ public static class Localization
         }
     }
 
+    // As NGUI does, the chosen language is kept in PlayerPrefs under "Language", so a new start reads it back;
+    // none saved, or one the table lacks, gives the table's first language.
     public static string language
     {
         get
         {
             Load();
-            return mLanguage;
+            return mLanguages.Length > 0 ? mLanguages[Index] : null;
         }
         set
         {
             Load();
-            int i = Array.IndexOf(mLanguages, value);
-            if (i >= 0)
+            if (Array.IndexOf(mLanguages, value) >= 0)
             {
-                mLanguage = value;
-                mIndex = i;
+                PlayerPrefs.SetString("Language", value);
             }
         }
     }
+
+    static int Index => Math.Max(0, Array.IndexOf(mLanguages, PlayerPrefs.GetString("Language")));
 
     public static string Get(string key)
     {
@@ -127,7 +127,7 @@ public static class Localization
         string[] vals;
         if (key != null && mDictionary.TryGetValue(key, out vals) && vals.Length > 0)
         {
-            string s = mIndex < vals.Length ? vals[mIndex] : null;
+            string s = Index < vals.Length ? vals[Index] : null;
             return string.IsNullOrEmpty(s) ? vals[0] : s;
         }
         if (warnIfMissing)
@@ -162,9 +162,6 @@ public static class Localization
                 }
             }
         }
-        int i = mLanguage != null ? Array.IndexOf(mLanguages, mLanguage) : -1;
-        mIndex = i >= 0 ? i : 0;
-        mLanguage = mLanguages.Length > 0 ? mLanguages[mIndex] : null;
     }
 
     // Comma-separated rows; a quoted field may hold commas, line breaks and doubled quotes.

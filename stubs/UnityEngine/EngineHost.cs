@@ -64,10 +64,11 @@ namespace UnityEngine
             }
             foreach (IList list in new IList[] { sceneObjects, heldObjects, invokes, coroutines, destroyQueue, nextFrame, sceneOps, Log, Touches, OpenedUrls })
                 list.Clear();
-            foreach (IDictionary map in new IDictionary[] { scenes, prefabs, prefabCache, placeholders, PlayerPrefs.values, Axes })
+            foreach (IDictionary map in new IDictionary[] { scenes, prefabs, prefabCache, placeholders, Axes })
                 map.Clear();
             Keys.Clear();
             KeysDown.Clear();
+            PlayerPrefs.folder = null;
             assetDepth = holdDepth = frameCount = 0;
             time = realTime = deltaTime = 0f;
             activeScene = "";
@@ -132,6 +133,7 @@ namespace UnityEngine
         public static void Quit()
         {
             SendMessageToAll("OnApplicationQuit");
+            PlayerPrefs.Save();
             QuitRequested = true;
         }
 

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -70,9 +71,28 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) => !EngineHost.MouseButtons[button] && EngineHost.mouseBefore[button];
     }
 
+    // Kept in PlayerPrefs.json in the persistent data folder: read on first use in a process
+    // (EngineHost.Reset starts one) or folder, written on Save and on quit. Each entry is [type, value].
     public static class PlayerPrefs
     {
-        internal static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        internal static string folder;
+        private static Dictionary<string, object> loaded;
+        private static string FilePath => Path.Combine(EngineHost.PersistentDataPath, "PlayerPrefs.json");
+
+        private static Dictionary<string, object> values
+        {
+            get
+            {
+                if (folder != EngineHost.PersistentDataPath)
+                {
+                    folder = EngineHost.PersistentDataPath;
+                    loaded = !File.Exists(FilePath) ? new Dictionary<string, object>() : JsonSerializer.Deserialize<Dictionary<string, JsonElement[]>>(File.ReadAllText(FilePath))
+                        .ToDictionary(p => p.Key, p => p.Value[1].Deserialize(Type.GetType(p.Value[0].GetString())));
+                }
+                return loaded;
+            }
+        }
+
         public static void SetInt(string key, int value) => values[key] = value;
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
@@ -85,7 +105,11 @@ namespace UnityEngine
         public static bool HasKey(string key) => values.ContainsKey(key);
         public static void DeleteKey(string key) => values.Remove(key);
         public static void DeleteAll() => values.Clear();
-        public static void Save() { }
+        public static void Save()
+        {
+            Directory.CreateDirectory(EngineHost.PersistentDataPath);
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(values.ToDictionary(p => p.Key, p => new object[] { p.Value.GetType().FullName, p.Value })));
+        }
     }
 
     public static class SystemInfo

@@ -7,15 +7,12 @@ using GameSparks.Core;
 using UnityEngine;
 using Xunit;
 
-public class MainScreenJobsTests : IDisposable
+public class MainScreenJobsTests
 {
     public MainScreenJobsTests()
     {
         EngineHost.Reset();
     }
-
-    // The language is process-wide: later tests read English.
-    public void Dispose() => Localization.language = "English";
 
     /// <summary>
     /// A player past the tutorial who has chosen the name Ann, on the menu with the real balance.
@@ -213,16 +210,20 @@ public class MainScreenJobsTests : IDisposable
     }
 
     [Fact]
-    public void M13_LanguageCyclesThroughFourLanguagesAppliedAndSaved()
+    public void M13_LanguageCyclesThroughFourLanguagesAppliedAndKeptWithTheGooglePlaySignIn()
     {
         string folder = GameStart.NewFolder();
         GameStart.ToMainScreen(folder);
         Press(Setting("btnLanguage"));
         Assert.Equal("Portuguese-BR", Localization.language);
         Assert.Equal("Configurações", Localization.Get("Settings"));
+        Press(Btn(Kit.Find<MainScreenViewController>(), "btnServicesLogin"));
+        // The player closes the game, which writes the PlayerPrefs.
+        EngineHost.Quit();
 
         GameStart.ToMainScreen(folder);
-        Assert.Equal("Portuguese-BR", LocalSaveData.LocalData.ChosenLanguage);
+        Assert.Equal("Configurações", Localization.Get("Settings"));
+        Assert.True(Btn(Kit.Find<MainScreenViewController>(), "btnLeaderboard").gameObject.activeSelf);
         List<string> seen = new List<string>();
         for (int i = 0; i < 4; i++)
         {
