@@ -23,7 +23,8 @@ namespace GameSparks
         private static Dictionary<string, object> catalogue;
         private string folder;
         private Dictionary<string, object> store;
-        private Dictionary<string, object> paidGoods;
+        private bool paid;
+        private readonly System.Random random = new System.Random();
         private readonly List<Action<bool>> told = new List<Action<bool>>();
         internal string UserId;
         internal bool Available;
@@ -51,10 +52,10 @@ namespace GameSparks
             }
         }
 
-        /// <summary> Test-only: the next Google Play receipt counts as paid and adds these currencies. </summary>
-        public static void PayNextPurchase(int gold, int diamond)
+        /// <summary> Test-only: the next Google Play receipt counts as paid. </summary>
+        public static void PayNextPurchase()
         {
-            Current.paidGoods = new Dictionary<string, object> { ["gold"] = (double)gold, ["diamond"] = (double)diamond }.Where(p => (double)p.Value > 0).ToDictionary(p => p.Key, p => p.Value);
+            Current.paid = true;
         }
 
         /// <summary> Host-only: the server cannot be reached; the client comes up unavailable and every request fails. </summary>
@@ -132,12 +133,12 @@ namespace GameSparks
                     : requestType == "LogEventRequest" ? new Dictionary<string, object> { ["scriptData"] = LogEvent(request.GetString("eventKey"), request) }
                     : requestType == "ChangeUserDetailsRequest" ? Set(Obj(Obj(store, "players"), UserId), "displayName", request.GetString("displayName"))
                     : requestType == "GetPropertyRequest" && request.GetString("propertyShortCode") == "GENERAL_METADATA" ? Section("property", Obj(Catalogue, "metadata"))
-                    : requestType == "GooglePlayBuyGoodsRequest" && paidGoods != null ? Section("currenciesAdded", paidGoods)
+                    : requestType == "GooglePlayBuyGoodsRequest" && paid ? Section("currenciesAdded", Goods(request))
                     : requestType == "GooglePlayBuyGoodsRequest" ? throw new Refused("unpaid")
                     : throw new Refused("unknown request " + requestType);
                 if (requestType == "GooglePlayBuyGoodsRequest")
                 {
-                    paidGoods = null;
+                    paid = false;
                 }
                 if (FilePath != null)
                 {
@@ -157,6 +158,14 @@ namespace GameSparks
         {
             target[key] = value;
             return new Dictionary<string, object>();
+        }
+
+        /// <summary> The gold and diamonds of the receipt's product in the catalogue; the client credits them with GIVE_CURRENCY. </summary>
+        private static Dictionary<string, object> Goods(GSData request)
+        {
+            var product = JsonDocument.Parse(request.GetString("signedData")).RootElement.GetProperty("productId").GetString();
+            var products = Obj(Catalogue, "products");
+            return products.ContainsKey(product) ? ((Dictionary<string, object>)products[product]).Where(p => Convert.ToDouble(p.Value) > 0).ToDictionary(p => p.Key, p => p.Value) : throw new Refused("unknown product " + product);
         }
 
         private Dictionary<string, object> DeviceAuthentication()
@@ -244,8 +253,8 @@ namespace GameSparks
             caravan["canUseVideo"] = videoAgain || (bool)caravan["canUseVideo"];
             caravan["slots"] = new List<object>
             {
-                Section("heroID", double.Parse(heroes[UnityEngine.Random.Range(0, heroes.Count)]), "isActive", true),
-                Section("heroID", double.Parse(heroes[UnityEngine.Random.Range(0, heroes.Count)]), "isActive", true),
+                Section("heroID", double.Parse(heroes[random.Next(heroes.Count)]), "isActive", true),
+                Section("heroID", double.Parse(heroes[random.Next(heroes.Count)]), "isActive", true),
                 Section("heroID", 999.0, "isActive", true)
             };
         }
@@ -409,7 +418,7 @@ namespace GameSparks
                     }
                     var count = Convert.ToInt32(List(Catalogue, "boosterCards")[(int)Num(done, "boosterType")]);
                     var ids = Obj(Catalogue, "cards").Keys.ToList();
-                    var newCards = Enumerable.Range(0, count).Select(i => (object)Section("cardID", double.Parse(ids[UnityEngine.Random.Range(0, ids.Count)]))).ToList();
+                    var newCards = Enumerable.Range(0, count).Select(i => (object)Section("cardID", double.Parse(ids[random.Next(ids.Count)]))).ToList();
                     List(deck, "allCards").AddRange(newCards.Select(Clone));
                     done["boosterType"] = -1.0;
                     done["canCollect"] = false;

@@ -1,7 +1,9 @@
 // Stands in for Stan's Assets Ultimate Mobile billing (UM_InAppPurchaseManager, UM_PurchaseResult):
-// there is no store here, so every purchase finishes unpaid on the next frame, unless a test has
-// called UM_InAppPurchaseManager.Client.TestPayNextPurchase() first.
+// each product the game sells has the store's price, but there is no store here, so every purchase
+// finishes unpaid on the next frame, unless a test has called
+// UM_InAppPurchaseManager.Client.TestPayNextPurchase() first.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 public class UM_InAppProduct
@@ -35,10 +37,16 @@ public class UM_InAppPurchaseManager : SA.Common.Pattern.Singleton<UM_InAppPurch
         get { return Instance; }
     }
 
-    // No store answers here, so no price is known.
+    // The price the store lists for each product the game sells.
+    private static readonly Dictionary<string, string> prices = new Dictionary<string, string>
+    {
+        ["diamonds_50"] = "$0.99", ["diamonds_300"] = "$4.99", ["promo_0"] = "$1.99", ["promo_1"] = "$4.99"
+    };
+
     public static UM_InAppProduct GetProductById(string productId)
     {
-        return new UM_InAppProduct { id = productId };
+        string price;
+        return new UM_InAppProduct { id = productId, LocalizedPrice = prices.TryGetValue(productId, out price) ? price : string.Empty };
     }
 
     // Nothing to connect to: the billing stand-in is always ready.

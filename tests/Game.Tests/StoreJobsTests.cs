@@ -36,6 +36,7 @@ public class StoreJobsTests
         Assert.Equal("10", Of<UILabel>(Pack("goldPacks", 0), "diamondCostLabel").text);
         Assert.Equal("300", Of<UILabel>(Pack("diamondPacks", 1), "packRewardLabel").text);
         Assert.True(Of<GameObject>(Pack("diamondPacks", 1), "moneyGo").activeSelf);
+        Assert.Equal("$4.99", Of<UILabel>(Pack("diamondPacks", 1), "realMoneyCostLabel").text);
         int promo = LocalSaveData.LocalData.ComboPack;
         Assert.True(Pack("promoPacks", promo).gameObject.activeSelf && !Pack("promoPacks", 1 - promo).gameObject.activeSelf);
     }
@@ -61,7 +62,7 @@ public class StoreJobsTests
     }
 
     [Fact]
-    public void S3_DiamondsForMoneyAreCreditedOnlyWhenPaid()
+    public void S3_DiamondsForMoneyAreCreditedOnlyWhenPaidAsThePackHolds()
     {
         OpenStore();
         Press(Pack("diamondPacks", 0));
@@ -69,10 +70,10 @@ public class StoreJobsTests
         Assert.Equal("20", Bar("diamond"));
 
         UM_InAppPurchaseManager.Client.TestPayNextPurchase();
-        GSBackend.PayNextPurchase(0, 50);
-        Press(Pack("diamondPacks", 0));
-        Assert.Contains("Product diamonds_50 purchase Success", EngineHost.Log);
-        Assert.Equal("70", Bar("diamond"));
-        Assert.Equal(70, GSBackend.PlayerData.GetGSData("balance").GetInt("diamond"));
+        GSBackend.PayNextPurchase();
+        Press(Pack("diamondPacks", 1));
+        Assert.Contains("Product diamonds_300 purchase Success", EngineHost.Log);
+        Assert.Equal("320", Bar("diamond"));
+        Assert.Equal(320, GSBackend.PlayerData.GetGSData("balance").GetInt("diamond"));
     }
 }
