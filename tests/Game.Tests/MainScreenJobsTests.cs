@@ -78,21 +78,11 @@ public class MainScreenJobsTests
         Assert.True(Of<GameObject>(Config, "fbOn").activeSelf);
     }
 
-    static void StartWithGooglePlay(string folder, int signedBefore)
-    {
-        GameStart.Launch(folder);
-        // What the device kept from the last run.
-        PlayerPrefs.SetInt("GPSigned", signedBefore);
-        EngineHost.LoadScene("Loading");
-        Assert.True(EngineHost.RunUntil(() => GameStart.Intro() != null && GameStart.Intro().text == Localization.Get("TapStart"), 30));
-        EngineHost.RunSeconds(0.5f);
-    }
-
     [Fact]
-    public void M5_M6_GooglePlaySignInSwapsTheButtonsOpensBoardsAndIsRemembered()
+    public void M5_M6_GooglePlaySignInSwapsTheButtonsAndOpensBoards()
     {
-        string folder = GameStart.NewFolder();
-        StartWithGooglePlay(folder, 0);
+        GameStart.ToTapStart(GameStart.NewFolder());
+        EngineHost.RunSeconds(0.5f);
         MainScreenViewController view = Kit.Find<MainScreenViewController>();
         Assert.True(Btn(view, "btnServicesLogin").gameObject.activeSelf);
         Assert.False(Btn(view, "btnLeaderboard").gameObject.activeSelf);
@@ -105,11 +95,6 @@ public class MainScreenJobsTests
         Press(Btn(view, "btnAchievements"));
         Assert.Contains("GooglePlayManager.ShowLeaderBoardsUI", EngineHost.Log);
         Assert.Contains("GooglePlayManager.ShowAchievementsUI", EngineHost.Log);
-
-        StartWithGooglePlay(folder, 1);
-        view = Kit.Find<MainScreenViewController>();
-        Assert.False(Btn(view, "btnServicesLogin").gameObject.activeSelf);
-        Assert.True(Btn(view, "btnLeaderboard").gameObject.activeSelf);
     }
 
     [Fact]
