@@ -275,10 +275,7 @@ public class AiTutorialJobsTests
         Assert.Single(EngineHost.Log, l => l == "FirebaseAnalytics.LogEvent TUTORIAL_COMPLETED");
         GameStart.ToMainScreen(folder);
         Assert.False(LocalSaveData.TutorialData.IsTutorialActive);
-        Kit.Click(GameObject.Find("BtnGameplay").GetComponent<UIButton>());
-        Assert.True(EngineHost.RunUntil(() => PhotonNetwork.insideLobby && Kit.Find<SimpleMatchMaker>() != null && Kit.Find<SimpleMatchMaker>().fightButton.isEnabled, 10));
-        Kit.Click(Kit.Find<SimpleMatchMaker>().fightButton);
-        Assert.True(EngineHost.RunUntil(() => Kit.Find<MatchFSM>().state == FSMState.StartMatch, 40));
+        GameplayScene.Fight();
         Assert.Equal(GameMode.RANKED, Table.gameMode);
         Assert.Equal(LocalGameData.DeckData.DeckCards(LocalGameData.DeckData.SelectedDeck).Select(c => c.CardID).OrderBy(id => id),
             Kit.Get<List<GameObject>>(Kit.Find<DeckManager>(), "deckCards").Select(c => c.GetComponent<CardModel>().CardID).OrderBy(id => id));

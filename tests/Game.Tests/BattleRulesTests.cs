@@ -38,10 +38,7 @@ public class BattleRulesTests
             if (!myHeroesAttack || stats.heroID > 6)
                 stats.attackDelay = 0;
         }
-        Kit.Click(GameObject.Find("BtnGameplay").GetComponent<UIButton>());
-        Assert.True(EngineHost.RunUntil(() => PhotonNetwork.insideLobby && Kit.Find<SimpleMatchMaker>() != null && Kit.Find<SimpleMatchMaker>().fightButton.isEnabled, 10));
-        Kit.Click(Kit.Find<SimpleMatchMaker>().fightButton);
-        Assert.True(EngineHost.RunUntil(() => Kit.Find<MatchFSM>().state == FSMState.StartMatch, 40));
+        GameplayScene.Fight();
         Kit.Find<IAController>().StopAllCoroutines();
         EngineHost.RunSeconds(1);
     }

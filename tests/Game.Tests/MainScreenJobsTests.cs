@@ -166,10 +166,7 @@ public class MainScreenJobsTests
     // Fights from the main screen: whether the player's heroes stand with their shadows.
     static bool[] BattleShadows()
     {
-        Press(GameObject.Find("BtnGameplay").GetComponent<UIButton>());
-        Assert.True(EngineHost.RunUntil(() => PhotonNetwork.insideLobby && Kit.Find<SimpleMatchMaker>() != null && Kit.Find<SimpleMatchMaker>().fightButton.isEnabled, 10));
-        Kit.Click(Kit.Find<SimpleMatchMaker>().fightButton);
-        Assert.True(EngineHost.RunUntil(() => Kit.Find<MatchFSM>().state == FSMState.StartMatch, 40));
+        GameplayScene.Fight();
         return TargetManager.GetAllies().Select(s => s.heroModel.GetComponent<HeroView>().heroShadowTransform.gameObject.activeSelf).ToArray();
     }
 
