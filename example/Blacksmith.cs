@@ -1,5 +1,6 @@
 // The "Blacksmith" scene and its forge, break item and card prefabs, holding the objects and fields the
 // blacksmith's scripts read.
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
@@ -40,6 +41,9 @@ public static class Blacksmith
         BlacksmithManager manager = Kit.Go("BlacksmithManager").AddComponent<BlacksmithManager>();
         manager.model = Kit.Add<BlacksmithModel>("Model");
         manager.model.BoostersPrice = new[] { 0, 100, 10 };
+        // What the tutorial shows in place of the backend's forges: forge 0 open, and its booster's cards.
+        manager.model.ForgeList = Enumerable.Range(0, 5).Select(i => new Game.Backend.DataModels.BlacksmithData.ForgeData(false, -1, System.DateTime.MinValue, i == 0)).ToArray();
+        manager.model.cardsList = new List<int> { 3, 5, 8 };
         BlacksmithView v = Kit.Go("View", root).AddComponent<BlacksmithView>();
         manager.view = v;
         UIPanel sv = Kit.Go("ForgeSV", v).AddComponent<UIPanel>();

@@ -35,7 +35,12 @@ public static class GamePrefabs
         EngineHost.RegisterPrefab("Conditions/Poison", () => Condition<Poison>("Poison", 2));
         EngineHost.RegisterPrefab("Conditions/Freeze", () => Condition<Freeze>("Freeze", 4));
         EngineHost.RegisterPrefab("Conditions/Stun", () => Condition<Stun>("Stun", (int)ConditionType.STUN));
-        EngineHost.RegisterPrefab("PopupModals/ShowCardDescription", () => Kit.Add<ShowCardDescription>("ShowCardDescription").gameObject);
+        EngineHost.RegisterPrefab("PopupModals/ShowCardDescription", () =>
+        {
+            ShowCardDescription description = Kit.Add<ShowCardDescription>("ShowCardDescription");
+            EventDelegate.Set(Kit.Add<UIButton>("BtnClose", description).onClick, new EventDelegate(description, "ClosePopup"));
+            return description.gameObject;
+        });
         EngineHost.RegisterPrefab("PopupModals/Store/ShowStorePopup", Store);
     }
 

@@ -139,7 +139,7 @@ public class LoadingScreen : MonoBehaviour
 
     IEnumerator LoadScene()
     {
-        if (LocalGameData.GeneralData.FirstPlay && !(bool)FindObjectOfType<TutorialManager>())
+        if ((LocalGameData.GeneralData.FirstPlay || LocalSaveData.TutorialData.IsTutorialActive) && !(bool)FindObjectOfType<TutorialManager>())
         {
             Debug.LogWarning("FIRST PLAY - INIT TUTORIAL");
             com.zaltelio.standards.Singleton<TutorialManager>.Instance.controller.Init();
@@ -196,7 +196,7 @@ public class LoadingScreen : MonoBehaviour
         }
         else
         {
-            if (LocalGameData.GeneralData.FirstPlay)
+            if (LocalGameData.GeneralData.FirstPlay || LocalSaveData.TutorialData.IsTutorialActive)
             {
                 Debug.Log("TUTORIAL IS ACTIVE");
                 if(PhotonNetwork.room != null)

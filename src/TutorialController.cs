@@ -49,6 +49,12 @@ public class TutorialController : MonoBehaviour
     /// </summary>
     void OnSceneLoaded(Scene scene, LoadSceneMode mode)
     {
+        // The tavern's, the deck editor's and the blacksmith's tutorials have no step, so their top
+        // bar is given back at once; the caravan's comes back with its step.
+        if (LocalSaveData.TutorialData.IsTutorialActive && (scene.name == "Tavern" || scene.name == "DeckScreen" || scene.name == "Blacksmith"))
+        {
+            ActivateHeading();
+        }
         SimpleMatchMaker matchMaker = FindObjectOfType<SimpleMatchMaker>();
         if (scene.name != "Gameplay" || !LocalSaveData.TutorialData.IsTutorialActive || matchMaker == null)
         {
@@ -100,5 +106,18 @@ public class TutorialController : MonoBehaviour
     public void Step()
     {
         LocalSaveData.TutorialData.TutorialPart = CurrentTutorialPart + 1;
+        ActivateHeading();
+    }
+
+    /// <summary>
+    /// Gives back the top bar's buttons, which HeadingUI greys while the tutorial runs.
+    /// </summary>
+    void ActivateHeading()
+    {
+        HeadingUI heading = FindObjectOfType<HeadingUI>();
+        if (heading != null)
+        {
+            heading.ActivateButtons();
+        }
     }
 }

@@ -240,10 +240,14 @@ public class AiTutorialJobsTests
     }
 
     // A first play on the main screen (in the tutorial's room), then the arena button.
-    static string ToTutorialBattle(out Room room)
+    static string ToTutorialBattle(out Room room, bool relaunch = false)
     {
         string folder = GameStart.NewFolder();
         GameStart.ToMainScreen(folder);
+        if (relaunch)
+        {
+            GameStart.ToMainScreen(folder);
+        }
         room = PhotonNetwork.room;
         Kit.Click(GameObject.Find("BtnGameplay").GetComponent<UIButton>());
         Assert.True(EngineHost.RunUntil(() => Kit.Find<TableController>() != null && Table.T2Player != null, 10));
@@ -297,14 +301,14 @@ public class AiTutorialJobsTests
     }
 
     [Fact]
-    public void U5TheTutorialsFlagAndPartAreThereAtTheNextStart()
+    public void U5ARelaunchBeforeTheTutorialBattleKeepsTheTutorialAndItsBattleStillEndsIt()
     {
-        string folder = GameStart.NewFolder();
-        GameStart.ToMainScreen(folder);
-        Singleton<TutorialManager>.Instance.controller.Step();
-        Singleton<TutorialManager>.Instance.controller.Step();
-        GameStart.ToMainScreen(folder);
-        Assert.True(LocalSaveData.TutorialData.IsTutorialActive);
-        Assert.Equal(2, Singleton<TutorialManager>.Instance.controller.CurrentTutorialPart);
+        ToTutorialBattle(out Room room, relaunch: true);
+        Assert.True(Kit.Find<SimpleMatchMaker>().isTutorialMatch);
+        fsm = Kit.Find<MatchFSM>();
+        Assert.True(EngineHost.RunUntil(() => fsm.state == FSMState.StartMatch, 20));
+        Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, Kit.Get<List<GameObject>>(Kit.Find<DeckManager>(), "deckCards").Select(c => c.GetComponent<CardModel>().CardID).OrderBy(id => id));
+        Kill(Theirs);
+        Assert.True(EngineHost.RunUntil(() => !LocalSaveData.TutorialData.IsTutorialActive, 10));
     }
 }

@@ -167,6 +167,28 @@ public class BlacksmithJobsTests
     }
 
     [Fact]
+    public void B4_InTheTutorialTheFreeBoosterForgesOnForgeZeroWithNothingSentAndBackLeaves()
+    {
+        GameStart.ToMainScreen(GameStart.NewFolder());
+        string stored = GSBackend.PlayerData.JSON;
+        Kit.Click(GameObject.Find("BtnBlacksmith").GetComponent<UIButton>());
+        Assert.True(EngineHost.RunUntil(() => Kit.Find<ForgeObj>() != null, 5));
+        EngineHost.RunSeconds(0.2f);
+        view = Kit.Find<BlacksmithView>();
+        ForgeObj forge = Kit.Find<BlacksmithController>().ForgeObjList[0].GetComponent<ForgeObj>();
+        Press(Button(forge, "btnForge"));
+        Press(view.BoosterTypes[0].GetComponent<UIButton>());
+        Popup("posBtn");
+        Assert.Equal(ForgeObj.ForgeStatus.FORGING, forge.CurrentForgeStatus);
+        Assert.True(view.SmithTimeLabels[0].gameObject.activeSelf);
+        Assert.Equal(stored, GSBackend.PlayerData.JSON);
+        Assert.DoesNotContain(EngineHost.Log, l => l.Contains("Exception"));
+
+        Press(GameObject.Find("btnBack").GetComponent<UIButton>());
+        Assert.True(EngineHost.RunUntil(() => Kit.Find<MainScreenViewController>() != null, 30));
+    }
+
+    [Fact]
     public void B5_FinishNowWithDiamondsCollectsAndCancelsTheNotification()
     {
         Open();

@@ -204,6 +204,8 @@ public class CaravanJobsTests
         int part = LocalSaveData.TutorialData.TutorialPart;
         GameObject hand = Singleton<TutorialManager>.Instance.controller.HandPanel;
         Assert.True(hand.activeSelf);
+        UIButton back = Button("btnBack");
+        Assert.False(back.isEnabled);
         Assert.Equal("hero7", Kit.Get<UISprite>(Slot(0).GetComponentInChildren<HeroCardVisual>(), "heroSprite").spriteName);
 
         Kit.Click(Slot(2));
@@ -218,5 +220,8 @@ public class CaravanJobsTests
         Assert.False(Slot(0).isEnabled);
         Assert.Equal(part + 1, LocalSaveData.TutorialData.TutorialPart);
         Assert.Equal(stored, GSBackend.PlayerData.JSON);
+        // The step gives the top bar back.
+        Kit.Click(back);
+        Assert.True(EngineHost.RunUntil(() => Kit.Find<MainScreenViewController>() != null, 30));
     }
 }

@@ -210,10 +210,19 @@ public class DeckJobsTests
     [Fact]
     public void D7_ANewPlayersDeckIsCompleteAndSavedAsItIs()
     {
-        GameStart.ToMainScreen(folder);
+        // In the tutorial: the card description closes by its button, and the top bar's back leaves.
+        GameStart.ToMainScreen(GameStart.NewFolder());
         ToDeckScreen();
+        CardVisual copy = controller.Slots[0].GetComponentInChildren<CardVisual>();
+        Kit.Click(copy);
+        Kit.Click(copy.InfoIcon.GetComponent<UIButton>());
+        EngineHost.KeysDown.Add(KeyCode.Escape);
+        EngineHost.Step();
+        Assert.True(Modals.Instance.CardDescriptionPopup.activeSelf);
+        Kit.Click(Modals.Instance.CardDescriptionPopup.transform.Find("BtnClose"));
+        Assert.False(Modals.Instance.CardDescriptionPopup.activeSelf);
         Kit.Click(Button("btnBack"));
-        Assert.True(EngineHost.RunUntil(() => Kit.Find<MainScreenViewController>() != null, 10));
+        Assert.True(EngineHost.RunUntil(() => Kit.Find<MainScreenViewController>() != null, 30));
         EngineHost.RunSeconds(0.5f);
         Assert.Equal(Enumerable.Range(0, 10), BackendDeck(0).GetIntList("cardData"));
     }

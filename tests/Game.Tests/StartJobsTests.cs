@@ -64,7 +64,8 @@ public class StartJobsTests
         GameStart.ToMainScreen(folder);
         Assert.False(LocalGameData.GeneralData.FirstPlay);
         Assert.Equal(user, GSBackend.PlayerData.GetString("userId") ?? LocalGameData.GeneralData.UserID);
-        Assert.Contains(EngineHost.Log, l => l == "ACTIVATE SCENE");
+        // Still in the tutorial, the second start opens the tutorial's room too.
+        Assert.Contains(EngineHost.Log, l => l == "HAS ROOM - SHOULD ACTIVATE SCENE");
     }
 
     [Fact]
