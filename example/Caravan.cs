@@ -50,6 +50,6 @@ public static class Caravan
         Kit.Set(view, "hireParticles", Enumerable.Range(0, 4).Select(i => Kit.Go("Particle" + i, view)).ToArray());
         Kit.Set(view, "heroContainer", Kit.Go("HeroContainer", view).AddComponent<UIWidget>().gameObject);
         Kit.Wire(view);
-        EventDelegate.Set(view.BtnClose.onClick, manager.controller.OnClickClose);
+        EventDelegate.Set(view.BtnClose.onClick, info.Close);
     }
 }

@@ -52,6 +52,11 @@ public static class Scenes
             sound.gameObject.AddComponent<DontDestroyOnLoad>();
             Kit.Set(sound, "musicSource", sound.gameObject.AddComponent<AudioSource>());
             Kit.Set(sound, "sfxSource", sound.gameObject.AddComponent<AudioSource>());
+            // Placeholder clips, named and with no sound data.
+            foreach (string clip in new[] { "musicMenu", "musicBattle", "soundVictory", "soundDefeat", "matchmakingMusic", "coinSound" })
+            {
+                Kit.Set(sound, clip, new AudioClip { name = clip });
+            }
         }
     }
 

@@ -216,11 +216,13 @@ namespace UnityEngine
             mouseBefore = (bool[])MouseButtons.Clone();
         }
 
+        // As in Unity, which behaviours get the message is fixed when the pass starts: one enabled
+        // during the pass gets its first call in the next frame.
         private static void SendToLive(MonoBehaviour[] all, string message)
         {
-            foreach (MonoBehaviour mb in all)
+            foreach (MonoBehaviour mb in all.Where(m => m.live && m.started).ToArray())
             {
-                if (mb.live && mb.started)
+                if (mb.live)
                     Send(mb, message, null);
             }
         }

@@ -191,7 +191,12 @@ public class CaravanJobsTests
     public void LeavingGoesToTheMainScreen()
     {
         Open();
-        Kit.Click(Button("btnBack"));
+        // A hero shown and put back by the panel's close button, then one back leaves.
+        Kit.Click(Slot(0));
+        EngineHost.RunSeconds(1);
+        Kit.Click(view.BtnClose);
+        EngineHost.RunSeconds(1);
+        EngineHost.KeysDown.Add(KeyCode.Escape);
         Assert.True(EngineHost.RunUntil(() => Kit.Find<MainScreenViewController>() != null, 30));
         Assert.Null(Kit.Find<CaravanView>());
     }

@@ -121,6 +121,11 @@ public class MainScreenJobsTests
 
         Press(Btn(Kit.Find<HeadingUI>(), "btnBack"));
         Assert.Equal(Localization.Get("ConfirmExit"), Popup.GetBodyText());
+        Press(Btn(Popup, "negBtn"));
+        // The next back asks again, and the question stays up.
+        Escape();
+        Assert.True(Popup.gameObject.activeSelf);
+        Assert.Equal(Localization.Get("ConfirmExit"), Popup.GetBodyText());
         Assert.False(EngineHost.QuitRequested);
         Press(Btn(Popup, "posBtn"));
         Assert.True(EngineHost.QuitRequested);
@@ -485,12 +490,9 @@ public class MainScreenJobsTests
         GameStart.ToMainScreen(GameStart.PastTutorial());
         SoundManager sound = SoundManager.Instance;
         AudioSource music = Of<AudioSource>(sound, "musicSource");
-        AudioClip menu = new AudioClip(), battle = new AudioClip();
-        Kit.Set(sound, "musicMenu", menu);
-        Kit.Set(sound, "matchmakingMusic", battle);
-
-        EngineHost.LoadScene("Gameplay");
-        Assert.Same(battle, music.clip);
+        Assert.Equal("musicMenu", music.clip.name);
+        GameplayScene.Arena();
+        Assert.Equal("matchmakingMusic", music.clip.name);
         int clicks = 0;
         UIButton button = Load("Menu", () =>
         {
@@ -499,7 +501,7 @@ public class MainScreenJobsTests
             b.gameObject.AddComponent<SoundPlay>();
             return b;
         });
-        Assert.Same(menu, music.clip);
+        Assert.Equal("musicMenu", music.clip.name);
         Assert.True(music.isPlaying && music.loop);
         Press(button);
         Assert.Equal(1, clicks);
