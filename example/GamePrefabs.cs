@@ -105,7 +105,9 @@ public static class GamePrefabs
         Kit.Set(card, "cardVisual", CardVisualPrefab());
         bool instant = cardID == 3 || cardID == 5 || cardID == 7 || cardID == 9;
         card.cardType = instant ? CardType.INSTANT : CardType.TARGETABLE;
-        card.targetType = cardID == 2 || cardID == 5 || cardID == 8 || cardID == 15 ? TargetType.BACK : TargetType.FRONT;
+        // The card is dropped on any hero of its row; its actions take the hero it is dropped on.
+        TargetType column = cardID == 2 || cardID == 5 || cardID == 8 || cardID == 15 ? TargetType.BACK : TargetType.FRONT;
+        card.targetType = column == TargetType.BACK ? TargetType.BACKROW : TargetType.FRONTROW;
         card.teamTarget = cardID > 10 ? TeamType.ALLY : TeamType.ENEMY;
         card.negativeHighlight = cardID <= 10;
         Kit.Wire(card);
@@ -123,14 +125,14 @@ public static class GamePrefabs
             return go;
         }
         ActionDamage damage = go.AddComponent<ActionDamage>();
-        damage.attackOrder = new[] { new ActionDamage.AttackOrder { value = 10 * CardCosts[cardID - 1], type = AttackType.DAMAGE, teamType = TeamType.ENEMY, targetType = card.targetType } };
+        damage.attackOrder = new[] { new ActionDamage.AttackOrder { value = 10 * CardCosts[cardID - 1], type = AttackType.DAMAGE, teamType = TeamType.ENEMY, targetType = column } };
         damage.actionHandler = handler;
         damage.visualEffects = new GameObject[0];
         if (CardConditions[cardID - 1] != null)
         {
             ActionCondition condition = go.AddComponent<ActionCondition>();
             condition.order = 1;
-            condition.targetType = card.targetType;
+            condition.targetType = column;
             condition.conditions = new[] { Resources.Load<GameObject>("Conditions/" + CardConditions[cardID - 1]) };
             condition.actionHandler = handler;
             condition.visualEffects = new GameObject[0];

@@ -221,7 +221,7 @@ public class BattleRulesTests
         Drop(card, Theirs[0]);
         AP.AddAP(3);
         Play(card, Mine[0]);
-        Play(card, Theirs[1]);
+        Play(card, Theirs[3]);
         Assert.Same(card, Hand()[0]);
         Assert.Equal(160, Hero(Theirs[0]).hp);
         Assert.Equal("3", APShown);
@@ -278,16 +278,19 @@ public class BattleRulesTests
     {
         Battle();
         AP.AddAP(10);
-        Play(Deal(1), Theirs[0]);
-        Assert.Equal(150, Hero(Theirs[0]).hp);
-        Assert.Equal(160, Hero(Mine[0]).hp);
-        Mine[0].heroController.DamageHp(50, false, false);
+        // Each card is dropped on any hero of its row and acts on the one it is dropped on.
+        int hp = Hero(Theirs[1]).hp;
+        Play(Deal(1), Theirs[1]);
+        Assert.Equal(hp - 10, Hero(Theirs[1]).hp);
+        Assert.Equal(160, Hero(Theirs[0]).hp);
+        hp = Hero(Mine[1]).hp;
+        Mine[1].heroController.DamageHp(50, false, false);
         CardViewController card = Deal(11);
         Drag(card);
-        Assert.Equal(new[] { Mine[0] }, card.model.possibleTargets);
-        Drop(card, Mine[0]);
-        Assert.Equal(140, Hero(Mine[0]).hp);
-        Assert.Equal(150, Hero(Theirs[0]).hp);
+        Assert.Equal(Mine.Take(3), card.model.possibleTargets);
+        Drop(card, Mine[1]);
+        Assert.Equal(hp - 20, Hero(Mine[1]).hp);
+        Assert.Equal(160, Hero(Mine[0]).hp);
         Assert.True(Floats("30", EffectType.HEAL));
     }
 
