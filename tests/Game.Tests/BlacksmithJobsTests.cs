@@ -28,6 +28,14 @@ public class BlacksmithJobsTests
         LocalGameData.BlacksmithData.Refresh();
         EngineHost.RunSeconds(0.2f);
         GameStart.ToMainScreen(folder);
+        ToBlacksmith();
+    }
+
+    /// <summary>
+    /// From the main screen, the blacksmith's button.
+    /// </summary>
+    void ToBlacksmith()
+    {
         Kit.Click(GameObject.Find("BtnBlacksmith").GetComponent<UIButton>());
         Assert.True(EngineHost.RunUntil(() => Kit.Find<ForgeObj>() != null, 5));
         EngineHost.RunSeconds(0.2f);
@@ -171,15 +179,11 @@ public class BlacksmithJobsTests
     {
         GameStart.ToMainScreen(GameStart.NewFolder());
         string stored = GSBackend.PlayerData.JSON;
-        Kit.Click(GameObject.Find("BtnBlacksmith").GetComponent<UIButton>());
-        Assert.True(EngineHost.RunUntil(() => Kit.Find<ForgeObj>() != null, 5));
-        EngineHost.RunSeconds(0.2f);
-        view = Kit.Find<BlacksmithView>();
-        ForgeObj forge = Kit.Find<BlacksmithController>().ForgeObjList[0].GetComponent<ForgeObj>();
-        Press(Button(forge, "btnForge"));
+        ToBlacksmith();
+        Press(Button(forges[0], "btnForge"));
         Press(view.BoosterTypes[0].GetComponent<UIButton>());
         Popup("posBtn");
-        Assert.Equal(ForgeObj.ForgeStatus.FORGING, forge.CurrentForgeStatus);
+        Assert.Equal(ForgeObj.ForgeStatus.FORGING, forges[0].CurrentForgeStatus);
         Assert.True(view.SmithTimeLabels[0].gameObject.activeSelf);
         Assert.Equal(stored, GSBackend.PlayerData.JSON);
         Assert.DoesNotContain(EngineHost.Log, l => l.Contains("Exception"));
