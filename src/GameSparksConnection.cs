@@ -35,6 +35,10 @@ public class GameSparksConnection : MonoBehaviour {
 		}
 	}
 
+	private void OnDisable () {
+		GS.GameSparksAvailable -= ConnectToGamesparks;
+	}
+
 	#region FACEBOOK LOGIN
 		public void ConnectWithFacebook () {
 		if (!FB.IsInitialized) {
@@ -144,6 +148,7 @@ public class GameSparksConnection : MonoBehaviour {
 		if (response.NewPlayer.Value) { //new player
 			new LogEventRequest ().SetEventKey ("NEW_PLAYER_CREATE").Send ((x) => {
 				if (x.HasErrors) {
+					Modals.ShowWarning (() => LoadDataFromAuthenticationResponse (response), LangKeys.NoConnection, LangKeys.Retry);
 					return;
 				}
 				// Currency comes from the top level of ScriptData, the other sections from its
@@ -158,9 +163,9 @@ public class GameSparksConnection : MonoBehaviour {
             });
 		} else {
 			new LogEventRequest ().SetEventKey ("REQUEST_PLAYER_DATA").SetEventAttribute ("adress", "all").Send ((x) => {
-				// On an error isDataLoaded is never set, so anything waiting on IsDataLoaded keeps
-				// waiting.
+				// On an error the retry loads the data again; until then isDataLoaded stays false.
 				if (x.HasErrors) {
+					Modals.ShowWarning (() => LoadDataFromAuthenticationResponse (response), LangKeys.NoConnection, LangKeys.Retry);
 					return;
 				}
 

@@ -7,7 +7,7 @@ using UnityEngine;
 public class KeepGamesparksAlive : MonoBehaviour {
 
 	private void OnEnable () {
-		if (FindObjectOfType<KeepGamesparksAlive> () != this) {
+		if (FindObjectsOfType<KeepGamesparksAlive> ().Length > 1) {
 			Destroy (gameObject);
 		}
 	}

@@ -35,7 +35,7 @@ public class SpawnCicle {
         time += deltaTime;
 
         if (hordeTimer > 0) {
-            hordeTimer -= Time.deltaTime;
+            hordeTimer -= deltaTime;
 
             // When the horde period runs out, rate goes back to the value given at construction.
             if (hordeTimer <= 0) {

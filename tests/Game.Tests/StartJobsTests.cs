@@ -84,6 +84,23 @@ public class StartJobsTests
     }
 
     [Fact]
+    public void APlayerDataErrorShowsRetryAndRetryLoadsTheData()
+    {
+        GameStart.ToTapStart(folder);
+        GameStart.Launch(folder);
+        EngineHost.LoadScene("Loading");
+        Assert.True(EngineHost.RunUntil(() => GameSparks.Core.GS.Authenticated, 5));
+        GSBackend.Offline = true;
+        EngineHost.RunSeconds(1);
+        Assert.Equal(Localization.Get("NoConnection"), PopupText);
+
+        GSBackend.Offline = false;
+        Kit.Click(Kit.Get<UIButton>(Popup, "posBtn"));
+        Assert.True(EngineHost.RunUntil(() => Scene == "MainScreen", 30));
+        Assert.Equal(6, LocalGameData.HeroData.AllHeroes.Length);
+    }
+
+    [Fact]
     public void AnOutdatedBuildShowsAPopupThatCannotCloseAndUpdateOpensTheStore()
     {
         GameStart.Launch(folder);
