@@ -65,6 +65,10 @@ public class AnimationControl : MonoBehaviour {
 		if (animation[animationName] == null)
 			return;
 		
+		// The clip is shared by every object that plays it, so the event is added to it only once.
+		if (System.Array.Exists(animation[animationName].clip.events, e => e.functionName == function))
+			return;
+
 		AnimationEvent evt = new AnimationEvent();
 		evt.functionName = function;
 		// The event time is the state's length in seconds, so it fires as the clip ends.

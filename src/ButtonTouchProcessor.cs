@@ -51,6 +51,11 @@ public class ButtonTouchProcessor : TouchProcessor {
                 }
                 break;
             case TouchPhase.Canceled:
+                // A canceled touch taps nothing, but the button it pressed is still released.
+                if (touches.ContainsKey(fingerId)) {
+                    touches[fingerId].SendMessage("OnTouchExit", position, SendMessageOptions.DontRequireReceiver);
+                    touches.Remove(fingerId);
+                }
                 break;
         }
 

@@ -134,6 +134,23 @@ public class GeneralJobsTests
     }
 
     [Fact]
+    public void ButtonTouchProcessorReleasesTheButtonOfACanceledTouch()
+    {
+        Ear a = Box("A", 0, LayerMask.NameToLayer("Button"));
+        Ear b = Box("B", 20, LayerMask.NameToLayer("Button"));
+        TouchController.AddTouchProcessor(typeof(ButtonTouchProcessor));
+        EngineHost.Platform = RuntimePlatform.Android;
+        foreach (var (x, phase) in new[] { (0f, TouchPhase.Began), (0f, TouchPhase.Canceled), (20f, TouchPhase.Began) })
+        {
+            EngineHost.Touches.Add(new Touch { fingerId = 3, position = new Vector2(x, 0), phase = phase });
+            EngineHost.Step();
+            EngineHost.Touches.Clear();
+        }
+        Assert.Equal(new[] { "Enter", "Exit" }, a.got);
+        Assert.Equal(new[] { "Enter" }, b.got);
+    }
+
+    [Fact]
     public void SliderProcessorTurnsDragsOnSliderLayerIntoScrollAndRelease()
     {
         Ear slider = Box("Slider", 0, LayerMask.NameToLayer("Slider"));

@@ -276,6 +276,28 @@ public class GeneralUtilityJobsTests
     }
 
     [Fact]
+    public void AnimationControlsSharingAClipCallTheEndMethodOncePerPlay()
+    {
+        AnimationClip attack = new AnimationClip { length = 1 };
+        Ear[] ears = new Ear[2];
+        for (int i = 0; i < 2; i++)
+        {
+            Animation anim = Make<Animation>();
+            anim.AddClip(attack, "Attack");
+            ears[i] = anim.gameObject.AddComponent<Ear>();
+            AnimationControl control = anim.gameObject.AddComponent<AnimationControl>();
+            control.animationNames = new List<string> { "Attack" };
+            control.endEventNames = new List<string> { "AttackDone" };
+        }
+        EngineHost.Step();
+
+        ears[0].GetComponent<Animation>().Play("Attack");
+        EngineHost.RunSeconds(1.5f);
+        Assert.Equal(new[] { "AttackDone" }, ears[0].got);
+        Assert.Empty(ears[1].got);
+    }
+
+    [Fact]
     public void NGUIExtensionsSwitchButtonsDownATreeAndRecolourWidgets()
     {
         UIButton root = Make<UIButton>("Root");
