@@ -193,6 +193,7 @@ public class HeroDescriptionHandler : MonoBehaviour
             }
             else
             {
+                t = string.Empty;
                 resistenceTitles[i].text = LocalizationManager.GetKeys(LangKeys.Immune);
             }
 

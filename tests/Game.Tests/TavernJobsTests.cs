@@ -193,8 +193,11 @@ public class TavernJobsTests
     {
         Open();
         HeroDescriptionHandler info = Kit.Get<HeroDescriptionHandler>(view, "heroDescription");
+        // A fire resistance of 50% followed by an immunity (no percentage of its own).
+        Card(11).HeroStats.resistences = new[] { new Resistence { attackModifier = Modifier.FIRE, reduction = 0.5f }, new Resistence { attackModifier = Modifier.POISON, reduction = 1f } };
         Kit.Click(Card(11));
         Assert.True(view.PanelInfo.activeSelf);
+        Assert.Equal(new[] { "50% " + Localization.Get("FIRE", true), Localization.Get("POISON", true), "-" }, Kit.Get<UILabel[]>(info, "resistenceValues").Select(l => l.text));
         Assert.Equal("Blue Mage", Kit.Get<UILabel>(info, "heroName").text);
         Assert.Equal(Card(11).HeroStats.HP.ToString(), Kit.Get<UILabel>(info, "hp").text);
         Assert.Equal("Special", Kit.Get<UILabel>(info, "atkStyle").text);
