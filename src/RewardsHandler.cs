@@ -14,7 +14,14 @@ public class RewardsHandler : MonoBehaviour
     [SerializeField]
     private UILabel nameLabel;
 
-    private bool hasRefreshed;
+    private bool hasRefreshed, hasStarted;
+
+    void OnEnable()
+    {
+        // Start begins the countdown the first time; it begins again each time the panel is shown.
+        if (hasStarted)
+            StartCoroutine("WaitUpdateTime");
+    }
 
     void OnDisable()
     {
@@ -23,7 +30,8 @@ public class RewardsHandler : MonoBehaviour
 
     void Start()
     {
-        StartCoroutine(WaitUpdateTime());
+        hasStarted = true;
+        StartCoroutine("WaitUpdateTime");
         CheckRewards();
         nameLabel.text = LocalGameData.PersonalData.PlayerName;
         // The checks are separate ifs rather than else-ifs, so 5000 gold unlocks all three

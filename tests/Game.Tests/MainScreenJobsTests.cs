@@ -385,6 +385,14 @@ public class MainScreenJobsTests
         // The reset clears the checkmarks and the colours follow the new count.
         Assert.DoesNotContain(doneSprites, d => d.activeSelf);
         Assert.Equal(new[] { Color.white, Color.grey, Color.grey }, amounts.Take(3).Select(l => l.color));
+
+        // Hidden and shown again, the track still counts down and refreshes when it runs out.
+        rewards.gameObject.SetActive(false);
+        EngineHost.Step();
+        LocalGameData.GeneralData.FromGSData("general", General(2, "2000-01-01T00:00:00Z"));
+        rewards.gameObject.SetActive(true);
+        EngineHost.RunSeconds(1);
+        Assert.Equal(0, LocalGameData.GeneralData.RewardsWin);
     }
 
     [Fact]
