@@ -78,7 +78,7 @@ public class BlacksmithController : BlacksmithElement
             fObj.onClickForge = OnOpenBoosterPanel;
             fObj.onClickUpgrade = OnOpenUpgrade;
             fObj.onClickFinish = OnClickedFinish;
-            fObj.onClickCollect = OnCollectBoosters;
+            fObj.onClickCollect = () => OnCollectBoosters();
             fObj.onClickUnlock = OnClickedUnlock;
             fObj.onForgeCompleted = UpdateForgeInfos;
 
@@ -342,10 +342,11 @@ public class BlacksmithController : BlacksmithElement
             UpdateForgeInfos();
 
         } else {
+            int _booster = curSelectedBooster;
             new GameSparks.Api.Requests.LogEventRequest()
             .SetEventKey("PURCHASE_FORGE_BOOSTER")
             .SetEventAttribute("forgeIndex", curForge)
-            .SetEventAttribute("boosterType", curSelectedBooster)
+            .SetEventAttribute("boosterType", _booster)
             .SetEventAttribute("video", "false")    
             .Send((response) => {
                     
@@ -356,17 +357,16 @@ public class BlacksmithController : BlacksmithElement
 
                         UpdateForgeInfos();
 
-                        // curSelectedBooster is read when the reply arrives, so the value used is
-                        // whatever is selected at that moment.
-                        if (curSelectedBooster == 0) {
+                        // The booster is the one the request bought, whatever is selected now.
+                        if (_booster == 0) {
                             NotificationHandler.Instance.ScheduleForgeNotification(0);
                             AnalyticsController.Instance.TrackForgeCurrency(AnalyticsController.ForgedType.FREE);
 
-                        } else if (curSelectedBooster == 1) {
+                        } else if (_booster == 1) {
                             NotificationHandler.Instance.ScheduleForgeNotification(1);
                             AnalyticsController.Instance.TrackForgeCurrency(AnalyticsController.ForgedType.GOLD);
 
-                        } else if (curSelectedBooster == 2) {
+                        } else if (_booster == 2) {
                             AnalyticsController.Instance.TrackForgeCurrency(AnalyticsController.ForgedType.DIAMOND);
                         }
                     }
@@ -414,17 +414,20 @@ public class BlacksmithController : BlacksmithElement
 
     /**
      * Executes the collect cards action
+     * @param _forge = forge to collect, the selected one by default
      **/
-    public void OnCollectBoosters() {
+    public void OnCollectBoosters(int _forge = -1) {
         
+        if (_forge == -1)
+            _forge = curForge;
         if (LocalSaveData.TutorialData.IsTutorialActive) {
-            SetForgeIdleStatus();
+            SetForgeIdleStatus(_forge);
             manager.view.OpenCollectPanel(manager.model.cardsList);
             isCollectOpen = true;
         } else {
             new GameSparks.Api.Requests.LogEventRequest()
                 .SetEventKey("COLLECT_FORGE_BOOSTER")
-                .SetEventAttribute("forgeIndex", curForge)
+                .SetEventAttribute("forgeIndex", _forge)
                 .Send((response) => {
                     if (!response.HasErrors) {
 
@@ -433,6 +436,9 @@ public class BlacksmithController : BlacksmithElement
 						LocalGameData.DeckData.FromGSData("deck", response.ScriptData);
 
 						LocalGameData.BlacksmithData.FromGSData("blacksmith", response.ScriptData);
+
+                        // Sent once the reply is in, so the score counts the collected cards.
+                        GamePlatform.SubmitScore("YOUR_FORGEMASTER_ACHIEVEMENT_ID", LocalGameData.DeckData.TotalCardsList.Length);
 
                         // The reply is deferred and projected again on each enumeration, so it is
                         // materialised for the panel and enumerated again by StoreNewCards.
@@ -444,16 +450,13 @@ public class BlacksmithController : BlacksmithElement
                             GamePlatform.UnlockAchievement("YOUR_SUPER_FORGEMASTER_ACHIEVEMENT_ID");
                         }
 
-                        SetForgeIdleStatus();
+                        SetForgeIdleStatus(_forge);
                         manager.view.OpenCollectPanel(list.ToList());
                         isCollectOpen = true;
 
                         StoreNewCards(list);
                     }
                 });
-            // Sent right after the request, before the reply, so the score uses the deck size from
-            // before this collect.
-            GamePlatform.SubmitScore("YOUR_FORGEMASTER_ACHIEVEMENT_ID", LocalGameData.DeckData.TotalCardsList.Length);
         }
     }
 
@@ -467,17 +470,17 @@ public class BlacksmithController : BlacksmithElement
         LocalSaveData.LocalData.NewCardsID = myCards;
     }
 
-    void SetForgeIdleStatus() {
-        ForgeObj fObj = mForgeObjList[curForge].GetComponent<ForgeObj>();
+    void SetForgeIdleStatus(int _forge) {
+        ForgeObj fObj = mForgeObjList[_forge].GetComponent<ForgeObj>();
         // A forging forge is moved through COMPLETED before IDLE so the status setter sees every
         // state in order.
         if(fObj.CurrentForgeStatus == ForgeObj.ForgeStatus.FORGING) {
             fObj.CurrentForgeStatus = ForgeObj.ForgeStatus.COMPLETED;
         }
         fObj.CurrentForgeStatus = ForgeObj.ForgeStatus.IDLE;
-        manager.view.ForgeAnims[curForge].SetActive(false);
-        manager.view.SmithAlerts[curForge].SetActive(false);
-        manager.view.SmithTimeLabels[curForge].gameObject.SetActive(false);
+        manager.view.ForgeAnims[_forge].SetActive(false);
+        manager.view.SmithAlerts[_forge].SetActive(false);
+        manager.view.SmithTimeLabels[_forge].gameObject.SetActive(false);
         
     }
 
@@ -550,9 +553,10 @@ public class BlacksmithController : BlacksmithElement
      * Rushes the booster process
      **/
     void RushForge() {
+        int _forge = curForge;
         new GameSparks.Api.Requests.LogEventRequest()
             .SetEventKey("RUSH_FORGE")
-            .SetEventAttribute("forgeIndex", curForge)
+            .SetEventAttribute("forgeIndex", _forge)
             .Send((response) => {
 
                 if (!response.HasErrors) {
@@ -561,12 +565,12 @@ public class BlacksmithController : BlacksmithElement
                     LocalGameData.BlacksmithData.FromGSData("blacksmith", response.ScriptData);
 
 
-					OnCollectBoosters();
+					OnCollectBoosters(_forge);
 
 					List<LocalNotificationTemplate> pending = AndroidNotificationManager.Instance.LoadPendingNotifications(false);
 
 					foreach(LocalNotificationTemplate n in pending) {
-						if(n.id == LocalSaveData.LocalData.ForgeNotificationIDs[curForge]) {
+						if(n.id == LocalSaveData.LocalData.ForgeNotificationIDs[_forge]) {
 							AndroidNotificationManager.Instance.CancelLocalNotification(n.id);
 						}
 					}

@@ -244,9 +244,8 @@ public class MainScreenViewController : MainScreenElement
         {
             for (int i = 0; i < mills.Length; i++)
             {
-                // Time.deltaTime is a single frame's time, but the step runs about every 0.1s, so
-                // the real turn rate comes out lower than millSpeed degrees per second.
-                mills[i].transform.Rotate(new Vector3(0f, 0f, millSpeed[i] * Time.deltaTime));
+                // Each step turns by the 0.1s it waits, so mills turn millSpeed degrees per second.
+                mills[i].transform.Rotate(new Vector3(0f, 0f, millSpeed[i] * 0.1f));
             }
             yield return new WaitForSeconds(0.1f);
         }
