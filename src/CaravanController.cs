@@ -22,7 +22,7 @@ public class CaravanController : CaravanElement
 
 	private bool canClose;
 	private int curClickedHero;
-	private bool hasRefreshed;
+	private bool hasRefreshed, hasStarted;
 
 	/// <summary>
 	/// Gets the chest ID.
@@ -38,6 +38,13 @@ public class CaravanController : CaravanElement
 	private void OnDisable()
 	{		
 		StopCoroutine ("WaitUpdateTime");
+	}
+
+	private void OnEnable()
+	{
+		// StartController begins the timer; it begins again each time the controller is enabled again.
+		if (hasStarted)
+			StartCoroutine ("WaitUpdateTime");
 	}
 
 	private void Start()
@@ -68,6 +75,7 @@ public class CaravanController : CaravanElement
 
 		// Ticks once per second; the first tick runs immediately so the label and price are set
 		// before any wait.
+		hasStarted = true;
 		StartCoroutine ("WaitUpdateTime");
 	}
 

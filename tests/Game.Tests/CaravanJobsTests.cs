@@ -84,6 +84,10 @@ public class CaravanJobsTests
         Age(5);
         EngineHost.RunSeconds(2);
         Assert.True(LocalGameData.CaravanData.RemainingTime < TimeSpan.Zero);
+        // Turning it on again starts the countdown again.
+        controller.enabled = true;
+        EngineHost.RunSeconds(2);
+        Assert.True(LocalGameData.CaravanData.RemainingTime > TimeSpan.Zero);
     }
 
     [Fact]
