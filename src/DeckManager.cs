@@ -136,6 +136,7 @@ public class DeckManager : MonoBehaviour
         GameObject card = Resources.Load("Cards/Card" + cardID) as GameObject;
         deckCards.Add(card);
         ShuffleList.Shuffle(deckCards);
+        CheckNextCard();
     }
     void Update()
     {
@@ -187,8 +188,9 @@ public class DeckManager : MonoBehaviour
                     cards.Add(cardModel);
                 }
             }
-            // Throws if the hand is empty, since Range(0, 0) returns 0 on an empty list.
-            randomCardModel = cards[UnityEngine.Random.Range(0, cards.Count)];
+            // With an empty hand no card is chosen, and the change falls through to "CARD NOT FOUND".
+            if (cards.Count > 0)
+                randomCardModel = cards[UnityEngine.Random.Range(0, cards.Count)];
         }
         
         if (randomCardModel == null)
@@ -245,6 +247,7 @@ public class DeckManager : MonoBehaviour
 
     private void OnUsedCard(int _cardID, int _index)
     {
+        apHandler.OnAPGained -= handCards[_index].GetComponent<CardViewController>().CheckAPCost;
         handCards[_index] = null;
         ShowCardToOponent(_cardID);
         if (OnCardUsed != null)
@@ -254,7 +257,7 @@ public class DeckManager : MonoBehaviour
         {
             autoDrawCall = false;
             timeToDraw = 0;
-            DrawNextCard(-1, false);
+            DrawNextCard(-1, false, null, true);
         }
     }
 
@@ -365,6 +368,9 @@ public class DeckManager : MonoBehaviour
 
     private int GetRandomCardID(List<GameObject> _list)
     {
+        // An empty list gives no ID, so nothing is discarded.
+        if (_list.Count == 0)
+            return -1;
         int _index = UnityEngine.Random.Range(0, _list.Count);
         return _list[_index].GetComponent<CardModel>().CardID;
     }
@@ -383,6 +389,7 @@ public class DeckManager : MonoBehaviour
                 // only removed from the list.
                 if (_card.activeInHierarchy)
                 {
+                    apHandler.OnAPGained -= _card.GetComponent<CardViewController>().CheckAPCost;
                     Destroy(_card);
                 }
             }
@@ -425,7 +432,8 @@ public class DeckManager : MonoBehaviour
         model.OnCardUsed += OnUsedCard;
         model.OnClicked += OnSelectedCard;
         model.SlotIndex = _index;
-        // Every card subscribes to AP changes so it can update its own affordability.
+        // Every card subscribes to AP changes so it can update its own affordability, until it is
+        // used or discarded.
         apHandler.OnAPGained += card.GetComponent<CardViewController>().CheckAPCost;
 
         handCards[_index] = card;

@@ -358,4 +358,49 @@ public class GameplayJobsTests
         Assert.DoesNotContain(Theirs[3], TargetManager.GetTargets(TargetType.BACKROW, true, 0, true));
         Assert.Contains(Theirs[3], Targets(TargetType.BACKROW));
     }
+
+    static GameObject[] Hand(DeckManager deck) => Kit.Get<GameObject[]>(deck, "handCards");
+
+    [Fact]
+    public void ACardUsedWithNoAPLeftWhileTheFreeDrawWaitsForASlotIsReplacedAtOnceAndLeavesTheAPListeners()
+    {
+        StartMatch();
+        DeckManager deck = Kit.Find<DeckManager>();
+        ActionPointsHandler ap = ActionPointsHandler.instance;
+        ap.apGainFrequencyModifier = 0;
+        // Card 1 (it hits the enemy front) into the first slot as DRAW_CHOOSE deals it, made free.
+        deck.DiscardCard(true, Hand(deck)[0].GetComponent<CardModel>().CardID);
+        EngineHost.Step();
+        deck.AddCardToDeck(1);
+        deck.DrawNextCard(1, false, null, true);
+        deck.ChangeCardAPCost(10, 1);
+        // The ten-second free draw finds the hand full and waits for a slot.
+        Assert.True(EngineHost.RunUntil(() => Kit.Get<bool>(deck, "autoDrawCall"), 10));
+        ap.AddAP(-10);
+        GameObject card = Hand(deck)[0];
+        card.SendMessage("OnDragStart");
+        UICamera.hoveredObject = Theirs[0].gameObject;
+        card.SendMessage("OnDragEnd");
+        EngineHost.Step();
+        Assert.All(Hand(deck), c => Assert.True(c != null));
+        EngineHost.RunSeconds(1);
+        Assert.True(card == null);
+        // The discarded and the used card no longer get the AP changes.
+        Assert.All(ap.OnAPGained.GetInvocationList(), d => Assert.True((Object)d.Target != null));
+    }
+
+    [Fact]
+    public void RandomDiscardsAndCostChangesFindNothingOnceTheDeckAndTheHandAreEmpty()
+    {
+        StartMatch();
+        DeckManager deck = Kit.Find<DeckManager>();
+        // The DISCARD effect takes every copy of a random deck card from the deck and the hand.
+        while (Kit.Get<List<GameObject>>(deck, "deckCards").Count > 0)
+            deck.DiscardCard();
+        EngineHost.Step();
+        Assert.All(Hand(deck), c => Assert.True(c == null));
+        deck.DiscardCard();
+        deck.DiscardCard(true);
+        deck.ChangeCardAPCost(1);
+    }
 }
