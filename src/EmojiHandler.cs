@@ -54,14 +54,13 @@ public class EmojiHandler : Photon.MonoBehaviour {
             TweenAlpha.Begin(emojiBox, 0.3f, 1, 0);
             // An unused box fades itself out after three seconds.
             Invoke("HideEmojiBox",3);
+            isOpen = true;
         }
-
-        isOpen = !isOpen;
-
     }
 
     private void HideEmojiBox() {
         TweenAlpha.Begin(emojiBox, 0.3f, 0, 0);
+        isOpen = false;
     }
 
     private void OnClickEmoji(int _i)

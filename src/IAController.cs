@@ -196,7 +196,11 @@ public class IAController : MonoBehaviour
             // Adjacent columns (slot ids differing by 1) are swapped directly; otherwise the
             // blocker shifts one column in a random direction.
             if (Mathf.Abs(blocker.SlotID - p) == 1) 
+            {
                 SwapManager.instance.SwapHero(blocker.heroModel, target.frontSlot.heroModel);
+                state = IAState.CHECKING_HERO_CONDITIONS;
+                yield break;
+            }
             else 
             {
                 int rand;
@@ -413,8 +417,8 @@ public class IAController : MonoBehaviour
     
     void AddAP ()
     {
-        // The check happens before the increment, so APValue can reach 12, one above maxAPValue.
-        if (APValue <= maxAPValue)
+        // APValue stops at maxAPValue.
+        if (APValue < maxAPValue)
             this.APValue++;
     }
     

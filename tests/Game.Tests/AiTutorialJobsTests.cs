@@ -85,7 +85,7 @@ public class AiTutorialJobsTests
     }
 
     [Fact]
-    public void A3TheComputerGainsAPointWheneverThePlayersPointsChangeUpToTwelve()
+    public void A3TheComputerGainsAPointWheneverThePlayersPointsChangeUpToEleven()
     {
         StartMatch();
         ActionPointsHandler ap = ActionPointsHandler.instance;
@@ -96,10 +96,10 @@ public class AiTutorialJobsTests
         // The player spending counts too (B6): the computer follows the player's changes, not time.
         ap.AddAP(-2);
         Assert.Equal(points + 2, ai.APValue);
-        ai.APValue = 11;
+        ai.APValue = 10;
         ap.AddAP(1);
         ap.AddAP(1);
-        Assert.Equal(12, ai.APValue);
+        Assert.Equal(11, ai.APValue);
     }
 
     [Fact]
@@ -134,6 +134,22 @@ public class AiTutorialJobsTests
         at[5].slot.heroController.InsertCondition(stun);
         Assert.True(EngineHost.RunUntil(() => at[5].SlotID != 5, 10));
         Assert.Contains(at[5].SlotID, new[] { 2, 4 });
+    }
+
+    [Fact]
+    public void A7TheComputerMovesAHeroFromTheNextColumnInFrontOfAPlayersHeroThatFacesNoOne()
+    {
+        StartMatch();
+        ActionPointsHandler.instance.apGainFrequencyModifier = 0;
+        ai.APValue = 0;
+        HeroModel[] at = Theirs.Select(s => s.heroModel).ToArray();
+        // The player's first column and the computer's second are down; no front hero retreats.
+        Kit.Set(at[0], "m_hp", 2000);
+        Kit.Set(at[2], "m_hp", 2000);
+        Kill(Mine[0], Mine[3], Theirs[1], Theirs[4]);
+        Assert.True(EngineHost.RunUntil(() => Theirs[1].heroModel == at[0], 10));
+        EngineHost.RunSeconds(3);
+        Assert.Same(at[0], Theirs[1].heroModel);
     }
 
     [Fact]
@@ -175,6 +191,10 @@ public class AiTutorialJobsTests
         Assert.Equal(1f, box.alpha);
         EngineHost.RunSeconds(1.5f);
         Assert.Equal(0f, box.alpha);
+        // Once it closed itself, one press opens it again.
+        Kit.Click(open);
+        EngineHost.RunSeconds(0.5f);
+        Assert.Equal(1f, box.alpha);
     }
 
     [Fact]
@@ -188,6 +208,10 @@ public class AiTutorialJobsTests
         Assert.Equal("emoji_angry", Kit.Get<UISprite>(emojis, "spritePlayerEmoji").spriteName);
         Assert.Equal(Vector3.one, mine.transform.localScale);
         Assert.Equal(0f, Kit.Get<GameObject>(emojis, "emojiBox").GetComponent<UIWidget>().alpha);
+        // One press opens the box again after a pick.
+        Kit.Click(GameObject.Find("BtnEmojis").GetComponent<UIButton>());
+        EngineHost.RunSeconds(0.3f);
+        Assert.Equal(1f, Kit.Get<GameObject>(emojis, "emojiBox").GetComponent<UIWidget>().alpha);
         // Sent to Others only: this client's opponent bubble stays down until the other client's RPC.
         Assert.False(theirs.activeSelf);
         emojis.photonView.RPC("RpcShowEmojiToOpponent", PhotonTargets.All, 0);
