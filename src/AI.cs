@@ -46,7 +46,8 @@ public class AI : MonoBehaviour {
 	/// </summary>
 	private void InitAI() {
 		foreach (MonoBehaviour aState in stateToBehaviourMap.Values)
-			aState.enabled = false;
+			if (aState != null)
+				aState.enabled = false;
 	}
 
 	/// <summary>

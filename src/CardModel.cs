@@ -206,10 +206,10 @@ public class CardModel: MonoBehaviour
                 attackType = (CardModel.CardAttackType)System.Enum.Parse(typeof(CardModel.CardAttackType), x.ScriptData.GetGSData("cardModel").BaseData["attackType"].ToString());
                 rarity = (Rarity)System.Enum.Parse(typeof(Rarity), x.ScriptData.GetGSData("cardModel").BaseData["rarity"].ToString());
                 isBlocked = System.Convert.ToBoolean(x.ScriptData.GetGSData("cardModel").BaseData["isBlocked"]);
-                // Each effect name loads as a prefab from Resources/Effects; a missing one gives a
-                // null entry in the array.
+                // Each effect name loads as a prefab from Resources/Effects; a missing one is left
+                // out of the array.
                 visualEffects = x.ScriptData.GetGSData("cardModel").GetStringList("visualEffects")
-                    .Select(r => Resources.Load<GameObject>("Effects/" + r)).ToArray();
+                    .Select(r => Resources.Load<GameObject>("Effects/" + r)).Where(r => r != null).ToArray();
             }
             else
             {

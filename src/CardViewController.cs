@@ -170,11 +170,11 @@ public class CardViewController : UIDragDropItem
     public void APCostChanged()
     {
         UILabel apText = goVisual.GetComponent<CardVisual>().manaLabel;
-        // At the default cost the text changes but the colour does not, so an earlier red or blue
-        // stays.
+        // At the default cost the text goes back to white; above it is red, below it blue.
         if(model.apCost == model.defaultApCost)
         {
             apText.text = model.apCost.ToString();
+            apText.color = Color.white;
         }
 
         else if (model.apCost > model.defaultApCost)

@@ -176,9 +176,11 @@ public class SimpleMatchMaker : MonoBehaviour
         PhotonNetwork.LeaveRoom();
         fightButton.isEnabled = false;
         waitingInRoom = false;
-        // The countdown is reset so the next search again waits the full time before a computer
-        // opponent joins.
+        // The countdown is reset and its coroutines stopped, so the next search again waits the
+        // full time before a computer opponent joins.
         timeCount = timeToFindOponent;
+        StopCoroutine("TextCountDown");
+        StopCoroutine("IACountdown");
         photonRankedMatchmaking.AbortMatchMaking();
         foreach (GuildPlayer item in FindObjectsOfType<GuildPlayer>() as GuildPlayer[])
         {
@@ -262,10 +264,10 @@ public class SimpleMatchMaker : MonoBehaviour
         GameObject letter = PhotonNetwork.Instantiate("GuildPlayer", new Vector3(0f, 0f, 0f), Quaternion.identity, 0);
         letter.GetComponent<GuildPlayer>().OnlinePlayerAllocation();
         waitingInRoom = true;
-        StartCoroutine(TextCountDown());
+        StartCoroutine("TextCountDown");
         // Both coroutines stop when waitingInRoom goes false, whether because a match was found or
-        // because the computer took over.
-        StartCoroutine(IACountdown());
+        // because the computer took over, or when the search is cancelled.
+        StartCoroutine("IACountdown");
     }
 
     public void OnConnectionFailed()

@@ -43,7 +43,7 @@ public class VisualEffect : MonoBehaviour {
             TweenPosition.Begin(gameObject, tweenDuration, EndPosition[teamID], !isLocalEndPosition);
         }
 
-        if(sfx != null)
+        if(playSFX && sfx != null)
             Singleton<SoundManager>.Instance.PlaySound(sfx, 1f);
 
         Invoke("DestroyThis", timeToDestroy);
