@@ -71,6 +71,13 @@ public class DeckManager : MonoBehaviour
         StopCoroutine("AutoDraw");
     }
 
+    void OnEnable()
+    {
+        // StartDeck begins the automatic draw; it begins again each time the deck is enabled again.
+        if (cardsPool != null)
+            StartCoroutine("AutoDraw", autoDrawDelay);
+    }
+
     /// <summary>
     /// The one-frame-like delay gives other objects time to initialise before the match events are
     /// hooked.

@@ -271,6 +271,8 @@ public class BattleRulesTests
         empty = Empty();
         EngineHost.RunSeconds(21);
         Assert.Equal(empty, Empty());
+        Deck.enabled = true;
+        Assert.True(EngineHost.RunUntil(() => Empty() < empty, 10.5f));
     }
 
     [Fact]
