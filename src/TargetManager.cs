@@ -396,7 +396,8 @@ public class TargetManager : MonoBehaviour
                 }
                 break;
 
-            // Targets the whole column, front and back, for example slot 4 gives 4 and 1.
+            // Targets the whole column, front and back, for example slot 4 gives 4 and 1; the back
+            // slot is skipped if the team has no such slot.
             case TargetType.LINE:
 
                 if (isEnemyHero)
@@ -409,7 +410,10 @@ public class TargetManager : MonoBehaviour
                     else
                     {
                         targets.Add(GetEnemies()[slot]);
-                        targets.Add(GetEnemies()[slot + 3]);
+                        if (slot + 3 < GetEnemies().Length)
+                        {
+                            targets.Add(GetEnemies()[slot + 3]);
+                        }
                     }
                 }
 
@@ -423,7 +427,10 @@ public class TargetManager : MonoBehaviour
                     else
                     {
                         targets.Add(GetAllies()[slot]);
-                        targets.Add(GetAllies()[slot + 3]);
+                        if (slot + 3 < GetAllies().Length)
+                        {
+                            targets.Add(GetAllies()[slot + 3]);
+                        }
                     }
                 }
 
