@@ -370,7 +370,10 @@ public class HeroController : Photon.PunBehaviour
             return;
         }
 
-        heroModel.actionPointsHandler.AddAP(-1);
+        if (hasCost)
+        {
+            heroModel.actionPointsHandler.AddAP(-1);
+        }
         SwapManager.instance.SwapHero(hero1, hero2);
     }
 
@@ -386,6 +389,12 @@ public class HeroController : Photon.PunBehaviour
         {
             yield return new WaitForSecondsRealtime(.1f);
         }
+
+        hero1.isWaitingSwap = false;
+        hero2.isWaitingSwap = false;
+
+        hero2.slot.ToggleSwapFeedback(false);
+        hero1.slot.ToggleSwapFeedback(false);
 
         if (hero1.deathAnimationPlaying || hero2.deathAnimationPlaying)
         {

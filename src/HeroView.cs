@@ -198,7 +198,7 @@ public class HeroView : MonoBehaviour
         heroAnimator.Play("Idle");
 
         yield return new WaitForSecondsRealtime(attackDelay);
-        if (heroModel.SlotID < 3)
+        if (AttackSlotID < 3)
         {
             TweenPosition.Begin(appearance, 0.2f, Vector3.zero, false);
             heroModel.animator.Play("Jump");

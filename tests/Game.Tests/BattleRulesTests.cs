@@ -552,6 +552,45 @@ public class BattleRulesTests
     }
 
     [Fact]
+    public void K6ASwapMadeFreeTakesNoAPAndAHeroWhoseWaitingSwapFailedCanSwapLater()
+    {
+        Battle();
+        AP.apGainFrequencyModifier = 0;
+        AP.AddAP(5 - AP.currentAPValue);
+        HeroModel first = Hero(Mine[0]), behind = Hero(Mine[3]), partner = Hero(Mine[1]);
+        Mine[0].heroController.SwapHero(first, behind, false);
+        EngineHost.RunSeconds(0.5f);
+        Assert.Same(behind, Hero(Mine[0]));
+        Assert.Equal("5", APShown);
+        // The stunned hero's swap waits, and its partner dies meanwhile.
+        Mine[0].heroController.InsertCondition("Stun");
+        EngineHost.Step();
+        DragHero(Mine[0], Mine[1]);
+        partner.bodyHP = 0;
+        Mine[1].heroController.DamageHp(999, false, false);
+        Assert.True(EngineHost.RunUntil(() => !behind.isStunned && !partner.deathAnimationPlaying, 10));
+        EngineHost.RunSeconds(1);
+        Assert.Same(behind, Hero(Mine[0]));
+        DragHero(Mine[0], Mine[3]);
+        Assert.True(EngineHost.RunUntil(() => Hero(Mine[0]) == first && Hero(Mine[3]) == behind, 2));
+    }
+
+    [Fact]
+    public void H6AFrontHeroMovedToTheBackMidSwingStepsBackIntoItsPlace()
+    {
+        Battle();
+        AP.AddAP(10);
+        HeroModel front = Hero(Mine[0]);
+        CardViewController card = Deal(15);
+        Mine[0].heroController.AttackNow();
+        EngineHost.RunSeconds(0.6f);
+        // Card 15 on the hero behind brings it forward while the front hero has jumped forward.
+        Play(card, Mine[3], 2);
+        Assert.Same(front, Hero(Mine[3]));
+        Assert.Equal(Vector3.zero, front.heroApperance.transform.localPosition);
+    }
+
+    [Fact]
     public void E2E3AnItemsEffectFiresOnItsTriggerAndItWearsOutAndBreaksRevertingTheStats()
     {
         Battle();
