@@ -61,7 +61,7 @@ public class HeroAttack : MonoBehaviour
 
         for (int i = 0; i < attackOrder.Length; i++)
         {
-            if (attackerModel.SlotID >= 3 && attackerModel.attackType != HeroAttackType.RANGED)
+            if (attackerModel.SlotID >= 3 && attackerModel.attackType != HeroAttackType.RANGED && attackerModel.attackType != HeroAttackType.ONLY_RANGED)
             {
                 continue;
             }
@@ -227,7 +227,7 @@ public class HeroAttack : MonoBehaviour
 
     public bool CanAttack(HeroController attacker)
     {
-        if (attacker.heroModel.SlotID >= 3 && attacker.heroModel.attackType != HeroAttackType.RANGED)
+        if (attacker.heroModel.SlotID >= 3 && attacker.heroModel.attackType != HeroAttackType.RANGED && attacker.heroModel.attackType != HeroAttackType.ONLY_RANGED)
         {
             return false;
         }

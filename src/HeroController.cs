@@ -256,7 +256,7 @@ public class HeroController : Photon.PunBehaviour
             {
                 ResetAttackCycle();
             }
-            if (heroModel.SlotID >= 3 && heroModel.attackType != HeroAttackType.RANGED)
+            if (heroModel.SlotID >= 3 && heroModel.attackType != HeroAttackType.RANGED && heroModel.attackType != HeroAttackType.ONLY_RANGED)
             {
                 ResetAttackCycle();
             }

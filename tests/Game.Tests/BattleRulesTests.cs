@@ -102,14 +102,17 @@ public class BattleRulesTests
         });
         List<float> swings = new List<float>();
         Hero(Mine[0]).onAttackStart += () => swings.Add(Time.time);
-        int shots = 0, backMelee = 0;
+        int shots = 0, backMelee = 0, onlyRanged = 0;
         Hero(Mine[4]).onAttackStart += () => shots++;
         Hero(Mine[5]).onAttackStart += () => backMelee++;
+        Hero(Mine[3]).onAttackStart += () => onlyRanged++;
         EngineHost.RunSeconds(10);
-        // Hero 1 (melee, 14 a hit, every 2 s at most) hits the enemy in front of it.
+        // Hero 1 (melee, 14 a hit, every 2 s at most) hits the enemy in front of it, and so does
+        // hero 4 behind it (ranged only, 18 a hit).
         Assert.InRange(swings.Count, 2, 4);
         Assert.True(swings.Zip(swings.Skip(1), (a, b) => b - a).All(gap => gap >= 2));
-        Assert.InRange(Hero(Theirs[0]).hp, 160 - 14 * swings.Count, 160 - 14 * (swings.Count - 1));
+        Assert.InRange(onlyRanged, 2, 5);
+        Assert.InRange(Hero(Theirs[0]).hp, 160 - 14 * swings.Count - 18 * onlyRanged, 160 - 14 * (swings.Count - 1) - 18 * (onlyRanged - 1));
         Assert.True(shots > 0);
         Assert.Equal(0, (140 - Hero(Theirs[4]).hp) % 16);
         Assert.True(Hero(Theirs[4]).hp < 140);

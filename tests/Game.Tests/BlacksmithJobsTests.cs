@@ -120,8 +120,8 @@ public class BlacksmithJobsTests
         Press(Button(forges[1], "btnUnlock"));
         Popup("posBtn");
         Assert.True((bool)Stored(1)["isUnlocked"]);
-        Assert.Equal(10, Balance("gold"));
-        Assert.Equal(10, LocalGameData.CurrencyData.Gold);
+        Assert.Equal(40, Balance("gold"));
+        Assert.Equal(40, LocalGameData.CurrencyData.Gold);
         Assert.False(view.SmithLocks[1].activeSelf);
         Assert.Equal(ForgeObj.ForgeStatus.IDLE, forges[1].CurrentForgeStatus);
 
@@ -150,7 +150,7 @@ public class BlacksmithJobsTests
         Popup("posBtn");
         Assert.False(view.PanelBoosterType.activeSelf);
         Assert.Equal(1.0, Stored(0)["boosterType"]);
-        Assert.Equal(410, Balance("gold"));
+        Assert.Equal(440, Balance("gold"));
         Assert.Equal(ForgeObj.ForgeStatus.FORGING, forges[0].CurrentForgeStatus);
         int id = LocalSaveData.LocalData.ForgeNotificationIDs[0];
         Assert.Contains(AndroidNotificationManager.Instance.LoadPendingNotifications(), n => n.id == id);
@@ -161,7 +161,7 @@ public class BlacksmithJobsTests
         Press(view.BoosterTypes[1].GetComponent<UIButton>());
         Popup("posBtn");
         Assert.Equal(1.0, Stored(1)["boosterType"]);
-        Assert.Equal(410, Balance("gold"));
+        Assert.Equal(440, Balance("gold"));
 
         // Booster 2 on forge 2 for 10 diamonds.
         Select(2);
@@ -246,8 +246,8 @@ public class BlacksmithJobsTests
         Assert.Equal(new[] { Localization.Get("card3_name"), "x5", "0/5" }, item.GetComponentsInChildren<UILabel>().Select(l => l.text));
 
         Press(item.GetComponent<UIButton>());
-        Assert.Equal(560, Balance("gold"));
-        Assert.Equal(560, LocalGameData.CurrencyData.Gold);
+        Assert.Equal(590, Balance("gold"));
+        Assert.Equal(590, LocalGameData.CurrencyData.Gold);
         Assert.DoesNotContain(LocalGameData.DeckData.TotalCardsList, c => c.CardID == 3);
         Assert.Equal(9, GSBackend.PlayerData.GetGSData("deck").GetGSDataList("allCards").Count);
         Assert.Equal(9, grid.GetChildList().Count);

@@ -18,7 +18,7 @@ public static class GameStart
     /// <summary>
     /// A new device folder of a player past the tutorial, copied from one made once: a first launch
     /// that plays the tutorial battle from the main screen's Gameplay button to its end (the idle
-    /// player loses it, which pays 10 gold: 510 gold and 20 diamonds).
+    /// player wins it, which pays 40 gold: 540 gold and 20 diamonds).
     /// </summary>
     public static string PastTutorial()
     {

@@ -57,13 +57,13 @@ public class GameplayJobsTests
         int gold = Backend("balance", "gold");
         Kit.Click(matchMaker.fightButton);
         Assert.True(EngineHost.RunUntil(Shown, 200));
-        // The clock ran out with more of the computer's heroes standing (its cards hit the idle
-        // player's team): a defeat, reported and paid.
-        Assert.True(result.defeat.activeSelf);
+        // The clock ran out with more of the idle player's heroes standing (they fight on their own,
+        // the ranged-only one from the back row too): a victory, reported and paid.
+        Assert.True(result.victory.activeSelf);
         EngineHost.RunSeconds(3);
-        Assert.Equal(0, Backend("ranking", "stars"));
-        Assert.Equal(gold + 10, Backend("balance", "gold"));
-        Assert.Equal(gold + 10, LocalGameData.CurrencyData.Gold);
+        Assert.Equal(1, Backend("ranking", "stars"));
+        Assert.Equal(gold + 20 + 40, Backend("balance", "gold"));
+        Assert.Equal(gold + 20 + 40, LocalGameData.CurrencyData.Gold);
     }
 
     [Fact]
@@ -233,15 +233,15 @@ public class GameplayJobsTests
         Assert.True(EngineHost.RunUntil(() => result.victory.activeSelf, 10));
         EngineHost.RunSeconds(3);
         Assert.Equal(1, Backend("ranking", "stars"));
-        Assert.Equal(1, Backend("general", "rewardsWin"));
-        Assert.Equal(gold + 20 + 20, Backend("balance", "gold"));
+        Assert.Equal(2, Backend("general", "rewardsWin"));
+        Assert.Equal(gold + 20 + 40, Backend("balance", "gold"));
         Assert.Equal("20", Kit.Get<UILabel[]>(result, "labelsCoin")[0].text);
         Assert.True(GooglePlayManager.Instance.IsAchievementUnlocked("ACHIEVEMENT_ID_LITTLE_DOMINATOR"));
         Assert.Equal(1, GooglePlayManager.Instance.GetLeaderBoard("LEADERBOARD_ID_GREAT_DOMINATORS").PlayerScore.LongScore);
         // T10: a rewarded video pays the gold again.
         Kit.Click(Kit.Get<GameObject[]>(result, "adButtons")[0].GetComponent<UIButton>());
         EngineHost.RunSeconds(3);
-        Assert.Equal(gold + 60, Backend("balance", "gold"));
+        Assert.Equal(gold + 80, Backend("balance", "gold"));
         Assert.Equal("40", Kit.Get<UILabel[]>(result, "labelsCoin")[0].text);
         // T11: closing the result queues again in a fresh arena.
         Kit.Click(result.transform.Find("BtnCloseMatch").GetComponent<UIButton>());
@@ -258,7 +258,7 @@ public class GameplayJobsTests
         Assert.True(EngineHost.RunUntil(() => result.defeat.activeSelf, 10));
         EngineHost.RunSeconds(3);
         Assert.Equal(gold + 10, Backend("balance", "gold"));
-        Assert.Equal(0, Backend("general", "rewardsWin"));
+        Assert.Equal(1, Backend("general", "rewardsWin"));
         // Both teams down together is a draw, shown as one.
         StartMatch();
         Kill(Mine.Concat(Theirs).ToArray());
@@ -272,7 +272,7 @@ public class GameplayJobsTests
         Assert.True(EngineHost.RunUntil(() => result.victory.activeSelf, 10));
         EngineHost.RunSeconds(3);
         Assert.Equal(0, Backend("ranking", "matchesWon"));
-        Assert.Equal(1, Backend("general", "rewardsWin"));
+        Assert.Equal(2, Backend("general", "rewardsWin"));
     }
 
     [Fact]

@@ -297,12 +297,12 @@ public class MainScreenJobsTests
         GameStart.ToMainScreen(GameStart.PastTutorial());
         Kit.Find<MainScreenViewController>().ScrollDown();
         EngineHost.RunSeconds(1);
-        Assert.Equal("510", Bar("gold"));
+        Assert.Equal("540", Bar("gold"));
         Assert.Equal("20", Bar("diamond"));
         LocalGameData.CurrencyData.AddGold(100);
         LocalGameData.CurrencyData.RemoveDiamond(5);
         EngineHost.RunSeconds(0.5f);
-        Assert.Equal("610", Bar("gold"));
+        Assert.Equal("640", Bar("gold"));
         Assert.Equal("15", Bar("diamond"));
         Assert.Equal(15, GSBackend.PlayerData.GetGSData("balance").GetInt("diamond"));
     }
@@ -347,12 +347,12 @@ public class MainScreenJobsTests
         Press(video);
         Press(Btn(Popup, "posBtn"));
         Assert.Equal(Localization.Get("VideoInterrupted"), Popup.GetBodyText());
-        Assert.Equal("510", Bar("gold"));
+        Assert.Equal("540", Bar("gold"));
 
         Press(video);
         Press(Btn(Popup, "posBtn"));
         Assert.Equal(Localization.Get("VideoCongratulations"), Popup.GetBodyText());
-        Assert.Equal("540", Bar("gold"));
+        Assert.Equal("570", Bar("gold"));
         Assert.False(video.isEnabled);
         Assert.InRange((LocalSaveData.LocalData.VideoRewardTime - DateTime.UtcNow).TotalMinutes, 4.9, 5);
     }
@@ -380,11 +380,12 @@ public class MainScreenJobsTests
         Assert.Equal(Color.grey, amounts[3].color);
 
         EngineHost.RunSeconds(16);
-        Assert.Equal(0, LocalGameData.GeneralData.RewardsWin);
+        Assert.Equal(1, LocalGameData.GeneralData.RewardsWin);
         Assert.Equal("23:59", Of<UILabel>(rewards, "rewardTime").text);
-        // The reset clears the checkmarks and the colours follow the new count.
-        Assert.DoesNotContain(doneSprites, d => d.activeSelf);
-        Assert.Equal(new[] { Color.white, Color.grey, Color.grey }, amounts.Take(3).Select(l => l.color));
+        // The refresh takes today's count from the backend (the tutorial battle's win); the
+        // checkmarks and the colours follow it.
+        Assert.Equal(new[] { true, false, false }, doneSprites.Take(3).Select(d => d.activeSelf));
+        Assert.Equal(new[] { Color.white, Color.white, Color.grey }, amounts.Take(3).Select(l => l.color));
 
         // Hidden and shown again, the track still counts down and refreshes when it runs out.
         rewards.gameObject.SetActive(false);
@@ -392,7 +393,7 @@ public class MainScreenJobsTests
         LocalGameData.GeneralData.FromGSData("general", General(2, "2000-01-01T00:00:00Z"));
         rewards.gameObject.SetActive(true);
         EngineHost.RunSeconds(1);
-        Assert.Equal(0, LocalGameData.GeneralData.RewardsWin);
+        Assert.Equal(1, LocalGameData.GeneralData.RewardsWin);
     }
 
     [Fact]
@@ -453,9 +454,9 @@ public class MainScreenJobsTests
         Assert.False(Popup.gameObject.activeSelf);
 
         int paid = 0;
-        Modals.ShowPaymentConfirmation(510, Currency.Gold, () => paid++);
+        Modals.ShowPaymentConfirmation(540, Currency.Gold, () => paid++);
         Press(Btn(Popup, "posBtn"));
-        Modals.ShowPaymentConfirmation(511, Currency.Gold, () => paid++);
+        Modals.ShowPaymentConfirmation(541, Currency.Gold, () => paid++);
         Press(Btn(Popup, "posBtn"));
         Assert.Equal(1, paid);
         Assert.Equal(Localization.Get("NoGold"), Popup.GetBodyText());

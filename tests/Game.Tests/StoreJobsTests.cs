@@ -48,7 +48,7 @@ public class StoreJobsTests
         Press(Pack("goldPacks", 0));
         Assert.Equal(Localization.Get("ConfirmPayment"), Popup.GetBodyText());
         Press(Btn(Popup, "posBtn"));
-        Assert.Equal("1510", Bar("gold"));
+        Assert.Equal("1540", Bar("gold"));
         Assert.Equal("10", Bar("diamond"));
 
         Press(Pack("goldPacks", 1));
