@@ -154,7 +154,7 @@ public class HeroAttack : MonoBehaviour
                         {
                             target.heroController.DamageHp(finalDamage, isCritical, isBlock, EffectType.SPECTRAL);
                         }
-                        else if (target.heroController.heroModel.armor > 0)
+                        else if (target.heroController.heroModel.armor > 0 && finalDamage > 0)
                         {
                             target.heroController.DamageArmor();
                         }
@@ -194,7 +194,7 @@ public class HeroAttack : MonoBehaviour
         if(modifier != Modifier.PIERCING && heroModel.blockChance > 0)
         {
             int rand = UnityEngine.Random.Range(0, 100);
-            if(rand <= heroModel.blockChance)
+            if(rand < heroModel.blockChance)
             {
                 isBlock = true;
                 return 0;
@@ -206,7 +206,7 @@ public class HeroAttack : MonoBehaviour
         if (modifier != Modifier.SPELL && attackerModel.criticalChance > 0)
         {
             int rand = UnityEngine.Random.Range(0, 100);
-            if (rand <= attackerModel.criticalChance)
+            if (rand < attackerModel.criticalChance)
             {
                 isCritical = true;
                 finalDamage = Mathf.FloorToInt(finalDamage * attackerModel.criticalMultiplier);

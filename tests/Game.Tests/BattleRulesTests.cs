@@ -144,6 +144,11 @@ public class BattleRulesTests
         Swing(Mine[0]);
         Assert.Equal(132, target.hp);
         Assert.True(Floats("(Block)", EffectType.BLOCK));
+        // A blocked hit leaves the armour whole.
+        target.armor = 5;
+        Swing(Mine[0]);
+        Assert.Equal(5, target.armor);
+        Assert.Equal(132, target.hp);
         Theirs[0].heroController.HealHp(50);
         EngineHost.Step();
         Assert.Equal(160, target.hp);
