@@ -52,6 +52,7 @@ public class Equipment : MonoBehaviour
 
     public int equipmentID;
     private bool isBroken = false;
+    private int addedArmor;
 
     public bool unbreakable;
 
@@ -152,10 +153,11 @@ public class Equipment : MonoBehaviour
         foreach (StatsChanges sc in statsChanges)
         {
             // Only ARMOR entries are added here, and on every trigger, so armor grows with each
-            // repeated trigger.
+            // repeated trigger; EndEffect takes the total back off.
             if (sc.stat == AdaptableStats.ARMOR)
             {
                 heroModel.armor += sc.valueModifier;
+                addedArmor += sc.valueModifier;
             }
         }
         switch (equipmentEffect)
@@ -197,14 +199,10 @@ public class Equipment : MonoBehaviour
                 }
                 break;
             case EquipmentEffectType.TRIGGER_BOOST_STAT:
-                foreach (StatsChanges sc in statsChanges)
+                // One stack per trigger, up to maxStack.
+                if (stack < maxStack)
                 {
-                    // The check is <= maxStack before the increment, so stack can reach maxStack +
-                    // 1; the loop runs once per stats entry.
-                    if (stack <= maxStack)
-                    {
-                        stack++;
-                    }
+                    stack++;
                 }
                 break;
             default:
@@ -214,8 +212,8 @@ public class Equipment : MonoBehaviour
     }
 
     /// <summary>
-    /// Reverts lasting effects and drops break subscriptions before destroying the object, so no
-    /// handler is left pointing at a destroyed item.
+    /// Reverts lasting effects and drops effect and break subscriptions before destroying the
+    /// object, so no handler is left pointing at a destroyed item.
     /// </summary>
     public void EndEffect()
     {
@@ -229,6 +227,28 @@ public class Equipment : MonoBehaviour
                     break;
                 case EquipmentEffectType.CHANGE_ATTACK_MODIFIER:
                     heroModel.heroAttack.ResetAttack();
+                    break;
+                default:
+                    break;
+            }
+            heroModel.armor = Mathf.Max(heroModel.armor - addedArmor, 0);
+
+            switch (equipmentTrigger)
+            {
+                case EquipmentEffectTrigger.BLOCK:
+                    heroModel.OnAttackBlock -= StartEquipmentEffect;
+                    break;
+                case EquipmentEffectTrigger.DAMAGE_TAKEN:
+                    heroModel.onHeroDamaged -= StartEquipmentEffect;
+                    break;
+                case EquipmentEffectTrigger.NEXT_ATTACK_START:
+                    heroModel.onAttackStart -= StartEquipmentEffect;
+                    break;
+                case EquipmentEffectTrigger.NEXT_ATTACK_END:
+                    heroModel.onAttackEnd -= StartEquipmentEffect;
+                    break;
+                case EquipmentEffectTrigger.ON_CRITICAL:
+                    heroModel.onCriticalDamage -= StartEquipmentEffect;
                     break;
                 default:
                     break;

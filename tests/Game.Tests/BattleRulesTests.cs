@@ -617,7 +617,14 @@ public class BattleRulesTests
         EngineHost.Step();
         Assert.Empty(hero.heroModel.equipments);
         Assert.Equal(0f, hero.heroModel.blockChance);
+        Assert.Equal(0, hero.heroModel.armor);
         Assert.False(Mine[1].equipment.gameObject.activeSelf);
+        // A Shield replaced by another item adds no more armour.
+        Mine[0].heroController.InsertEquipment("Shield");
+        Mine[0].heroController.InsertEquipment("Axe");
+        Mine[0].heroController.DamageHp(1, false, false);
+        EngineHost.Step();
+        Assert.Equal(20, Hero(Mine[0]).armor);
         // The Axe wears out after three attacks.
         Mine[0].heroController.InsertEquipment("Axe");
         Assert.Equal(20, Hero(Mine[0]).attackValue);
