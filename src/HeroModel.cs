@@ -277,8 +277,8 @@ public class HeroModel : Photon.PunBehaviour
                         onDeath();
                     }
 
-                    isDead = true;
-                    isKnockedOut = true;
+                    m_isDead = true;
+                    m_isKnockedOut = true;
                 }
                 else
                 {
@@ -286,7 +286,7 @@ public class HeroModel : Photon.PunBehaviour
                     {
                         onKnockout();
                     }
-                    isKnockedOut = true;
+                    m_isKnockedOut = true;
                 }
 
 
@@ -295,7 +295,7 @@ public class HeroModel : Photon.PunBehaviour
         else
         {
 
-            bodyHP -= change;
+            m_bodyHP -= change;
 
             if (OnHpChange != null)
             {
@@ -308,8 +308,8 @@ public class HeroModel : Photon.PunBehaviour
                 {
                     onDeath();
                 }
-                isDead = true;
-                isKnockedOut = true;
+                m_isDead = true;
+                m_isKnockedOut = true;
             }
         }
     }
@@ -584,6 +584,7 @@ public class HeroModel : Photon.PunBehaviour
     }
 
     public void SetHeroModel(int heroID, bool isHuman) {
+        this.isHuman = isHuman;
         photonView.RPC("RpcSetHeroModel", PhotonTargets.Others, heroID);
 
         RpcSetHeroModel(heroID);
@@ -663,14 +664,12 @@ public class HeroModel : Photon.PunBehaviour
 
                         case AdaptableStats.BLOCK_CHANCE:
                         {
-                            blockChance += equipment.statsChanges[j].valueModifier;
-                            blockChance = blockChance * equipment.statsChanges[j].valueMultiplier;
+                            blockChance = (blockChance + equipment.statsChanges[j].valueModifier) * equipment.statsChanges[j].valueMultiplier;
                             break;
                         }
                         case AdaptableStats.CRITICAL_CHANCE:
                         {
-                            criticalChance += equipment.statsChanges[j].valueModifier;
-                            criticalChance = criticalChance * equipment.statsChanges[j].valueMultiplier;
+                            criticalChance = (criticalChance + equipment.statsChanges[j].valueModifier) * equipment.statsChanges[j].valueMultiplier;
                             break;
                         }
                         case AdaptableStats.RESISTENCE:

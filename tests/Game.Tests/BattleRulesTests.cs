@@ -161,6 +161,8 @@ public class BattleRulesTests
     {
         Battle();
         HeroModel front = Hero(Theirs[0]), behind = Hero(Theirs[3]);
+        int knockouts = 0;
+        front.onKnockout += () => knockouts++;
         Theirs[0].heroController.DamageHp(160, false, false);
         EngineHost.Step();
         Assert.True(front.isKnockedOut);
@@ -171,6 +173,7 @@ public class BattleRulesTests
         Theirs[0].heroController.DamageHp(1, false, false);
         EngineHost.Step();
         Assert.True(front.isDead);
+        Assert.Equal(1, knockouts);
         Assert.Equal(0f, Theirs[0].lifeUI[0].fillAmount);
         Assert.True(EngineHost.RunUntil(() => Hero(Theirs[0]) == behind && Hero(Theirs[3]) == front, 10));
         Assert.False(front.heroApperance.activeSelf);
