@@ -38,6 +38,21 @@ public class AiTutorialJobsTests
         Assert.True(EngineHost.RunUntil(() => fsm.state == FSMState.StartMatch, 20));
     }
 
+    /// <summary>
+    /// A started match whose computer gains no points, with its outer front heroes given the HP so
+    /// that they are not retreated; returns the computer's heroes by slot.
+    /// </summary>
+    HeroModel[] StartMatchWithOuterFrontHp(int hp)
+    {
+        StartMatch();
+        ActionPointsHandler.instance.apGainFrequencyModifier = 0;
+        ai.APValue = 0;
+        HeroModel[] at = Theirs.Select(s => s.heroModel).ToArray();
+        Kit.Set(at[0], "m_hp", hp);
+        Kit.Set(at[2], "m_hp", hp);
+        return at;
+    }
+
     static void Kill(params Slot[] slots)
     {
         foreach (Slot slot in slots)
@@ -121,13 +136,8 @@ public class AiTutorialJobsTests
     [Fact]
     public void A5TheComputerRetreatsAWeakFrontHeroAndSwapsAwayOneUnderACondition()
     {
-        StartMatch();
-        ActionPointsHandler.instance.apGainFrequencyModifier = 0;
-        ai.APValue = 0;
-        HeroModel[] at = Theirs.Select(s => s.heroModel).ToArray();
         // Only the middle front hero is under the retreat threshold (500 to 999 HP).
-        Kit.Set(at[0], "m_hp", 1000);
-        Kit.Set(at[2], "m_hp", 1000);
+        HeroModel[] at = StartMatchWithOuterFrontHp(1000);
         Assert.True(EngineHost.RunUntil(() => Theirs[1].heroModel == at[4] && Theirs[4].heroModel == at[1], 10));
         Assert.Same(at[0], Theirs[0].heroModel);
         string stun = new[] { "Burn", "Poison", "Freeze", "Stun" }.First(n => Resources.Load<GameObject>("Conditions/" + n).GetComponent<Condition>().conditionTypeID == (int)ConditionType.STUN);
@@ -139,13 +149,8 @@ public class AiTutorialJobsTests
     [Fact]
     public void A7TheComputerMovesAHeroFromTheNextColumnInFrontOfAPlayersHeroThatFacesNoOne()
     {
-        StartMatch();
-        ActionPointsHandler.instance.apGainFrequencyModifier = 0;
-        ai.APValue = 0;
-        HeroModel[] at = Theirs.Select(s => s.heroModel).ToArray();
         // The player's first column and the computer's second are down; no front hero retreats.
-        Kit.Set(at[0], "m_hp", 2000);
-        Kit.Set(at[2], "m_hp", 2000);
+        HeroModel[] at = StartMatchWithOuterFrontHp(2000);
         Kill(Mine[0], Mine[3], Theirs[1], Theirs[4]);
         Assert.True(EngineHost.RunUntil(() => Theirs[1].heroModel == at[0], 10));
         EngineHost.RunSeconds(3);
