@@ -50,7 +50,7 @@ public class SpawnCicle {
                 // At most one spawn per call. The timer resets to 0, so time past rate is dropped:
                 // rate 0.5 at 60 fps spawns about every 30 frames.
                 if (spawnTimer >= rate) {
-                    Transform go = (Transform)GameObject.Instantiate(prefab);
+                    Transform go = GameObject.Instantiate(prefab);
                     if (spawnRadius == Vector3.zero) {
                         // spawn on spawner's position
                         go.position = parent.transform.position;
