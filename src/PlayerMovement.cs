@@ -10,7 +10,7 @@ public class PlayerMovement : MonoBehaviour, IMovement {
 
 	private Vector3 moveVector;
 
-	private float targetPos;
+	private float distanceToTarget;
 	void Start ()
 	{
 		controller = GetComponent<CharacterController>();
@@ -22,8 +22,8 @@ public class PlayerMovement : MonoBehaviour, IMovement {
 	/// </summary>
 	void Update ()
 	{
-		if(targetPos > 0.5f) {
-			targetPos = Vector3.Distance(moveVector, transform.position);
+		if(distanceToTarget > 0.5f) {
+			distanceToTarget = Vector3.Distance(moveVector, transform.position);
 
 			transform.position = Vector3.MoveTowards(transform.position, moveVector, speed * Time.deltaTime);
 		}
@@ -35,7 +35,7 @@ public class PlayerMovement : MonoBehaviour, IMovement {
 	/// </summary>
 	public void Move(Vector3 pos)
 	{
-		targetPos = 0;
+		distanceToTarget = 0;
 		moveVector = pos;
 		moveVector *= speed;
 
@@ -52,7 +52,7 @@ public class PlayerMovement : MonoBehaviour, IMovement {
 		pos.y = 0;
 		moveVector = pos;
 
-		targetPos = Vector3.Distance(pos, transform.position);		
+		distanceToTarget = Vector3.Distance(pos, transform.position);		
 		
 		transform.LookAt(pos);
 	}
