@@ -62,8 +62,8 @@ public class PlayerInput : MonoBehaviour
 	/// <summary>
 	/// Called by PlayerTeleport's BroadcastMessage, so the method name must stay "Teleporting".
 	/// </summary>
-	void Teleporting(bool check)
+	void Teleporting(bool inputAllowed)
 	{
-		canInput = check;
+		canInput = inputAllowed;
 	}
 }
