@@ -16,7 +16,7 @@ public class SpawnerBehaviour : MonoBehaviour {
 
     private bool isActive = true;
     private SpawnCicle[] cicles;
-    private int activeCicles;
+    private int cicleCount;
 
     private float dieTimer = 3;
     private float totalTime = 0;
@@ -39,7 +39,7 @@ public class SpawnerBehaviour : MonoBehaviour {
             }
         }
 
-        activeCicles = index;
+        cicleCount = index;
     }
 
     void OnDrawGizmosSelected() {
@@ -61,7 +61,7 @@ public class SpawnerBehaviour : MonoBehaviour {
         }
 
         // Once every cicle has passed its end time, dieTimer starts counting down from 3 seconds.
-        if (terminatedCicles >= activeCicles) {
+        if (terminatedCicles >= cicleCount) {
             isActive = false;
         }
 
