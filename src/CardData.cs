@@ -45,8 +45,8 @@ public class CardData
         {   
             // Rank is the first tier whose AmountNeeded is above the broken count; First throws
             // when the count has passed every tier.
-            Game.Backend.DataModels.MetaData.BreakCards local = LocalGameData.MetaData.BreakCardsMetadata.First(x => x.AmountNeeded > NumberOfCardsBroken);
-            return  System.Array.IndexOf(LocalGameData.MetaData.BreakCardsMetadata, local);
+            Game.Backend.DataModels.MetaData.BreakCards tier = LocalGameData.MetaData.BreakCardsMetadata.First(x => x.AmountNeeded > NumberOfCardsBroken);
+            return  System.Array.IndexOf(LocalGameData.MetaData.BreakCardsMetadata, tier);
         }
     }
 
