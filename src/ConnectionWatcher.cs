@@ -33,10 +33,10 @@ public class ConnectionWatcher : Photon.MonoBehaviour
 
     void OnDisconnectedFromPhoton()
     {
-        StoreModal _m = FindObjectOfType<StoreModal>();
+        StoreModal _storeModal = FindObjectOfType<StoreModal>();
         // A lost connection is ignored while a store modal is open, so an active purchase screen
         // is not torn down.
-        if (_m == null || !_m.gameObject.activeSelf)
+        if (_storeModal == null || !_storeModal.gameObject.activeSelf)
         {
             Debug.Log("ConnectionWatcher.OnDisconnectedFromPhoton()");
             ChangeScene();
