@@ -97,8 +97,8 @@ public class DeckData
             {
                 for (int i = 0; i < 6; i ++)
                 {
-                    DeckCards b = new DeckCards(fileName, i);
-                    this.deckCardsList.Add(b);
+                    DeckCards deckCards = new DeckCards(fileName, i);
+                    this.deckCardsList.Add(deckCards);
                 }
             }
             return this.deckCardsList;
