@@ -49,11 +49,11 @@ namespace Game.Backend.DataModels {
 
         public RankingData () {}
 
-		internal void FromGSData(string v, GSData scriptData) {
+		internal void FromGSData(string key, GSData scriptData) {
             // Each key must be in BaseData or the indexer throws.
-            Stars = Convert.ToInt32(scriptData.GetGSData(v).BaseData["stars"]);
-            WinCheck = Convert.ToBoolean(scriptData.GetGSData(v).BaseData["lastWin"]);
-            MatchesWon =Convert.ToInt32(scriptData.GetGSData(v).BaseData["matchesWon"]);
+            Stars = Convert.ToInt32(scriptData.GetGSData(key).BaseData["stars"]);
+            WinCheck = Convert.ToBoolean(scriptData.GetGSData(key).BaseData["lastWin"]);
+            MatchesWon =Convert.ToInt32(scriptData.GetGSData(key).BaseData["matchesWon"]);
         }
 	}
 }
