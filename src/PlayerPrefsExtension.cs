@@ -10,15 +10,15 @@ public class PlayerPrefsExtension
     {
         // Alpha marks presence: -1 means the colour was never saved, so defaultValue is returned,
         // and it defaults to all channels zero.
-        float @float = PlayerPrefs.GetFloat(key + "_alpha", -1f);
-        if (@float == -1f)
+        float alpha = PlayerPrefs.GetFloat(key + "_alpha", -1f);
+        if (alpha == -1f)
         {
             return defaultValue;
         }
-        float float2 = PlayerPrefs.GetFloat(key + "_red", 0f);
-        float float3 = PlayerPrefs.GetFloat(key + "_green", 0f);
-        float float4 = PlayerPrefs.GetFloat(key + "_blue", 0f);
-        return new Color(float2, float3, float4, @float);
+        float red = PlayerPrefs.GetFloat(key + "_red", 0f);
+        float green = PlayerPrefs.GetFloat(key + "_green", 0f);
+        float blue = PlayerPrefs.GetFloat(key + "_blue", 0f);
+        return new Color(red, green, blue, alpha);
     }
     // "PlayerPrefsExtension.SetColor("VariableName", new Color(1f, 1f, 1f, 1f));" to save current player settings
     public static void SetColor(string key, Color value)
