@@ -8,27 +8,27 @@ public class GeneralData
 {
 	private const string fileName = "GeneralData.bytes";
 
-	private BoolPersistentData firstPlay = new BoolPersistentData("GeneralData.bytes", "FirstPlay");
+	private BoolPersistentData firstPlay = new BoolPersistentData(fileName, "FirstPlay");
 
 	/// <summary>
 	/// Reads DateTime.MinValue until a time has been saved, so any comparison against now treats
 	/// the timer as long expired.
 	/// </summary>
-	private DateTimePersistentData videoRewardTime = new DateTimePersistentData("GeneralData.bytes", "videoRewardTime");
+	private DateTimePersistentData videoRewardTime = new DateTimePersistentData(fileName, "videoRewardTime");
 
-	private DateTimePersistentData comboGeneratedTime = new DateTimePersistentData("GeneralData.bytes", "comboTime");
+	private DateTimePersistentData comboGeneratedTime = new DateTimePersistentData(fileName, "comboTime");
 
-	private BoolPersistentData isComboPackAvailable = new BoolPersistentData("GeneralData.bytes", "isComboPackAvailable");
+	private BoolPersistentData isComboPackAvailable = new BoolPersistentData(fileName, "isComboPackAvailable");
 
 	/// <summary>
 	/// Reads -1 until first saved, not 0; callers must not treat it as a valid pack index.
 	/// </summary>
-	private IntPersistentData comboPack = new IntPersistentData("GeneralData.bytes", "comboPack");
+	private IntPersistentData comboPack = new IntPersistentData(fileName, "comboPack");
 
 	/// <summary>
 	/// Reads -1 on a fresh install, so adding to it before the first save starts from -1.
 	/// </summary>
-	private IntPersistentData matchesWon = new IntPersistentData("GeneralData.bytes", "matchesWon");
+	private IntPersistentData matchesWon = new IntPersistentData(fileName, "matchesWon");
 
 	public bool FirstPlay
 	{
