@@ -29,11 +29,11 @@ public class HeroData
 	/// <summary>
 	/// Reads -1 when no faction has been chosen yet.
 	/// </summary>
-	private IntPersistentData chosenFaction = new IntPersistentData("HeroData.bytes", "ChosenFaction");
+	private IntPersistentData chosenFaction = new IntPersistentData(fileName, "ChosenFaction");
 
-	private HeroListPersistentData currentHeroesTeam = new HeroListPersistentData("HeroData.bytes", "HeroesTeam");
+	private HeroListPersistentData currentHeroesTeam = new HeroListPersistentData(fileName, "HeroesTeam");
 
-	private HeroListPersistentData heroesList = new HeroListPersistentData("HeroData.bytes", "HeroesList");
+	private HeroListPersistentData heroesList = new HeroListPersistentData(fileName, "HeroesList");
 
 	public int ChosenFaction
 	{
