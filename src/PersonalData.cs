@@ -5,14 +5,14 @@ public class PersonalData
 {
 	private const string fileName = "PersonalData.bytes";
 
-	private StringPersistentData playerName = new StringPersistentData("PersonalData.bytes", "PlayerName");
+	private StringPersistentData playerName = new StringPersistentData(fileName, "PlayerName");
 
-	private StringPersistentData guildName = new StringPersistentData("PersonalData.bytes", "GuildName");
+	private StringPersistentData guildName = new StringPersistentData(fileName, "GuildName");
 
 	/// <summary>
 	/// Reads -1 until a gender is saved.
 	/// </summary>
-	private IntPersistentData gender = new IntPersistentData("PersonalData.bytes", "Gender");
+	private IntPersistentData gender = new IntPersistentData(fileName, "Gender");
 
 	public string PlayerName
 	{
