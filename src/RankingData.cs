@@ -8,19 +8,19 @@ public class RankingData
 {
 	private const string fileName = "RankingData.bytes";
 
-	private IntPersistentData stars = new IntPersistentData("RankingData.bytes", "Stars");
+	private IntPersistentData stars = new IntPersistentData(fileName, "Stars");
 
-	private IntPersistentData ranking = new IntPersistentData("RankingData.bytes", "Ranking");
+	private IntPersistentData ranking = new IntPersistentData(fileName, "Ranking");
 
-	private IntPersistentData winCheck = new IntPersistentData("RankingData.bytes", "winCheck");
+	private IntPersistentData winCheck = new IntPersistentData(fileName, "winCheck");
 
-	private IntPersistentData rewardsWin = new IntPersistentData("RankingData.bytes", "rewardsWin");
+	private IntPersistentData rewardsWin = new IntPersistentData(fileName, "rewardsWin");
 
-	private IntListPersistentData rewardsResources = new IntListPersistentData("RankingData.bytes", "rewardsResources");
+	private IntListPersistentData rewardsResources = new IntListPersistentData(fileName, "rewardsResources");
 
-	private BoolPersistentData canShowFeedback = new BoolPersistentData("RankingData.bytes", "canShowFeedback");
+	private BoolPersistentData canShowFeedback = new BoolPersistentData(fileName, "canShowFeedback");
 
-	private DateTimePersistentData rewardsTime = new DateTimePersistentData("RankingData.bytes", "rewardsTime");
+	private DateTimePersistentData rewardsTime = new DateTimePersistentData(fileName, "rewardsTime");
 
 	public int Stars
 	{
