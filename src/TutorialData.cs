@@ -2,9 +2,9 @@ public class TutorialData
 {
 	private const string fileName = "TutorialData.bytes";
 
-	private BoolPersistentData isTutorialActive = new BoolPersistentData("TutorialData.bytes", "isTutorialActive");
+	private BoolPersistentData isTutorialActive = new BoolPersistentData(fileName, "isTutorialActive");
 
-	private IntPersistentData tutorialPart = new IntPersistentData("TutorialData.bytes", "tutorialPart");
+	private IntPersistentData tutorialPart = new IntPersistentData(fileName, "tutorialPart");
 
 	public bool IsTutorialActive
 	{
