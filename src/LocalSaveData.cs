@@ -8,41 +8,41 @@ public class LocalData
 {
 	private const string fileName = "LocalSave.bytes";
 
-	private BoolPersistentData hasFirstAccess = new BoolPersistentData("LocalSave.bytes", "isFirstAccess");
+	private BoolPersistentData hasFirstAccess = new BoolPersistentData(fileName, "isFirstAccess");
 
-	private BoolPersistentData canSaveBattery = new BoolPersistentData("LocalSave.bytes", "Battery");
+	private BoolPersistentData canSaveBattery = new BoolPersistentData(fileName, "Battery");
 
-	private BoolPersistentData canNotify = new BoolPersistentData("LocalSave.bytes", "Notification");
+	private BoolPersistentData canNotify = new BoolPersistentData(fileName, "Notification");
 
-	private BoolPersistentData canShowShadows = new BoolPersistentData("LocalSave.bytes", "canShowShadows");
+	private BoolPersistentData canShowShadows = new BoolPersistentData(fileName, "canShowShadows");
 
-	private StringPersistentData chosenLanguage = new StringPersistentData("LocalSave.bytes", "Language");
+	private StringPersistentData chosenLanguage = new StringPersistentData(fileName, "Language");
 
-	private FloatPersistentData sfxVolume = new FloatPersistentData("LocalSave.bytes", "SfxVolume");
+	private FloatPersistentData sfxVolume = new FloatPersistentData(fileName, "SfxVolume");
 
-	private FloatPersistentData musicVolume = new FloatPersistentData("LocalSave.bytes", "MusicVolume");
+	private FloatPersistentData musicVolume = new FloatPersistentData(fileName, "MusicVolume");
 
-	private BoolPersistentData canShowFeedback = new BoolPersistentData("LocalSave.bytes", "canShowFeedback");
+	private BoolPersistentData canShowFeedback = new BoolPersistentData(fileName, "canShowFeedback");
 
-	private DateTimePersistentData videoRewardTime = new DateTimePersistentData("LocalSave.bytes", "videoRewardTime");
+	private DateTimePersistentData videoRewardTime = new DateTimePersistentData(fileName, "videoRewardTime");
 
 	/// <summary>
 	/// Same property names as in GeneralData but a different file and, for the combo time, a
 	/// different tag, so the two never share values.
 	/// </summary>
-	private DateTimePersistentData comboGeneratedTime = new DateTimePersistentData("LocalSave.bytes", "comboGeneratedTime");
+	private DateTimePersistentData comboGeneratedTime = new DateTimePersistentData(fileName, "comboGeneratedTime");
 
-	private BoolPersistentData isComboPackAvailable = new BoolPersistentData("LocalSave.bytes", "isComboPackAvailable");
+	private BoolPersistentData isComboPackAvailable = new BoolPersistentData(fileName, "isComboPackAvailable");
 
-	private IntPersistentData comboPack = new IntPersistentData("LocalSave.bytes", "comboPack");
+	private IntPersistentData comboPack = new IntPersistentData(fileName, "comboPack");
 
-	private BoolPersistentData canShowPromoAlert = new BoolPersistentData("LocalSave.bytes", "canShowPromoAlert");
+	private BoolPersistentData canShowPromoAlert = new BoolPersistentData(fileName, "canShowPromoAlert");
 
-	private DateTimePersistentData caravanTime = new DateTimePersistentData("LocalSave.bytes", "caravanTime");
+	private DateTimePersistentData caravanTime = new DateTimePersistentData(fileName, "caravanTime");
 
-	private IntListPersistentData newCardsID = new IntListPersistentData("LocalSave.bytes", "recentCardsID");
+	private IntListPersistentData newCardsID = new IntListPersistentData(fileName, "recentCardsID");
 
-	private IntArrayPersistentData forgeNotificationIDs = new IntArrayPersistentData("LocalSave.bytes", "forgeNotificationIDs");
+	private IntArrayPersistentData forgeNotificationIDs = new IntArrayPersistentData(fileName, "forgeNotificationIDs");
 
 	public void ClearNewCards()
 	{
