@@ -216,7 +216,7 @@ public class LocalData
 			{
 				// Five forge slots, each starting at -1; this array is written to disk on the
 				// first read.
-				int[] array = new int[5]
+				forgeNotificationIDs.PersistentData = new int[5]
 				{
 					-1,
 					-1,
@@ -224,7 +224,6 @@ public class LocalData
 					-1,
 					-1
 				};
-				forgeNotificationIDs.PersistentData = array;
 			}
 			return forgeNotificationIDs.PersistentData;
 		}
