@@ -172,37 +172,37 @@ public class TableController : MonoBehaviour {
         if (matchFSM.state == FSMState.EndMatch)
             return;
 
-        int deadTeam1 = 0;
-        int deadTeam2 = 0;
+        int aliveTeam1 = 0;
+        int aliveTeam2 = 0;
 
         for (int i = 0; i < t1.Length; i++)
         {
             if (t1[i].heroController.heroModel.isDead == false)
-                deadTeam1++;
+                aliveTeam1++;
         }
 
         for (int i = 0; i < t2.Length; i++)
         {
             if (t2[i].heroController.heroModel.isDead == false)
-                deadTeam2++;
+                aliveTeam2++;
         }
 
-        if (deadTeam1 == 1 && deadTeam2 == 1)
+        if (aliveTeam1 == 1 && aliveTeam2 == 1)
         {
             victoryShowdown.StartDuel();
             matchFSM.state = FSMState.Duel;
         }
 
-        if (deadTeam1 <= 0 && deadTeam2 <= 0)
+        if (aliveTeam1 <= 0 && aliveTeam2 <= 0)
         {
             DrawGame();
             return;
         }
 
-        if (deadTeam1 <= 0)
+        if (aliveTeam1 <= 0)
             StartCoroutine(StartVictory(T2Player));
 
-        if (deadTeam2 <= 0)
+        if (aliveTeam2 <= 0)
             StartCoroutine(StartVictory(T1Player));
     }
 
@@ -274,28 +274,28 @@ public class TableController : MonoBehaviour {
 
         EndGame();
 
-        int deadTeam1 = 0;
-        int deadTeam2 = 0;
+        int aliveTeam1 = 0;
+        int aliveTeam2 = 0;
 
         for (int i = 0; i < t1.Length; i++)
         {
             if (t1[i].heroController.heroModel.isDead == false)
-                deadTeam1++;
+                aliveTeam1++;
         }
 
         for (int i = 0; i < t2.Length; i++)
         {
             if (t2[i].heroController.heroModel.isDead == false)
-                deadTeam2++;
+                aliveTeam2++;
         }
 
-        if (deadTeam1 == deadTeam2)
+        if (aliveTeam1 == aliveTeam2)
         {
             DrawGame();
             return;
         }
 
-        if (deadTeam1 > deadTeam2)
+        if (aliveTeam1 > aliveTeam2)
             StartCoroutine(StartVictory(T1Player));
         else
             StartCoroutine(StartVictory(T2Player));
