@@ -111,34 +111,34 @@ public class SimpleMatchMaker : MonoBehaviour
 
     void ShowOpponentInfos()
     {
-        GuildPlayer tempPlayer;
+        GuildPlayer opponent;
         // The opponent is whichever table player this client does not own.
         if (!tableController.T2Player.isMine)
         {
-            tempPlayer = tableController.T2Player;
+            opponent = tableController.T2Player;
         }
         else
         {
-            tempPlayer = tableController.T1Player;
+            opponent = tableController.T1Player;
         }
-        playerName.text = tempPlayer.playerName;
+        playerName.text = opponent.playerName;
         foreach (GameObject item in rankings)
         {
             item.SetActive(false);
         }
         // One badge covers each 5 ranking steps, shifted by one, so ranking 4 gives index 1 and
         // ranking 3 gives index 0. Values past the last badge use the final one.
-        int ranking = tempPlayer.rankingValue + 1;
+        int ranking = opponent.rankingValue + 1;
         int rankingIndex = Mathf.FloorToInt(ranking / 5);
         if (rankingIndex < rankings.Length)
         {
             rankings[rankingIndex].SetActive(true);
-            rankings[rankingIndex].GetComponentInChildren<UILabel>().text = tempPlayer.rankingValue.ToString();
+            rankings[rankingIndex].GetComponentInChildren<UILabel>().text = opponent.rankingValue.ToString();
         }
         else
         {
             rankings[rankings.Length - 1].SetActive(true);
-            rankings[rankings.Length - 1].GetComponentInChildren<UILabel>().text = tempPlayer.rankingValue.ToString();
+            rankings[rankings.Length - 1].GetComponentInChildren<UILabel>().text = opponent.rankingValue.ToString();
         }
     }
 
