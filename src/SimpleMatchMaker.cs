@@ -182,7 +182,7 @@ public class SimpleMatchMaker : MonoBehaviour
         StopCoroutine("TextCountDown");
         StopCoroutine("IACountdown");
         photonRankedMatchmaking.AbortMatchMaking();
-        foreach (GuildPlayer item in FindObjectsOfType<GuildPlayer>() as GuildPlayer[])
+        foreach (GuildPlayer item in FindObjectsOfType<GuildPlayer>())
         {
             Destroy(item.gameObject);
         }
