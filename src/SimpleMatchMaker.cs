@@ -261,8 +261,8 @@ public class SimpleMatchMaker : MonoBehaviour
         popup.Warning(onPopupCanceled, Localization.Get("matchmaking_" + Random.Range(1, 9).ToString()), Localization.Get("match_cancel"));
         tableController.gameMode = GameMode.RANKED;
         popup.ToggleButton(true);
-        GameObject letter = PhotonNetwork.Instantiate("GuildPlayer", new Vector3(0f, 0f, 0f), Quaternion.identity, 0);
-        letter.GetComponent<GuildPlayer>().OnlinePlayerAllocation();
+        GameObject guild = PhotonNetwork.Instantiate("GuildPlayer", new Vector3(0f, 0f, 0f), Quaternion.identity, 0);
+        guild.GetComponent<GuildPlayer>().OnlinePlayerAllocation();
         waitingInRoom = true;
         StartCoroutine("TextCountDown");
         // Both coroutines stop when waitingInRoom goes false, whether because a match was found or
@@ -309,24 +309,24 @@ public class SimpleMatchMaker : MonoBehaviour
     public void StartIA()
     {
         int playerRankLevel = LocalGameData.RankingData.Ranking;
-        GameObject letter = null;
+        GameObject iaInstance = null;
         // Rank below 10 gives Easy, 10 to 30 gives Medium, above 30 gives Hard. Each rank matches
         // exactly one band.
         if (playerRankLevel < 10)
         {
 
-            letter = Instantiate(Resources.Load("IA_Player_Easy", typeof(GameObject))) as GameObject;
+            iaInstance = Instantiate(Resources.Load("IA_Player_Easy", typeof(GameObject))) as GameObject;
         }
         if (playerRankLevel >= 10 && playerRankLevel <= 30)
         {
-            letter = Instantiate(Resources.Load("IA_Player_Medium", typeof(GameObject))) as GameObject;
+            iaInstance = Instantiate(Resources.Load("IA_Player_Medium", typeof(GameObject))) as GameObject;
         }
         if (playerRankLevel > 30)
         {
-            letter = Instantiate(Resources.Load("IA_Player_Hard", typeof(GameObject))) as GameObject;
+            iaInstance = Instantiate(Resources.Load("IA_Player_Hard", typeof(GameObject))) as GameObject;
         }
         // Moved far off-screen, since only its components are needed.
-        letter.transform.position = new Vector3(0, 10000, 10000);
+        iaInstance.transform.position = new Vector3(0, 10000, 10000);
         waitingInRoom = false;
     }
 
@@ -334,8 +334,8 @@ public class SimpleMatchMaker : MonoBehaviour
     {
         tableController.gameMode = GameMode.TRAINING;
         popup.ToggleButton(true);
-        GameObject letter = PhotonNetwork.Instantiate("GuildPlayer", new Vector3(0f, 0f, 0f), Quaternion.identity, 0);
-        letter.GetComponent<GuildPlayer>().OnlinePlayerAllocation();
+        GameObject guild = PhotonNetwork.Instantiate("GuildPlayer", new Vector3(0f, 0f, 0f), Quaternion.identity, 0);
+        guild.GetComponent<GuildPlayer>().OnlinePlayerAllocation();
         Debug.Log("Starting Tutorial IA");
         GameObject iaInstance = Instantiate(Resources.Load("IA_Player_Tutorial", typeof(GameObject))) as GameObject;
         iaInstance.transform.position = new Vector3(0, 10000, 10000);
