@@ -164,18 +164,18 @@ public class GuildPlayer : Photon.MonoBehaviour
         {
             for (int i = 0; i < heroList.Length; i++)
             {
-                GameObject letter;
+                GameObject heroObject;
                 // Without a room, as in an offline match, the prefab is created locally instead of
                 // through Photon.
                 if(PhotonNetwork.room != null)
                 {
-                    letter = PhotonNetwork.Instantiate("HeroView", new Vector3(0, 0, 0), Quaternion.identity, 0);
+                    heroObject = PhotonNetwork.Instantiate("HeroView", new Vector3(0, 0, 0), Quaternion.identity, 0);
                 } else
                 {
-                    letter = Instantiate(Resources.Load("HeroView", typeof(GameObject))) as GameObject;
+                    heroObject = Instantiate(Resources.Load("HeroView", typeof(GameObject))) as GameObject;
                 }
-                HeroModel heroModel = letter.GetComponent<HeroModel>();
-                HeroController heroController = letter.GetComponent<HeroController>();
+                HeroModel heroModel = heroObject.GetComponent<HeroModel>();
+                HeroController heroController = heroObject.GetComponent<HeroController>();
                 heroModel.heroID = heroList[i].HeroID;
                 heroModel.SlotID = i;
                 StartCoroutine(SetModels(heroModel, heroController, i));
