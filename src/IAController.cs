@@ -176,7 +176,7 @@ public class IAController : MonoBehaviour
                 yield break;
             }
             
-            int p = teamDeadHeroSlots[Random.Range(0, teamDeadHeroSlots.Count)];
+            int targetSlotID = teamDeadHeroSlots[Random.Range(0, teamDeadHeroSlots.Count)];
             List<int> enemyDeadHeroSlots = new List<int>();
             
             for (int i = 0; i < 3; i ++)
@@ -191,11 +191,11 @@ public class IAController : MonoBehaviour
             }
             
             Slot blocker = TargetManager.GetIATeam() [enemyDeadHeroSlots[Random.Range(0, enemyDeadHeroSlots.Count)]];
-            Slot target = TargetManager.GetAllies() [p];
+            Slot target = TargetManager.GetAllies() [targetSlotID];
 
             // Adjacent columns (slot ids differing by 1) are swapped directly; otherwise the
             // blocker shifts one column in a random direction.
-            if (Mathf.Abs(blocker.SlotID - p) == 1) 
+            if (Mathf.Abs(blocker.SlotID - targetSlotID) == 1) 
             {
                 SwapManager.instance.SwapHero(blocker.heroModel, target.frontSlot.heroModel);
                 state = IAState.CHECKING_HERO_CONDITIONS;
