@@ -103,7 +103,7 @@ public class IAController : MonoBehaviour
             {
                 GameObject card = Instantiate (
                     this.IAModel.configuration [randomConfiguration].deck [i],
-                    this.IAModel.cardSlots [i].transform.parent) as GameObject;
+                    this.IAModel.cardSlots [i].transform.parent);
                 cards.Add(card.GetComponent<CardViewController>());
                 CardModel cm = card.GetComponent<CardModel>();
                 cm.isHuman = false;
