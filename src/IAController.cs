@@ -203,8 +203,7 @@ public class IAController : MonoBehaviour
             }
             else 
             {
-                int rand;
-                rand = Random.Range (0, 2);
+                int rand = Random.Range (0, 2);
                 
                 if (rand == 0)
                 {
