@@ -30,14 +30,14 @@ public class IAModel : MonoBehaviour
     {
         // Picked in Awake so the controller can read it in Start.
         randomConfiguration = Random.Range(0, configuration.Length);
-        List<Hero> hL = new List<Hero>();
+        List<Hero> heroes = new List<Hero>();
         // Assumes every configuration lists at least six hero ids.
         for(int i = 0; i < 6; i++)
         {
             Hero h = new Hero();
             h.HeroID = configuration[randomConfiguration].heroListID[i];
-            hL.Add (h);
+            heroes.Add (h);
         }
-        this.heroTeam = hL;
+        this.heroTeam = heroes;
     }
 }
