@@ -132,8 +132,7 @@ public class CardVisual : MonoBehaviour {
 		// since the same visual may be reused for a different card.
 		if (card.rarity == Rarity.Legendary) {
 			if (mParticle == null) {
-				var go = NGUITools.AddChild (gameObject, particleLegendary);
-				mParticle = go;
+				mParticle = NGUITools.AddChild (gameObject, particleLegendary);
 			} else {
 				mParticle.SetActive (true);
 			}
