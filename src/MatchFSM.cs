@@ -156,9 +156,9 @@ public class MatchFSM : Photon.PunBehaviour {
     {
         yield return null;
     }
-    IEnumerator EndMatch() { yield return null; ; }
-    IEnumerator Fast() { yield return null; ; }
-    IEnumerator Duel() { yield return null; ; }
+    IEnumerator EndMatch() { yield return null; }
+    IEnumerator Fast() { yield return null; }
+    IEnumerator Duel() { yield return null; }
 
 
     IEnumerator Act()
