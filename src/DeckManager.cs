@@ -492,7 +492,7 @@ public class DeckManager : MonoBehaviour
         _card.SetActive(false);
         GameObject newCardHistory = NGUITools.AddChild(historyGrid.gameObject, cardHistory);
         // Zero-padded names such as 0007 keep the grid sorted by play order.
-        newCardHistory.name = historyCount.ToString("D" + 4);
+        newCardHistory.name = historyCount.ToString("D4");
         historyCount++;
         newCardHistory.GetComponent<UISprite>().spriteName = _card.GetComponent<UISprite>().spriteName;
         historyGrid.Reposition();
