@@ -350,7 +350,7 @@ public class DeckManager : MonoBehaviour
 
     public void DiscardCard(bool _removeFromHand = false, int _cardID = -1)
     {
-        var result = from GameObject x in handCards where x != null select x;
+        var result = from x in handCards where x != null select x;
         var cardsInHand = result.ToList();
         if (_removeFromHand)
         {
