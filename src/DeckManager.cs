@@ -350,7 +350,7 @@ public class DeckManager : MonoBehaviour
 
     public void DiscardCard(bool _removeFromHand = false, int _cardID = -1)
     {
-        var result = from GameObject x in handCards where x != null select x;
+        var result = from x in handCards where x != null select x;
         var cardsInHand = result.ToList();
         if (_removeFromHand)
         {
@@ -492,7 +492,7 @@ public class DeckManager : MonoBehaviour
         _card.SetActive(false);
         GameObject newCardHistory = NGUITools.AddChild(historyGrid.gameObject, cardHistory);
         // Zero-padded names such as 0007 keep the grid sorted by play order.
-        newCardHistory.name = historyCount.ToString("D" + 4);
+        newCardHistory.name = historyCount.ToString("D4");
         historyCount++;
         newCardHistory.GetComponent<UISprite>().spriteName = _card.GetComponent<UISprite>().spriteName;
         historyGrid.Reposition();

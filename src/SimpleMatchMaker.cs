@@ -111,34 +111,34 @@ public class SimpleMatchMaker : MonoBehaviour
 
     void ShowOpponentInfos()
     {
-        GuildPlayer tempPlayer;
+        GuildPlayer opponent;
         // The opponent is whichever table player this client does not own.
         if (!tableController.T2Player.isMine)
         {
-            tempPlayer = tableController.T2Player;
+            opponent = tableController.T2Player;
         }
         else
         {
-            tempPlayer = tableController.T1Player;
+            opponent = tableController.T1Player;
         }
-        playerName.text = tempPlayer.playerName;
+        playerName.text = opponent.playerName;
         foreach (GameObject item in rankings)
         {
             item.SetActive(false);
         }
         // One badge covers each 5 ranking steps, shifted by one, so ranking 4 gives index 1 and
         // ranking 3 gives index 0. Values past the last badge use the final one.
-        int ranking = tempPlayer.rankingValue + 1;
+        int ranking = opponent.rankingValue + 1;
         int rankingIndex = Mathf.FloorToInt(ranking / 5);
         if (rankingIndex < rankings.Length)
         {
             rankings[rankingIndex].SetActive(true);
-            rankings[rankingIndex].GetComponentInChildren<UILabel>().text = tempPlayer.rankingValue.ToString();
+            rankings[rankingIndex].GetComponentInChildren<UILabel>().text = opponent.rankingValue.ToString();
         }
         else
         {
             rankings[rankings.Length - 1].SetActive(true);
-            rankings[rankings.Length - 1].GetComponentInChildren<UILabel>().text = tempPlayer.rankingValue.ToString();
+            rankings[rankings.Length - 1].GetComponentInChildren<UILabel>().text = opponent.rankingValue.ToString();
         }
     }
 
@@ -182,7 +182,7 @@ public class SimpleMatchMaker : MonoBehaviour
         StopCoroutine("TextCountDown");
         StopCoroutine("IACountdown");
         photonRankedMatchmaking.AbortMatchMaking();
-        foreach (GuildPlayer item in FindObjectsOfType<GuildPlayer>() as GuildPlayer[])
+        foreach (GuildPlayer item in FindObjectsOfType<GuildPlayer>())
         {
             Destroy(item.gameObject);
         }
@@ -261,8 +261,8 @@ public class SimpleMatchMaker : MonoBehaviour
         popup.Warning(onPopupCanceled, Localization.Get("matchmaking_" + Random.Range(1, 9).ToString()), Localization.Get("match_cancel"));
         tableController.gameMode = GameMode.RANKED;
         popup.ToggleButton(true);
-        GameObject letter = PhotonNetwork.Instantiate("GuildPlayer", new Vector3(0f, 0f, 0f), Quaternion.identity, 0);
-        letter.GetComponent<GuildPlayer>().OnlinePlayerAllocation();
+        GameObject guild = PhotonNetwork.Instantiate("GuildPlayer", new Vector3(0f, 0f, 0f), Quaternion.identity, 0);
+        guild.GetComponent<GuildPlayer>().OnlinePlayerAllocation();
         waitingInRoom = true;
         StartCoroutine("TextCountDown");
         // Both coroutines stop when waitingInRoom goes false, whether because a match was found or
@@ -309,24 +309,24 @@ public class SimpleMatchMaker : MonoBehaviour
     public void StartIA()
     {
         int playerRankLevel = LocalGameData.RankingData.Ranking;
-        GameObject letter = null;
+        GameObject iaInstance = null;
         // Rank below 10 gives Easy, 10 to 30 gives Medium, above 30 gives Hard. Each rank matches
         // exactly one band.
         if (playerRankLevel < 10)
         {
 
-            letter = Instantiate(Resources.Load("IA_Player_Easy", typeof(GameObject))) as GameObject;
+            iaInstance = Instantiate(Resources.Load("IA_Player_Easy", typeof(GameObject))) as GameObject;
         }
         if (playerRankLevel >= 10 && playerRankLevel <= 30)
         {
-            letter = Instantiate(Resources.Load("IA_Player_Medium", typeof(GameObject))) as GameObject;
+            iaInstance = Instantiate(Resources.Load("IA_Player_Medium", typeof(GameObject))) as GameObject;
         }
         if (playerRankLevel > 30)
         {
-            letter = Instantiate(Resources.Load("IA_Player_Hard", typeof(GameObject))) as GameObject;
+            iaInstance = Instantiate(Resources.Load("IA_Player_Hard", typeof(GameObject))) as GameObject;
         }
         // Moved far off-screen, since only its components are needed.
-        letter.transform.position = new Vector3(0, 10000, 10000);
+        iaInstance.transform.position = new Vector3(0, 10000, 10000);
         waitingInRoom = false;
     }
 
@@ -334,8 +334,8 @@ public class SimpleMatchMaker : MonoBehaviour
     {
         tableController.gameMode = GameMode.TRAINING;
         popup.ToggleButton(true);
-        GameObject letter = PhotonNetwork.Instantiate("GuildPlayer", new Vector3(0f, 0f, 0f), Quaternion.identity, 0);
-        letter.GetComponent<GuildPlayer>().OnlinePlayerAllocation();
+        GameObject guild = PhotonNetwork.Instantiate("GuildPlayer", new Vector3(0f, 0f, 0f), Quaternion.identity, 0);
+        guild.GetComponent<GuildPlayer>().OnlinePlayerAllocation();
         Debug.Log("Starting Tutorial IA");
         GameObject iaInstance = Instantiate(Resources.Load("IA_Player_Tutorial", typeof(GameObject))) as GameObject;
         iaInstance.transform.position = new Vector3(0, 10000, 10000);
