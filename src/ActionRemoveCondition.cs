@@ -41,7 +41,7 @@ public class ActionRemoveCondition : BaseAction
               //Remove condition code  
               List<Condition> conditions = slot.heroController.heroModel.conditions;                
 
-			  List<int> removeableIndex = new List<int>();
+			  List<int> removableIDs = new List<int>();
 
 				// Indexes the first target again, so an empty target list throws here.
 				Debug.Log(GetTargets(teamTarget, targetType)[0].name);
@@ -51,14 +51,14 @@ public class ActionRemoveCondition : BaseAction
 
 				if (c.conditionTypeID == conditionsTypeIDs[i])
 					{
-                        removeableIndex.Add(c.conditionID);
+                        removableIDs.Add(c.conditionID);
                     }
                 }
 
 
-	            for (int j = 0; j < removeableIndex.Count; j++)
+	            for (int j = 0; j < removableIDs.Count; j++)
 	            {	                
-                	slot.heroController.RemoveCondition(removeableIndex[j]);
+                	slot.heroController.RemoveCondition(removableIDs[j]);
 				}               
             }
         }
