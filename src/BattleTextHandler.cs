@@ -69,7 +69,6 @@ public class BattleTextHandler : MonoBehaviour
         }
 
         StartDamageTextAnim(damageFeedback);
-        string damageText = string.Empty;
 
         // Armour loss is wrapped in brackets, e.g. 3 shows as "(3)".
         damageFeedback.TextUI.text = "(" + armorAmount.ToString() + ")";
@@ -85,9 +84,9 @@ public class BattleTextHandler : MonoBehaviour
         }
 
         StartDamageTextAnim(damageFeedback);
-            string gb = Localization.Get("Block");
+            string blockText = Localization.Get("Block");
 
-        damageFeedback.TextUI.text = "(" + gb + ")";
+        damageFeedback.TextUI.text = "(" + blockText + ")";
         // The Block colour is taken from index 8, so textColors needs at least 9 entries.
         damageFeedback.TextUI.color = textColors[8];
     }
@@ -129,7 +128,6 @@ public class BattleTextHandler : MonoBehaviour
         }
 
         StartDamageTextAnim(damageFeedback);
-            string gb = Localization.Get("Block");
 
         damageFeedback.TextUI.text = text;
         // Custom text uses index 10, so textColors needs at least 11 entries.
