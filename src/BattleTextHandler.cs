@@ -88,7 +88,7 @@ public class BattleTextHandler : MonoBehaviour
 
         damageFeedback.TextUI.text = "(" + blockText + ")";
         // The Block colour is taken from index 8, so textColors needs at least 9 entries.
-        damageFeedback.TextUI.color = textColors[8];
+        damageFeedback.TextUI.color = textColors[(int)EffectType.BLOCK];
     }
 
     private void StartDamageTextAnim(DamageTextFeedback _damage)
@@ -131,7 +131,7 @@ public class BattleTextHandler : MonoBehaviour
 
         damageFeedback.TextUI.text = text;
         // Custom text uses index 10, so textColors needs at least 11 entries.
-        damageFeedback.TextUI.color = textColors[10];
+        damageFeedback.TextUI.color = textColors[(int)EffectType.DIALOGUE];
     }
 
     public void RPCShowEffect()

@@ -123,7 +123,7 @@ public class HeroView : MonoBehaviour
 
     public void ShowArmorReduction()
     {
-        battleTextHandler.ShowArmorReduction(gameObject, heroModel.armor, battleTextHandler.textColors[7]);
+        battleTextHandler.ShowArmorReduction(gameObject, heroModel.armor, battleTextHandler.textColors[(int)EffectType.ARMOR_BREAK]);
     }
 
     void DisableLifeBar()
