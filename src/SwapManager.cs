@@ -20,24 +20,24 @@ public class SwapManager : Photon.PunBehaviour {
 
 	public void SwapHero (HeroModel hero1, HeroModel hero2)
     {
-        int i = hero1.SlotID;
-        int j = hero2.SlotID;
+        int slotID1 = hero1.SlotID;
+        int slotID2 = hero2.SlotID;
 
-        bool h1 = hero1.slot.cardFeedback.activeInHierarchy;
-        bool h2 = hero2.slot.cardFeedback.activeInHierarchy;
+        bool cardFeedback1 = hero1.slot.cardFeedback.activeInHierarchy;
+        bool cardFeedback2 = hero2.slot.cardFeedback.activeInHierarchy;
 
-        bool b1 = hero1.slot.negativeCardFeedback.activeInHierarchy;
-        bool b2 = hero2.slot.negativeCardFeedback.activeInHierarchy;
+        bool negativeFeedback1 = hero1.slot.negativeCardFeedback.activeInHierarchy;
+        bool negativeFeedback2 = hero2.slot.negativeCardFeedback.activeInHierarchy;
 
-        hero2.slot.negativeCardFeedback.gameObject.SetActive(b1);
-        hero1.slot.negativeCardFeedback.gameObject.SetActive(b2);
+        hero2.slot.negativeCardFeedback.gameObject.SetActive(negativeFeedback1);
+        hero1.slot.negativeCardFeedback.gameObject.SetActive(negativeFeedback2);
 
-        hero2.slot.cardFeedback.gameObject.SetActive(h1);
-        hero1.slot.cardFeedback.gameObject.SetActive(h2);
+        hero2.slot.cardFeedback.gameObject.SetActive(cardFeedback1);
+        hero1.slot.cardFeedback.gameObject.SetActive(cardFeedback2);
 
 
-        SwapHeroToSlot(hero1, j);
-        SwapHeroToSlot(hero2, i);
+        SwapHeroToSlot(hero1, slotID2);
+        SwapHeroToSlot(hero2, slotID1);
     }
 
     public void SwapHeroByID(HeroModel heroModel, int slotID)
