@@ -165,22 +165,22 @@ public class TargetManager : MonoBehaviour
 
                 if (isEnemyHero)
                 {
-                    int aux = slot;
-                    if (aux > 2)
+                    int frontIndex = slot;
+                    if (frontIndex > 2)
                     {
-                        aux -= 3;
+                        frontIndex -= 3;
                     }
-                    targets.Add(GetEnemies()[aux]);
+                    targets.Add(GetEnemies()[frontIndex]);
                 }
 
                 else
                 {
-                    int aux = slot;
-                    if (aux > 2)
+                    int frontIndex = slot;
+                    if (frontIndex > 2)
                     {
-                        aux -= 3;
+                        frontIndex -= 3;
                     }
-                    targets.Add(GetAllies()[aux]);
+                    targets.Add(GetAllies()[frontIndex]);
                 }
 
                 break;
@@ -192,29 +192,29 @@ public class TargetManager : MonoBehaviour
                 if (isEnemyHero)
                 {
 
-                    int aux = slot;
-                    if (aux < 3)
+                    int backIndex = slot;
+                    if (backIndex < 3)
                     {
-                        aux += 3;
+                        backIndex += 3;
                     }
-                    if (aux < GetEnemies().Length)
+                    if (backIndex < GetEnemies().Length)
                     {
-                        targets.Add(GetEnemies()[aux]);
+                        targets.Add(GetEnemies()[backIndex]);
                     }
 
                 }
 
                 else
                 {
-                    int aux = slot;
-                    if (aux < 3)
+                    int backIndex = slot;
+                    if (backIndex < 3)
                     {
-                        aux += 3;
+                        backIndex += 3;
                     }
 
-                    if (aux < GetAllies().Length)
+                    if (backIndex < GetAllies().Length)
                     {
-                        targets.Add(GetAllies()[aux]);
+                        targets.Add(GetAllies()[backIndex]);
                     }
 
                 }
@@ -245,16 +245,16 @@ public class TargetManager : MonoBehaviour
 
                 // Dead heroes are filtered in the inner call when asked, so the random pick only
                 // draws from what remains.
-                List<Slot> tempOpponentList = InternalGetTarget(TargetType.FRONTROW, isEnemyHero, slot, ignoreDeadCharacters, isHuman);
+                List<Slot> frontRow = InternalGetTarget(TargetType.FRONTROW, isEnemyHero, slot, ignoreDeadCharacters, isHuman);
 
                 // Random.Range with ints excludes the top value, giving a valid index whenever the
                 // list is not empty.
-                int a = Random.Range(0, tempOpponentList.Count);
+                int frontRowIndex = Random.Range(0, frontRow.Count);
 
 
-                if (tempOpponentList.Count > 0)
+                if (frontRow.Count > 0)
                 {
-                    Slot tempSlot = tempOpponentList[a];
+                    Slot tempSlot = frontRow[frontRowIndex];
                     targets.Clear();
                     targets.Add(tempSlot);
                 }
@@ -262,14 +262,14 @@ public class TargetManager : MonoBehaviour
                 Debug.Log("Targets Size:" + targets.Count);
                 break;
             case TargetType.RANDOM_BACKROW:
-                List<Slot> tempOpponentListBackRow = InternalGetTarget(TargetType.BACKROW, isEnemyHero, slot, ignoreDeadCharacters, isHuman);
+                List<Slot> backRow = InternalGetTarget(TargetType.BACKROW, isEnemyHero, slot, ignoreDeadCharacters, isHuman);
 
-                int bi = Random.Range(0, tempOpponentListBackRow.Count);
+                int backRowIndex = Random.Range(0, backRow.Count);
                 targets = new List<Slot>(1);
-                if (tempOpponentListBackRow.Count > 0)
+                if (backRow.Count > 0)
                 {
 
-                    Slot tempSlot = tempOpponentListBackRow[bi];
+                    Slot tempSlot = backRow[backRowIndex];
                     targets.Add(tempSlot);
                 }
 
@@ -341,12 +341,12 @@ public class TargetManager : MonoBehaviour
             case TargetType.RANDOM_ALL:
                 // Picks a side by a coin flip, then any slot on it, dead heroes included unless
                 // filtered below.
-                int i1 = Random.Range(0, 2);
-                if (i1 == 0)
+                int side = Random.Range(0, 2);
+                if (side == 0)
                 {
                     targets.Add(GetAllies()[Random.Range(0, GetAllies().Length)]);
                 }
-                if (i1 == 1)
+                if (side == 1)
                 {
                     targets.Add(GetEnemies()[Random.Range(0, GetEnemies().Length)]);
                 }
@@ -355,32 +355,32 @@ public class TargetManager : MonoBehaviour
             case TargetType.RANDOM:
                 if (isEnemyHero)
                 {
-                    List<Slot> tempList = new List<Slot>();
+                    List<Slot> livingSlots = new List<Slot>();
                     foreach (Slot opponent in GetEnemies())
                     {
                         if (!opponent.heroModel.isDead)
                         {
-                            tempList.Add(opponent);
+                            livingSlots.Add(opponent);
                         }
                     }
-                    if (tempList.Count > 0)
+                    if (livingSlots.Count > 0)
                     {
-                        targets.Add(tempList[Random.Range(0, tempList.Count)]);
+                        targets.Add(livingSlots[Random.Range(0, livingSlots.Count)]);
                     }
                 }
                 else
                 {
-                    List<Slot> tempList = new List<Slot>();
+                    List<Slot> livingSlots = new List<Slot>();
                     foreach (Slot ally in GetAllies())
                     {
                         if (!ally.heroModel.isDead)
                         {
-                            tempList.Add(ally);
+                            livingSlots.Add(ally);
                         }
                     }
-                    if (tempList.Count > 0)
+                    if (livingSlots.Count > 0)
                     {
-                        targets.Add(tempList[Random.Range(0, tempList.Count)]);
+                        targets.Add(livingSlots[Random.Range(0, livingSlots.Count)]);
                     }
                 }
                 break;
