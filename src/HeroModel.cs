@@ -393,16 +393,16 @@ public class HeroModel : Photon.PunBehaviour
         get { return m_criticalChance; }
         set
         {
-            float _real = value;
-            if(_real > 100f)
+            float clampedChance = value;
+            if(clampedChance > 100f)
             {
-                _real = 100f;
+                clampedChance = 100f;
             }
-            if(_real < 0f)
+            if(clampedChance < 0f)
             {
-                _real = 0f;
+                clampedChance = 0f;
             }
-            photonView.RPC("RpcSetCriticalChance", PhotonTargets.AllBuffered, _real);
+            photonView.RPC("RpcSetCriticalChance", PhotonTargets.AllBuffered, clampedChance);
         }
     }
 
