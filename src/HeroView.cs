@@ -99,7 +99,7 @@ public class HeroView : MonoBehaviour
 
     public void SetHeroToSlot(int newSlot, bool resetPosition)
     {
-        transform.transform.parent = heroModel.slot.transform;
+        transform.parent = heroModel.slot.transform;
         transform.localRotation = Quaternion.Euler(0, 0, 0);
         if(resetPosition)
             transform.localPosition = Vector3.zero;
@@ -151,7 +151,7 @@ public class HeroView : MonoBehaviour
     public IEnumerator AttackAnimationRoutine(int attackAmount, float attackDelay)
     {
         Animator heroAnimator = heroModel.animator;
-        int AttackSlotID = heroModel.SlotID;
+        int attackSlotID = heroModel.SlotID;
 
         if (heroAnimator == null)
             yield break;
@@ -175,7 +175,7 @@ public class HeroView : MonoBehaviour
             yield return new WaitForSecondsRealtime(0.4f);
         }
 
-        if(heroModel.isDead || heroModel.SlotID != AttackSlotID)
+        if(heroModel.isDead || heroModel.SlotID != attackSlotID)
         {
             TweenPosition.Begin(appearance, 0.1f, Vector3.zero, false);
             heroModel.isAttacking = false;
@@ -186,7 +186,7 @@ public class HeroView : MonoBehaviour
 
         yield return new WaitForSecondsRealtime(0.1f);
 
-        if (heroModel.isDead || heroModel.SlotID != AttackSlotID)
+        if (heroModel.isDead || heroModel.SlotID != attackSlotID)
         {
             TweenPosition.Begin(appearance, 0.1f, Vector3.zero, false);
             heroModel.isAttacking = false;
@@ -198,7 +198,7 @@ public class HeroView : MonoBehaviour
         heroAnimator.Play("Idle");
 
         yield return new WaitForSecondsRealtime(attackDelay);
-        if (AttackSlotID < 3)
+        if (attackSlotID < 3)
         {
             TweenPosition.Begin(appearance, 0.2f, Vector3.zero, false);
             heroModel.animator.Play("Jump");
