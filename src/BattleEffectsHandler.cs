@@ -32,7 +32,7 @@ public static class BattleEffectsHandler
             return;
         }
 
-        GameObject effect = Object.Instantiate(prefab) as GameObject;
+        GameObject effect = Object.Instantiate(prefab);
         Slot[] team = teamID == 1 ? TargetManager.GetAllies() : TargetManager.GetEnemies();
         if (team != null && slotID >= 0 && slotID < team.Length && team[slotID] != null)
         {
