@@ -90,8 +90,8 @@ public class HeroController : Photon.PunBehaviour
         {
             return;
         }
-        GameObject tempEquipment = Instantiate(Resources.Load("Equipments/" + newEquipmentName, typeof(GameObject))) as GameObject;
-        Equipment equipment = tempEquipment.GetComponent<Equipment>();
+        GameObject equipmentObject = Instantiate(Resources.Load("Equipments/" + newEquipmentName, typeof(GameObject))) as GameObject;
+        Equipment equipment = equipmentObject.GetComponent<Equipment>();
         List<Equipment> storedEquipments = heroModel.equipments;
         if (!equipment.keepEquippedItens)
         {
@@ -109,8 +109,8 @@ public class HeroController : Photon.PunBehaviour
         }
         equipment.SetHero(this);
         heroModel.equipments.Add(equipment);
-        tempEquipment.transform.SetParent(heroModel.heroApperance.transform);
-        tempEquipment.transform.localPosition = Vector3.zero;
+        equipmentObject.transform.SetParent(heroModel.heroApperance.transform);
+        equipmentObject.transform.localPosition = Vector3.zero;
         if (heroModel.onEquipmentChange != null)
         {
             heroModel.onEquipmentChange();
@@ -125,18 +125,18 @@ public class HeroController : Photon.PunBehaviour
     [PunRPC]
     void RpcRemoveEquipment(int equipmentID)
     {
-        List<Equipment> tempList = new List<Equipment>();
-        foreach (Equipment temp in heroModel.equipments)
+        List<Equipment> toRemove = new List<Equipment>();
+        foreach (Equipment equipment in heroModel.equipments)
         {
-            if (temp != null && !temp.unbreakable && temp.equipmentID == equipmentID)
+            if (equipment != null && !equipment.unbreakable && equipment.equipmentID == equipmentID)
             {
-                tempList.Add(temp);
+                toRemove.Add(equipment);
             }
         }
         bool removeEquip = false;
         bool hideImage = false;
 
-        foreach (Equipment equipment in tempList)
+        foreach (Equipment equipment in toRemove)
         {
             equipment.EndEffect();
             heroModel.equipments.Remove(equipment);
@@ -168,8 +168,8 @@ public class HeroController : Photon.PunBehaviour
     [PunRPC]
     private void RpcInsertCondition(string newConditionName)
     {
-        GameObject tempCondition = Instantiate(Resources.Load("Conditions/" + newConditionName, typeof(GameObject))) as GameObject;
-        Condition condition = tempCondition.GetComponent<Condition>();
+        GameObject conditionObject = Instantiate(Resources.Load("Conditions/" + newConditionName, typeof(GameObject))) as GameObject;
+        Condition condition = conditionObject.GetComponent<Condition>();
 
         condition.hero = heroModel;
         condition.controller = this;
@@ -188,16 +188,16 @@ public class HeroController : Photon.PunBehaviour
     [PunRPC]
     void RpcRemoveCondition(int conditionID)
     {
-        List<Condition> tempList = new List<Condition>();
-        foreach (Condition temp in heroModel.conditions)
+        List<Condition> toRemove = new List<Condition>();
+        foreach (Condition condition in heroModel.conditions)
         {
-            if (temp.conditionID == conditionID && temp != null)
+            if (condition.conditionID == conditionID && condition != null)
             {
-                tempList.Add(temp);
+                toRemove.Add(condition);
             }
         }
 
-        foreach (Condition condition in tempList)
+        foreach (Condition condition in toRemove)
         {
             heroModel.conditions.Remove(condition);
             condition.DestroyCondition();
