@@ -17,12 +17,11 @@ public class Equipment : MonoBehaviour
             // Maps the stat change onto a resistance: the multiplier becomes the reduction and the
             // integer modifier is cast to a Modifier value, so it must hold a valid Modifier
             // number.
-            Resistence resistence = new Resistence()
+            return new Resistence()
             {
                 reduction = valueMultiplier,
                 attackModifier = (Modifier) valueModifier
             };
-            return resistence;
         }
     }
 
