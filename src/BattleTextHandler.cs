@@ -69,7 +69,6 @@ public class BattleTextHandler : MonoBehaviour
         }
 
         StartDamageTextAnim(damageFeedback);
-        string damageText = string.Empty;
 
         // Armour loss is wrapped in brackets, e.g. 3 shows as "(3)".
         damageFeedback.TextUI.text = "(" + armorAmount.ToString() + ")";
@@ -85,11 +84,11 @@ public class BattleTextHandler : MonoBehaviour
         }
 
         StartDamageTextAnim(damageFeedback);
-            string gb = Localization.Get("Block");
+            string blockText = Localization.Get("Block");
 
-        damageFeedback.TextUI.text = "(" + gb + ")";
+        damageFeedback.TextUI.text = "(" + blockText + ")";
         // The Block colour is taken from index 8, so textColors needs at least 9 entries.
-        damageFeedback.TextUI.color = textColors[8];
+        damageFeedback.TextUI.color = textColors[(int)EffectType.BLOCK];
     }
 
     private void StartDamageTextAnim(DamageTextFeedback _damage)
@@ -129,11 +128,10 @@ public class BattleTextHandler : MonoBehaviour
         }
 
         StartDamageTextAnim(damageFeedback);
-            string gb = Localization.Get("Block");
 
         damageFeedback.TextUI.text = text;
         // Custom text uses index 10, so textColors needs at least 11 entries.
-        damageFeedback.TextUI.color = textColors[10];
+        damageFeedback.TextUI.color = textColors[(int)EffectType.DIALOGUE];
     }
 
     public void RPCShowEffect()
