@@ -19,17 +19,17 @@ public class MainScreenAlertController : MonoBehaviour
 			{
 				caravanAlertIcon.SetActive(value: true);
 			}
-			bool value = false;
+			bool showBlacksmithAlert = false;
 			foreach (Game.Backend.DataModels.BlacksmithData.ForgeData forge in LocalGameData.BlacksmithData.ForgeList)
 			{
 				// A forge needs attention when it is unlocked and either working or without a
 				// booster (-1).
 				if (forge.IsUnlocked && (forge.IsActive || forge.BoosterType == -1))
 				{
-					value = true;
+					showBlacksmithAlert = true;
 				}
 			}
-			blacksmithAlertIcon.SetActive(value);
+			blacksmithAlertIcon.SetActive(showBlacksmithAlert);
 		}
 	}
 }
