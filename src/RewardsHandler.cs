@@ -118,12 +118,12 @@ public class RewardsHandler : MonoBehaviour
         {
             // Shows hours:minutes, with a remaining 0 minutes shown as 1, so 2h00m30s reads
             // "02:01". Days are not shown.
-            int secondsOverflow = timeSpan.Minutes;
+            int minutesShown = timeSpan.Minutes;
             if(timeSpan.Minutes == 0)
             {
-                secondsOverflow = 1;
+                minutesShown = 1;
             }
-            string timeString = string.Format("{0:00}:{1:00}", timeSpan.Hours, secondsOverflow);
+            string timeString = string.Format("{0:00}:{1:00}", timeSpan.Hours, minutesShown);
             rewardTime.text = timeString;
         }
     }
