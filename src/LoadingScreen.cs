@@ -67,8 +67,8 @@ public class LoadingScreen : MonoBehaviour
     void CheckSystem()
     {
         int number = 0;
-        string Android = SystemInfo.operatingSystem;
-        bool entrNumber = int.TryParse(Android.Substring(Android.Length - 2), out number);
+        string operatingSystem = SystemInfo.operatingSystem;
+        bool isNumber = int.TryParse(operatingSystem.Substring(operatingSystem.Length - 2), out number);
 
         // Battery saving is turned off on both branches; only shadows depend on the parsed number.
         if (number >= 23)
