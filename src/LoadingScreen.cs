@@ -139,7 +139,7 @@ public class LoadingScreen : MonoBehaviour
 
     IEnumerator LoadScene()
     {
-        if ((LocalGameData.GeneralData.FirstPlay || LocalSaveData.TutorialData.IsTutorialActive) && !(bool)FindObjectOfType<TutorialManager>())
+        if ((LocalGameData.GeneralData.FirstPlay || LocalSaveData.TutorialData.IsTutorialActive) && !FindObjectOfType<TutorialManager>())
         {
             Debug.LogWarning("FIRST PLAY - INIT TUTORIAL");
             com.zaltelio.standards.Singleton<TutorialManager>.Instance.controller.Init();
