@@ -240,7 +240,7 @@ public class CaravanView : CaravanElement {
 		}
 
 		var particle = Instantiate (hireParticles [particleIndex], particlePos, 
-			Quaternion.Euler(new Vector3(-90f, 0f, 0f))) as GameObject;
+			Quaternion.Euler(new Vector3(-90f, 0f, 0f)));
 		
 		Destroy (particle, 2);
 	}
