@@ -97,10 +97,10 @@ public class CaravanView : CaravanElement {
 				cardsGOs [i] = go;
 			} else {
 				var go = NGUITools.AddChild (heroesSlot [i].gameObject, heroCardPrefab);
-				var hcc = go.GetComponent<HeroCardVisual> ();
-				hcc.SetVisuals (heroStats, true);				
-				hcc.GoldPrice = heroStats.price;
-				hcc.AnchorToParent ();
+				var heroCardVisual = go.GetComponent<HeroCardVisual> ();
+				heroCardVisual.SetVisuals (heroStats, true);				
+				heroCardVisual.GoldPrice = heroStats.price;
+				heroCardVisual.AnchorToParent ();
 				cardsGOs [i] = go;
 			}
 		}
@@ -169,17 +169,17 @@ public class CaravanView : CaravanElement {
 		
 	public void CheckHiredHeroes()
 	{
-		var state = false;
+		var isSlotActive = false;
 
 		for(var i = 0; i < 3; i++) {
 
 			if (LocalSaveData.TutorialData.IsTutorialActive) {
-				state = manager.model.IsSlotsActive [i];
+				isSlotActive = manager.model.IsSlotsActive [i];
 			} else {
-				state = LocalGameData.CaravanData.caravanSlots [i].isActive;
+				isSlotActive = LocalGameData.CaravanData.caravanSlots [i].isActive;
 			}
 
-			if (!state) {
+			if (!isSlotActive) {
 				heroesSlot[i].isEnabled = false;
 				if (!LocalSaveData.TutorialData.IsTutorialActive) {
 					if (LocalGameData.CaravanData.caravanSlots [i].HeroID == manager.controller.ChestID) {
