@@ -65,9 +65,9 @@ public class CaravanController : CaravanElement
 		for (var i = 0; i < manager.view.HeroesSlot.Length; i++) {
 			// Each slot gets its own delegate whose first parameter is the slot index, so
 			// ClickedSlot receives which slot was tapped.
-			var nex = new EventDelegate (this, "ClickedSlot");
-			nex.parameters [0].value = i;
-			EventDelegate.Add (manager.view.HeroesSlot [i].onClick, nex);
+			var slotDelegate = new EventDelegate (this, "ClickedSlot");
+			slotDelegate.parameters [0].value = i;
+			EventDelegate.Add (manager.view.HeroesSlot [i].onClick, slotDelegate);
 		}
 		EventDelegate.Set(btnRenew.onClick, () => {
 			OnClickRenew();
