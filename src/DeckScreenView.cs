@@ -171,14 +171,14 @@ public class DeckScreenView : DeckScreenElement
 	    int amount = LocalGameData.DeckData.Decks[_curDeck].cardsIndex.Count(x => x != -1);
 	    cardsAmount.text = amount + "/" + 10;
 
-	    float value = 0;
+	    float totalManaCost = 0;
 
 	    foreach (var data in LocalGameData.DeckData.DeckCards(_curDeck))
 	    {
-	        value += data.Model.apCost;
+	        totalManaCost += data.Model.apCost;
 	    }
 
-	    manaCost.text = (value/10).ToString("F1");
+	    manaCost.text = (totalManaCost/10).ToString("F1");
 
 		ResizeCardsBG();
 	}
