@@ -139,21 +139,21 @@ public class HeroDescriptionHandler : MonoBehaviour
 
         hitTitle.text = _title + " " + _modifier;
 
-        StringBuilder temp = new StringBuilder();
+        StringBuilder hitValues = new StringBuilder();
 
         for (int i = 0; i < attackOrders.Length; i++)
         {
             if (i > 0)
-                temp.Append("/");
+                hitValues.Append("/");
 
             HeroAttack.AttackOrder attackOrder = attackOrders[i];
 
             int attack = Mathf.FloorToInt((_stats.attackValue) * attackOrder.valueMultiplier + attackOrder.valueModifier);
 
-            temp.Append(attack.ToString());
+            hitValues.Append(attack.ToString());
         }
 
-        hit.text = temp.ToString();
+        hit.text = hitValues.ToString();
         
     }
 
