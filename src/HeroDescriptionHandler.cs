@@ -159,12 +159,12 @@ public class HeroDescriptionHandler : MonoBehaviour
 
     private void SetResistences(HeroStats _stats)
     {
-        Resistence[] action = _stats.resistences;
-        string t = string.Empty;
+        Resistence[] resistences = _stats.resistences;
+        string percentText = string.Empty;
 
         for (int i = 0; i < 3; i++)
         {
-            if (i > action.Length - 1)
+            if (i > resistences.Length - 1)
             {
                 if (i == 0)
                 {
@@ -179,25 +179,25 @@ public class HeroDescriptionHandler : MonoBehaviour
                 continue;
             }
 
-            int value = Mathf.FloorToInt((1f - action[i].reduction) * 100f);
+            int percent = Mathf.FloorToInt((1f - resistences[i].reduction) * 100f);
 
-            if (value > 0)
+            if (percent > 0)
             {
-                t = value + "% ";
+                percentText = percent + "% ";
                 resistenceTitles[i].text = LocalizationManager.GetKeys(LangKeys.Resistence);
             }
-            else if (value < 0)
+            else if (percent < 0)
             {
-                t = Mathf.Abs(value) + "% ";
+                percentText = Mathf.Abs(percent) + "% ";
                 resistenceTitles[i].text = LocalizationManager.GetKeys(LangKeys.Weakness);
             }
             else
             {
-                t = string.Empty;
+                percentText = string.Empty;
                 resistenceTitles[i].text = LocalizationManager.GetKeys(LangKeys.Immune);
             }
 
-            resistenceValues[i].text = t + Localization.Get(action[i].attackModifier.ToString(), true);
+            resistenceValues[i].text = percentText + Localization.Get(resistences[i].attackModifier.ToString(), true);
         }
     }
 
