@@ -203,9 +203,9 @@ public class DeckScreenController : DeckScreenElement
         var _index = _newParent.GetSiblingIndex();
         // Uses the first owned copy index of this card that is not already in the deck. With none
         // left, the slot's index is not changed.
-        var _indexFirst = _newCard.CardsIndexesNotInDeck(curDeck);
+        var _freeIndexes = _newCard.CardsIndexesNotInDeck(curDeck);
 
-        if (_indexFirst.Count() > 0)
+        if (_freeIndexes.Count() > 0)
         {
             LocalGameData.DeckData.Decks[curDeck].cardsIndex[_index] = _newCard.CardsIndexesNotInDeck(curDeck).First();
         }
