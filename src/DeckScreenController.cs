@@ -64,19 +64,19 @@ public class DeckScreenController : DeckScreenElement
     {
         // Groups owned cards by ID and makes one DeckCard per copy, capped at four per ID. For
         // example, a quantity of 6 yields 4 objects.
-        var _li = LocalGameData.DeckData.TotalCardsList.GroupBy(x => x.CardID).Select(grp => new GroupPair<int, List<CardData>>(grp.Key, grp.ToList())).ToList();
-        foreach (GroupPair<int, List<CardData>> _item in _li)
+        var _groups = LocalGameData.DeckData.TotalCardsList.GroupBy(x => x.CardID).Select(grp => new GroupPair<int, List<CardData>>(grp.Key, grp.ToList())).ToList();
+        foreach (GroupPair<int, List<CardData>> _item in _groups)
         {
             int _limit = _item.CardsList[0].Quantity;
             for (int g = 0; g < _limit; g++)
             {
                 if (g < 4)
                 {
-                    GameObject temp = manager.view.CreateCard(_item.CardID);
-                    DeckCard _deckCard = temp.GetComponent<DeckCard>();
+                    GameObject _cardObject = manager.view.CreateCard(_item.CardID);
+                    DeckCard _deckCard = _cardObject.GetComponent<DeckCard>();
                     _deckCard.CardID = _item.CardID;
                     _deckCard.onClickedCard = OnClickedCard;
-                    temp.name = "DeckCard" + _deckCard.CardID.ToString("00");
+                    _cardObject.name = "DeckCard" + _deckCard.CardID.ToString("00");
                     mAllDeckCards.Add(_deckCard);
 
                     #region New Cards
