@@ -277,13 +277,13 @@ public class DeckScreenController : DeckScreenElement
 
     void SViewPreviousPosition()
     {
-        Vector3 _v3 = manager.view.SView.transform.localPosition;
-        _v3.y = sViewLocalY;
-        manager.view.SView.transform.localPosition = _v3;
+        Vector3 _localPosition = manager.view.SView.transform.localPosition;
+        _localPosition.y = sViewLocalY;
+        manager.view.SView.transform.localPosition = _localPosition;
 
-        Vector2 _v2 = manager.view.SView.panel.clipOffset;
-        _v2.y = sViewOffsetY;
-        manager.view.SView.panel.clipOffset = _v2;
+        Vector2 _clipOffset = manager.view.SView.panel.clipOffset;
+        _clipOffset.y = sViewOffsetY;
+        manager.view.SView.panel.clipOffset = _clipOffset;
 
         manager.view.SView.GetComponentInChildren<UITable>().Reposition();
     }
