@@ -108,18 +108,18 @@ public class TavernController : TavernElement
     /// lowest faction that still has cards. If no cards exist, no tab changes.
     /// </summary>
     private void ToggleTabs(Faction _tabIndex) {
-        DragDropHeroCard[] herosCard = manager.view.GridTransform.GetComponentsInChildren<DragDropHeroCard>(includeInactive: true);
+        DragDropHeroCard[] heroCards = manager.view.GridTransform.GetComponentsInChildren<DragDropHeroCard>(includeInactive: true);
         // Sized for the six faction values used as indices.
         var factions = new bool[6];
 
-        for (int i = 0; i < herosCard.Length; i++) {
-            factions[(int)herosCard[i].HeroStats.faction] = true;
+        for (int i = 0; i < heroCards.Length; i++) {
+            factions[(int)heroCards[i].HeroStats.faction] = true;
         }
 
-        var firtTab = -1;
+        var firstTab = -1;
         for (int i = 0; i < 6; i++) {
-            if (factions[i] && firtTab == -1) {
-                firtTab = i;
+            if (factions[i] && firstTab == -1) {
+                firstTab = i;
             }
         }
 
@@ -129,9 +129,9 @@ public class TavernController : TavernElement
         }
         else {
             tabs[(int)_tabIndex].Set(false, true);
-            if (firtTab != -1) {
-                tabs[firtTab].Set(true, true);
-                SetChangedTab((Faction)firtTab);
+            if (firstTab != -1) {
+                tabs[firstTab].Set(true, true);
+                SetChangedTab((Faction)firstTab);
             }
         }
     }
