@@ -305,8 +305,8 @@ public class TavernController : TavernElement
 
         _surface.IsFull = false;
         // The team is no longer full, so all faction bonus icons are hidden.
-        foreach (var faction in factionIcons) {
-            faction.SetActive(false);
+        foreach (var icon in factionIcons) {
+            icon.SetActive(false);
         }
     }
 
@@ -343,8 +343,8 @@ public class TavernController : TavernElement
     /// one; all singles light icon 5.
     /// </summary>
     private void CalculateFaction(){
-        foreach (GameObject faction in factionIcons) {
-            faction.SetActive(false);
+        foreach (GameObject icon in factionIcons) {
+            icon.SetActive(false);
         }
 
         if (CheckIfTeamIsFull()) {
