@@ -411,7 +411,7 @@ public class TavernController : TavernElement
 
     public void ExitCheck()
     {
-        var curHeroesID = LocalGameData.HeroData.SelectedIndexes;
+        var savedIndexes = LocalGameData.HeroData.SelectedIndexes;
 
         // Checks the edited team. If any slot is empty, a warning is shown instead of saving.
         if (CheckIfTeamIsFull()) {
@@ -419,7 +419,7 @@ public class TavernController : TavernElement
 
             for (int i = 0; i < 6; i++) {
                 // The save prompt appears only when a slot differs from the saved team.
-                if (manager.controller.Surfaces[i].PlayerHeroIndex != curHeroesID[i]) {
+                if (manager.controller.Surfaces[i].PlayerHeroIndex != savedIndexes[i]) {
                     hasChanged = true;
                     break;
                 }
