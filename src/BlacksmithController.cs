@@ -442,19 +442,19 @@ public class BlacksmithController : BlacksmithElement
 
                         // The reply is deferred and projected again on each enumeration, so it is
                         // materialised for the panel and enumerated again by StoreNewCards.
-                        IEnumerable<int> list = response.ScriptData.GetGSDataList("cards").Select(gs => Convert.ToInt32(gs.BaseData["cardID"]));
+                        IEnumerable<int> cardIds = response.ScriptData.GetGSDataList("cards").Select(gs => Convert.ToInt32(gs.BaseData["cardID"]));
 
                         // Collecting any legendary card unlocks the achievement. Card IDs index
                         // directly into the cached card table.
-                        if(list.Any(c => CachedResources.GetCachedCards()[c].rarity == Rarity.Legendary)) {
+                        if(cardIds.Any(c => CachedResources.GetCachedCards()[c].rarity == Rarity.Legendary)) {
                             GamePlatform.UnlockAchievement("YOUR_SUPER_FORGEMASTER_ACHIEVEMENT_ID");
                         }
 
                         SetForgeIdleStatus(_forge);
-                        manager.view.OpenCollectPanel(list.ToList());
+                        manager.view.OpenCollectPanel(cardIds.ToList());
                         isCollectOpen = true;
 
-                        StoreNewCards(list);
+                        StoreNewCards(cardIds);
                     }
                 });
         }
