@@ -464,10 +464,10 @@ public class BlacksmithController : BlacksmithElement
     /// Collected IDs are appended, so duplicates are kept. The list is assigned back so the setter
     /// runs.
     /// </summary>
-    void StoreNewCards(IEnumerable<int> _list) {
-        List<int> myCards = LocalSaveData.LocalData.NewCardsID;
-        myCards.AddRange(_list);
-        LocalSaveData.LocalData.NewCardsID = myCards;
+    void StoreNewCards(IEnumerable<int> _cardIds) {
+        List<int> newCardIds = LocalSaveData.LocalData.NewCardsID;
+        newCardIds.AddRange(_cardIds);
+        LocalSaveData.LocalData.NewCardsID = newCardIds;
     }
 
     void SetForgeIdleStatus(int _forge) {
