@@ -81,20 +81,20 @@ public class ConfigViewController : MainScreenElement
 
         // Any stored language outside these four leaves selectedLanguage at its previous value, so
         // the next cycle starts from there.
-        string _cl = LocalSaveData.LocalData.ChosenLanguage;
-        if (_cl.Equals("English"))
+        string _language = LocalSaveData.LocalData.ChosenLanguage;
+        if (_language.Equals("English"))
         {
             selectedLanguage = 0;
         }
-        else if (_cl.Equals("Portuguese-BR"))
+        else if (_language.Equals("Portuguese-BR"))
         {
             selectedLanguage = 1;
         }
-        else if (_cl.Equals("Espanol-ES"))
+        else if (_language.Equals("Espanol-ES"))
         {
             selectedLanguage = 2;
         }
-        else if (_cl.Equals("Russian"))
+        else if (_language.Equals("Russian"))
         {
             selectedLanguage = 3;
         }
@@ -260,9 +260,9 @@ public class ConfigViewController : MainScreenElement
 
     void OnChangeLanguage(int _i)
     {
-        string _cl = Localization.knownLanguages[_i];
-        Localization.language = _cl;
-        LocalSaveData.LocalData.ChosenLanguage = _cl;
+        string _language = Localization.knownLanguages[_i];
+        Localization.language = _language;
+        LocalSaveData.LocalData.ChosenLanguage = _language;
     }
 
     #endregion
