@@ -64,19 +64,19 @@ public class DeckScreenController : DeckScreenElement
     {
         // Groups owned cards by ID and makes one DeckCard per copy, capped at four per ID. For
         // example, a quantity of 6 yields 4 objects.
-        var _li = LocalGameData.DeckData.TotalCardsList.GroupBy(x => x.CardID).Select(grp => new GroupPair<int, List<CardData>>(grp.Key, grp.ToList())).ToList();
-        foreach (GroupPair<int, List<CardData>> _item in _li)
+        var _groups = LocalGameData.DeckData.TotalCardsList.GroupBy(x => x.CardID).Select(grp => new GroupPair<int, List<CardData>>(grp.Key, grp.ToList())).ToList();
+        foreach (GroupPair<int, List<CardData>> _item in _groups)
         {
             int _limit = _item.CardsList[0].Quantity;
             for (int g = 0; g < _limit; g++)
             {
                 if (g < 4)
                 {
-                    GameObject temp = manager.view.CreateCard(_item.CardID);
-                    DeckCard _deckCard = temp.GetComponent<DeckCard>();
+                    GameObject _cardObject = manager.view.CreateCard(_item.CardID);
+                    DeckCard _deckCard = _cardObject.GetComponent<DeckCard>();
                     _deckCard.CardID = _item.CardID;
                     _deckCard.onClickedCard = OnClickedCard;
-                    temp.name = "DeckCard" + _deckCard.CardID.ToString("00");
+                    _cardObject.name = "DeckCard" + _deckCard.CardID.ToString("00");
                     mAllDeckCards.Add(_deckCard);
 
                     #region New Cards
@@ -203,9 +203,9 @@ public class DeckScreenController : DeckScreenElement
         var _index = _newParent.GetSiblingIndex();
         // Uses the first owned copy index of this card that is not already in the deck. With none
         // left, the slot's index is not changed.
-        var _indexFirst = _newCard.CardsIndexesNotInDeck(curDeck);
+        var _freeIndexes = _newCard.CardsIndexesNotInDeck(curDeck);
 
-        if (_indexFirst.Count() > 0)
+        if (_freeIndexes.Count() > 0)
         {
             LocalGameData.DeckData.Decks[curDeck].cardsIndex[_index] = _newCard.CardsIndexesNotInDeck(curDeck).First();
         }
@@ -277,13 +277,13 @@ public class DeckScreenController : DeckScreenElement
 
     void SViewPreviousPosition()
     {
-        Vector3 _v3 = manager.view.SView.transform.localPosition;
-        _v3.y = sViewLocalY;
-        manager.view.SView.transform.localPosition = _v3;
+        Vector3 _localPosition = manager.view.SView.transform.localPosition;
+        _localPosition.y = sViewLocalY;
+        manager.view.SView.transform.localPosition = _localPosition;
 
-        Vector2 _v2 = manager.view.SView.panel.clipOffset;
-        _v2.y = sViewOffsetY;
-        manager.view.SView.panel.clipOffset = _v2;
+        Vector2 _clipOffset = manager.view.SView.panel.clipOffset;
+        _clipOffset.y = sViewOffsetY;
+        manager.view.SView.panel.clipOffset = _clipOffset;
 
         manager.view.SView.GetComponentInChildren<UITable>().Reposition();
     }

@@ -67,8 +67,8 @@ public class LoadingScreen : MonoBehaviour
     void CheckSystem()
     {
         int number = 0;
-        string Android = SystemInfo.operatingSystem;
-        bool entrNumber = int.TryParse(Android.Substring(Android.Length - 2), out number);
+        string operatingSystem = SystemInfo.operatingSystem;
+        bool isNumber = int.TryParse(operatingSystem.Substring(operatingSystem.Length - 2), out number);
 
         // Battery saving is turned off on both branches; only shadows depend on the parsed number.
         if (number >= 23)
@@ -139,7 +139,7 @@ public class LoadingScreen : MonoBehaviour
 
     IEnumerator LoadScene()
     {
-        if ((LocalGameData.GeneralData.FirstPlay || LocalSaveData.TutorialData.IsTutorialActive) && !(bool)FindObjectOfType<TutorialManager>())
+        if ((LocalGameData.GeneralData.FirstPlay || LocalSaveData.TutorialData.IsTutorialActive) && !FindObjectOfType<TutorialManager>())
         {
             Debug.LogWarning("FIRST PLAY - INIT TUTORIAL");
             com.zaltelio.standards.Singleton<TutorialManager>.Instance.controller.Init();

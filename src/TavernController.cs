@@ -108,18 +108,18 @@ public class TavernController : TavernElement
     /// lowest faction that still has cards. If no cards exist, no tab changes.
     /// </summary>
     private void ToggleTabs(Faction _tabIndex) {
-        DragDropHeroCard[] herosCard = manager.view.GridTransform.GetComponentsInChildren<DragDropHeroCard>(includeInactive: true);
+        DragDropHeroCard[] heroCards = manager.view.GridTransform.GetComponentsInChildren<DragDropHeroCard>(includeInactive: true);
         // Sized for the six faction values used as indices.
         var factions = new bool[6];
 
-        for (int i = 0; i < herosCard.Length; i++) {
-            factions[(int)herosCard[i].HeroStats.faction] = true;
+        for (int i = 0; i < heroCards.Length; i++) {
+            factions[(int)heroCards[i].HeroStats.faction] = true;
         }
 
-        var firtTab = -1;
+        var firstTab = -1;
         for (int i = 0; i < 6; i++) {
-            if (factions[i] && firtTab == -1) {
-                firtTab = i;
+            if (factions[i] && firstTab == -1) {
+                firstTab = i;
             }
         }
 
@@ -129,9 +129,9 @@ public class TavernController : TavernElement
         }
         else {
             tabs[(int)_tabIndex].Set(false, true);
-            if (firtTab != -1) {
-                tabs[firtTab].Set(true, true);
-                SetChangedTab((Faction)firtTab);
+            if (firstTab != -1) {
+                tabs[firstTab].Set(true, true);
+                SetChangedTab((Faction)firstTab);
             }
         }
     }
@@ -305,8 +305,8 @@ public class TavernController : TavernElement
 
         _surface.IsFull = false;
         // The team is no longer full, so all faction bonus icons are hidden.
-        foreach (var faction in factionIcons) {
-            faction.SetActive(false);
+        foreach (var icon in factionIcons) {
+            icon.SetActive(false);
         }
     }
 
@@ -343,8 +343,8 @@ public class TavernController : TavernElement
     /// one; all singles light icon 5.
     /// </summary>
     private void CalculateFaction(){
-        foreach (GameObject faction in factionIcons) {
-            faction.SetActive(false);
+        foreach (GameObject icon in factionIcons) {
+            icon.SetActive(false);
         }
 
         if (CheckIfTeamIsFull()) {
@@ -411,7 +411,7 @@ public class TavernController : TavernElement
 
     public void ExitCheck()
     {
-        var curHeroesID = LocalGameData.HeroData.SelectedIndexes;
+        var savedIndexes = LocalGameData.HeroData.SelectedIndexes;
 
         // Checks the edited team. If any slot is empty, a warning is shown instead of saving.
         if (CheckIfTeamIsFull()) {
@@ -419,7 +419,7 @@ public class TavernController : TavernElement
 
             for (int i = 0; i < 6; i++) {
                 // The save prompt appears only when a slot differs from the saved team.
-                if (manager.controller.Surfaces[i].PlayerHeroIndex != curHeroesID[i]) {
+                if (manager.controller.Surfaces[i].PlayerHeroIndex != savedIndexes[i]) {
                     hasChanged = true;
                     break;
                 }
