@@ -1,4 +1,4 @@
-// The computer opponent, emojis and battle texts, and the tutorial's battle (jobs-battle.md §2.7-2.9),
+// The computer opponent, emojis and battle texts, and the tutorial's battle,
 // on the Gameplay scene.
 using System.Collections.Generic;
 using System.Linq;
@@ -63,7 +63,7 @@ public class AiTutorialJobsTests
     }
 
     [Fact]
-    public void A1TheComputerTakesTheSecondSeatWithANameAndItsConfigurationsFactionAndTeam()
+    public void TheComputerTakesTheSecondSeatWithANameAndItsConfigurationsFactionAndTeam()
     {
         Join();
         GuildPlayer bot = Table.T2Player;
@@ -84,7 +84,7 @@ public class AiTutorialJobsTests
     }
 
     [Fact]
-    public void A2AtTheStartTheHardComputerPutsItsItemOnEachOfItsHeroes()
+    public void AtTheStartTheHardComputerPutsItsItemOnEachOfItsHeroes()
     {
         // Above rank 30 the hard computer joins; its Shield adds 10% block chance.
         SimpleMatchMaker matchMaker = GameplayScene.ToArena();
@@ -100,7 +100,7 @@ public class AiTutorialJobsTests
     }
 
     [Fact]
-    public void A3TheComputerGainsAPointWheneverThePlayersPointsChangeUpToEleven()
+    public void TheComputerGainsAPointWheneverThePlayersPointsChangeUpToEleven()
     {
         StartMatch();
         ActionPointsHandler ap = ActionPointsHandler.instance;
@@ -108,7 +108,7 @@ public class AiTutorialJobsTests
         int points = ai.APValue;
         ap.AddAP(1);
         Assert.Equal(points + 1, ai.APValue);
-        // The player spending counts too (B6): the computer follows the player's changes, not time.
+        // The player spending counts too: the computer follows the player's changes, not time.
         ap.AddAP(-2);
         Assert.Equal(points + 2, ai.APValue);
         ai.APValue = 10;
@@ -118,7 +118,7 @@ public class AiTutorialJobsTests
     }
 
     [Fact]
-    public void A4TheComputerDealsItsDeckAndPlaysACardItCanPayFor()
+    public void TheComputerDealsItsDeckAndPlaysACardItCanPayFor()
     {
         StartMatch();
         ActionPointsHandler.instance.apGainFrequencyModifier = 0;
@@ -134,7 +134,7 @@ public class AiTutorialJobsTests
     }
 
     [Fact]
-    public void A5TheComputerRetreatsAWeakFrontHeroAndSwapsAwayOneUnderACondition()
+    public void TheComputerRetreatsAWeakFrontHeroAndSwapsAwayOneUnderACondition()
     {
         // Only the middle front hero is under the retreat threshold (500 to 999 HP).
         HeroModel[] at = StartMatchWithOuterFrontHp(1000);
@@ -147,7 +147,7 @@ public class AiTutorialJobsTests
     }
 
     [Fact]
-    public void A7TheComputerMovesAHeroFromTheNextColumnInFrontOfAPlayersHeroThatFacesNoOne()
+    public void TheComputerMovesAHeroFromTheNextColumnInFrontOfAPlayersHeroThatFacesNoOne()
     {
         // The player's first column and the computer's second are down; no front hero retreats.
         HeroModel[] at = StartMatchWithOuterFrontHp(2000);
@@ -158,7 +158,7 @@ public class AiTutorialJobsTests
     }
 
     [Fact]
-    public void A6TheComputerStopsWhenTheMatchEnds()
+    public void TheComputerStopsWhenTheMatchEnds()
     {
         StartMatch();
         Kill(Theirs);
@@ -179,7 +179,7 @@ public class AiTutorialJobsTests
     }
 
     [Fact]
-    public void X1TheEmojiBoxOpensAndClosesOnItsButtonAndClosesItselfAfterThreeSeconds()
+    public void TheEmojiBoxOpensAndClosesOnItsButtonAndClosesItselfAfterThreeSeconds()
     {
         EmojiHandler emojis = Emojis();
         UIWidget box = Kit.Get<GameObject>(emojis, "emojiBox").GetComponent<UIWidget>();
@@ -203,7 +203,7 @@ public class AiTutorialJobsTests
     }
 
     [Fact]
-    public void X2APickedEmojiShowsOnTheOwnSideAndTheOpponentsRpcShowsItOnTheirs()
+    public void APickedEmojiShowsOnTheOwnSideAndTheOpponentsRpcShowsItOnTheirs()
     {
         EmojiHandler emojis = Emojis();
         GameObject mine = Kit.Get<GameObject>(emojis, "playerEmoji"), theirs = Kit.Get<GameObject>(emojis, "opponentEmoji");
@@ -229,7 +229,7 @@ public class AiTutorialJobsTests
     }
 
     [Fact]
-    public void X3AHitFloatsItsNumberInItsColourOverTheHeroABlockSaysSoAndTheTextsGoBackToThePool()
+    public void AHitFloatsItsNumberInItsColourOverTheHeroABlockSaysSoAndTheTextsGoBackToThePool()
     {
         StartMatch();
         BattleTextHandler texts = Kit.Find<BattleTextHandler>();
@@ -250,7 +250,7 @@ public class AiTutorialJobsTests
     }
 
     [Fact]
-    public void X4AnEffectPlaysOverItsSlotShakesTheScreenMovesAndGoesAway()
+    public void AnEffectPlaysOverItsSlotShakesTheScreenMovesAndGoesAway()
     {
         StartMatch();
         // The stun shakes the screen; the arrow flies in from the shooter's side.
@@ -284,7 +284,7 @@ public class AiTutorialJobsTests
     }
 
     [Fact]
-    public void U2InTheTutorialTheArenaPlaysTheTutorialComputerWithTheTutorialCardsReportsNoResultAndEndsTheTutorial()
+    public void InTheTutorialTheArenaPlaysTheTutorialComputerWithTheTutorialCardsReportsNoResultAndEndsTheTutorial()
     {
         string folder = ToTutorialBattle(out Room room);
         Assert.Same(room, PhotonNetwork.room);
@@ -315,7 +315,7 @@ public class AiTutorialJobsTests
     }
 
     [Fact]
-    public void U4ALostConnectionInTheTutorialDropsTheTutorialAndGoesStraightToLoading()
+    public void ALostConnectionInTheTutorialDropsTheTutorialAndGoesStraightToLoading()
     {
         ToTutorialBattle(out Room room);
         TutorialManager tutorial = Singleton<TutorialManager>.Instance;
@@ -330,7 +330,7 @@ public class AiTutorialJobsTests
     }
 
     [Fact]
-    public void U5ARelaunchBeforeTheTutorialBattleKeepsTheTutorialAndItsBattleStillEndsIt()
+    public void ARelaunchBeforeTheTutorialBattleKeepsTheTutorialAndItsBattleStillEndsIt()
     {
         ToTutorialBattle(out Room room, relaunch: true);
         Assert.True(Kit.Find<SimpleMatchMaker>().isTutorialMatch);

@@ -1,4 +1,4 @@
-// Battle rules (issue 15): heroes, cards and action points, conditions and equipment, each played
+// Battle rules: heroes, cards and action points, conditions and equipment, each played
 // in a match against the computer on the Gameplay scene, with the catalogue's cards and items.
 using System;
 using System.Collections.Generic;
@@ -90,7 +90,7 @@ public class BattleRulesTests
     }
 
     [Fact]
-    public void H1HeroesAttackOnTheirTimerAsTheirOrdersSayMeleeFromTheFrontRangedAlsoFromTheBack()
+    public void HeroesAttackOnTheirTimerAsTheirOrdersSayMeleeFromTheFrontRangedAlsoFromTheBack()
     {
         // Hero 5 (back, middle) shoots: a RANGED hero whose order aims at the enemy's back row.
         Battle(true, () =>
@@ -121,7 +121,7 @@ public class BattleRulesTests
     }
 
     [Fact]
-    public void H2DamageGoesThroughArmourBlockCriticalAndResistanceWithFloatingNumbersAndHealingIsCapped()
+    public void DamageGoesThroughArmourBlockCriticalAndResistanceWithFloatingNumbersAndHealingIsCapped()
     {
         Battle();
         HeroModel target = Hero(Theirs[0]);
@@ -157,7 +157,7 @@ public class BattleRulesTests
     }
 
     [Fact]
-    public void H3AHeroIsKnockedOutThenDiesAndTheHeroBehindTakesTheEmptiedFrontSlot()
+    public void AHeroIsKnockedOutThenDiesAndTheHeroBehindTakesTheEmptiedFrontSlot()
     {
         Battle();
         HeroModel front = Hero(Theirs[0]), behind = Hero(Theirs[3]);
@@ -181,7 +181,7 @@ public class BattleRulesTests
     }
 
     [Fact]
-    public void H5HeroStatsComeFromTheBackendIntoThePrefabTheBattleInstantiates()
+    public void HeroStatsComeFromTheBackendIntoThePrefabTheBattleInstantiates()
     {
         Battle(false, () =>
         {
@@ -199,7 +199,7 @@ public class BattleRulesTests
     }
 
     [Fact]
-    public void C1TheDeckIsBuiltFromTheSelectedDeckAndTheOpeningHandDealt()
+    public void TheDeckIsBuiltFromTheSelectedDeckAndTheOpeningHandDealt()
     {
         Battle();
         int[] deck = LocalGameData.DeckData.DeckCards(LocalGameData.DeckData.SelectedDeck).Select(c => c.CardID).ToArray();
@@ -211,7 +211,7 @@ public class BattleRulesTests
     }
 
     [Fact]
-    public void C4C5C2ADraggedCardShowsItselfPlaysOntoAnAllowedSlotWithEnoughAPAndATapDrawsForOneAP()
+    public void ADraggedCardShowsItselfPlaysOntoAnAllowedSlotWithEnoughAPAndATapDrawsForOneAP()
     {
         Battle();
         AP.apGainFrequencyModifier = 0;
@@ -219,7 +219,7 @@ public class BattleRulesTests
         CardViewController card = Deal(1);
         GameObject box = Kit.Get<GameObject>(Deck, "descriptionBox");
         box.SetActive(false);
-        // C4: card 1 aims at the enemy front; dragging it names it and lights that slot.
+        // Card 1 aims at the enemy front; dragging it names it and lights that slot.
         Drag(card);
         Assert.True(box.activeSelf);
         Assert.Equal(Localization.Get("card1_name"), Kit.Get<UILabel>(Deck, "cardTitle").text);
@@ -228,7 +228,7 @@ public class BattleRulesTests
         EngineHost.Step();
         EngineHost.Touches.Clear();
         Assert.False(box.activeSelf);
-        // C5: without AP, and on a slot it cannot target, it goes back to the hand.
+        // Without AP, and on a slot it cannot target, it goes back to the hand.
         Drop(card, Theirs[0]);
         AP.AddAP(3);
         Play(card, Mine[0]);
@@ -241,7 +241,7 @@ public class BattleRulesTests
         Assert.Equal(150, Hero(Theirs[0]).hp);
         Assert.Equal("2", APShown);
         Assert.False(Theirs[0].negativeCardFeedback.activeSelf);
-        // C2: tapping the emptied slot draws the next card for 1 AP; with no AP it does nothing.
+        // Tapping the emptied slot draws the next card for 1 AP; with no AP it does nothing.
         GameObject slot = Kit.Get<GameObject[]>(Deck, "cardsSlots")[0];
         Kit.Click(slot.GetComponent<UIButton>());
         EngineHost.Step();
@@ -257,7 +257,7 @@ public class BattleRulesTests
     }
 
     [Fact]
-    public void C3AFreeCardIsDrawnEveryTenSecondsUntilTheDeckIsDisabled()
+    public void AFreeCardIsDrawnEveryTenSecondsUntilTheDeckIsDisabled()
     {
         Battle();
         AP.apGainFrequencyModifier = 0;
@@ -287,7 +287,7 @@ public class BattleRulesTests
     }
 
     [Fact]
-    public void C6ADamageCardHitsTheOpponentAndAHealCardHealsTheOwnTeam()
+    public void ADamageCardHitsTheOpponentAndAHealCardHealsTheOwnTeam()
     {
         Battle();
         AP.AddAP(10);
@@ -308,7 +308,7 @@ public class BattleRulesTests
     }
 
     [Fact]
-    public void C7ACardMakesAHeroAttackAtOnce()
+    public void ACardMakesAHeroAttackAtOnce()
     {
         Battle();
         AP.AddAP(10);
@@ -317,7 +317,7 @@ public class BattleRulesTests
     }
 
     [Fact]
-    public void C8C10K1ACardBurnsTheEnemyAndACleanseCardTakesPoisonOffTheOwnHero()
+    public void ACardBurnsTheEnemyAndACleanseCardTakesPoisonOffTheOwnHero()
     {
         Battle();
         AP.AddAP(10);
@@ -336,7 +336,7 @@ public class BattleRulesTests
     }
 
     [Fact]
-    public void C9H4E1AnEquipmentCardEquipsAHeroItsStatsFollowTheItemAndANewItemReplacesIt()
+    public void AnEquipmentCardEquipsAHeroItsStatsFollowTheItemAndANewItemReplacesIt()
     {
         Battle(true);
         AP.AddAP(10);
@@ -360,7 +360,7 @@ public class BattleRulesTests
     }
 
     [Fact]
-    public void C11ACardMovesABackRowHeroToTheFront()
+    public void ACardMovesABackRowHeroToTheFront()
     {
         Battle();
         AP.AddAP(10);
@@ -371,7 +371,7 @@ public class BattleRulesTests
     }
 
     [Fact]
-    public void C12ACardGivesAPAndMakesTheHandCheaper()
+    public void ACardGivesAPAndMakesTheHandCheaper()
     {
         Battle();
         AP.apGainFrequencyModifier = 0;
@@ -386,7 +386,7 @@ public class BattleRulesTests
     }
 
     [Fact]
-    public void C13TheOpponentsPlayedCardIsShownThenFliesIntoTheHistory()
+    public void TheOpponentsPlayedCardIsShownThenFliesIntoTheHistory()
     {
         Battle();
         Deck.RpcShowCardToOponent(2);
@@ -409,7 +409,7 @@ public class BattleRulesTests
     }
 
     [Fact]
-    public void C14TheAPBarFillsFasterInOvertimeUpToTen()
+    public void TheAPBarFillsFasterInOvertimeUpToTen()
     {
         Battle();
         float before = AP.actionPoints;
@@ -426,7 +426,7 @@ public class BattleRulesTests
     }
 
     [Fact]
-    public void C15CardDataComesFromTheBackendAndItsCostIsTheOneCharged()
+    public void CardDataComesFromTheBackendAndItsCostIsTheOneCharged()
     {
         Battle(false, () =>
         {
@@ -452,7 +452,7 @@ public class BattleRulesTests
     }
 
     [Fact]
-    public void C16ACardFaceShowsItsCostArtFrameAndWeaponAndItsInfoButtonOpensTheDescription()
+    public void ACardFaceShowsItsCostArtFrameAndWeaponAndItsInfoButtonOpensTheDescription()
     {
         Battle();
         CardVisual face = Deal(1).GetComponentInChildren<CardVisual>();
@@ -472,7 +472,7 @@ public class BattleRulesTests
     }
 
     [Fact]
-    public void K2BurnTicksFireDamageEachSecondAndEndsOnASwap()
+    public void BurnTicksFireDamageEachSecondAndEndsOnASwap()
     {
         Battle();
         Mine[0].heroController.InsertCondition("Burn");
@@ -491,7 +491,7 @@ public class BattleRulesTests
     }
 
     [Fact]
-    public void K3PoisonTicksOnAKnockedOutHeroUntilItDies()
+    public void PoisonTicksOnAKnockedOutHeroUntilItDies()
     {
         Battle();
         Mine[0].heroController.DamageHp(160, false, false);
@@ -515,7 +515,7 @@ public class BattleRulesTests
     }
 
     [Fact]
-    public void K4FreezeStopsTheAttackTimerAndSwapsUntilTheHeroIsHit()
+    public void FreezeStopsTheAttackTimerAndSwapsUntilTheHeroIsHit()
     {
         Battle(true);
         AP.AddAP(10);
@@ -540,7 +540,7 @@ public class BattleRulesTests
     }
 
     [Fact]
-    public void K5StunStopsAttacksAndHoldsASwapAndANewStunReplacesTheOldOne()
+    public void StunStopsAttacksAndHoldsASwapAndANewStunReplacesTheOldOne()
     {
         Battle(true);
         AP.AddAP(10);
@@ -563,7 +563,7 @@ public class BattleRulesTests
     }
 
     [Fact]
-    public void K6ASwapMadeFreeTakesNoAPAndAHeroWhoseWaitingSwapFailedCanSwapLater()
+    public void ASwapMadeFreeTakesNoAPAndAHeroWhoseWaitingSwapFailedCanSwapLater()
     {
         Battle();
         AP.apGainFrequencyModifier = 0;
@@ -587,7 +587,7 @@ public class BattleRulesTests
     }
 
     [Fact]
-    public void H6AFrontHeroMovedToTheBackMidSwingStepsBackIntoItsPlace()
+    public void AFrontHeroMovedToTheBackMidSwingStepsBackIntoItsPlace()
     {
         Battle();
         AP.AddAP(10);
@@ -602,7 +602,7 @@ public class BattleRulesTests
     }
 
     [Fact]
-    public void E2E3AnItemsEffectFiresOnItsTriggerAndItWearsOutAndBreaksRevertingTheStats()
+    public void AnItemsEffectFiresOnItsTriggerAndItWearsOutAndBreaksRevertingTheStats()
     {
         Battle();
         // The Shield adds a point of armour on each hit taken and breaks on the fifth.

@@ -70,7 +70,7 @@ public class BlacksmithJobsTests
     void Select(int forge) => Press(controller.SmithButtons[forge]);
 
     [Fact]
-    public void B1_OpenShowsFiveForgesTimersAlertsLocksAndUnlocksByRank()
+    public void OpenShowsFiveForgesTimersAlertsLocksAndUnlocksByRank()
     {
         Open(() =>
         {
@@ -97,14 +97,14 @@ public class BlacksmithJobsTests
     }
 
     [Fact]
-    public void B1_PastTheLastTierTheTopRankUnlocksForgesThreeAndFour()
+    public void PastTheLastTierTheTopRankUnlocksForgesThreeAndFour()
     {
         Open(() => ((Dictionary<string, object>)GSBackend.PlayerData.GetGSData("ranking").BaseData)["stars"] = 300.0);
         Assert.True((bool)Stored(3)["isUnlocked"] && (bool)Stored(4)["isUnlocked"]);
     }
 
     [Fact]
-    public void B2_SelectingAForgeShowsOnlyIt()
+    public void SelectingAForgeShowsOnlyIt()
     {
         Open();
         Select(2);
@@ -113,7 +113,7 @@ public class BlacksmithJobsTests
     }
 
     [Fact]
-    public void B3_UnlockForgeOneWithGoldAndForgeTwoNeedsDiamonds()
+    public void UnlockForgeOneWithGoldAndForgeTwoNeedsDiamonds()
     {
         Open();
         Select(1);
@@ -135,7 +135,7 @@ public class BlacksmithJobsTests
     }
 
     [Fact]
-    public void B4_StartBoostersWithGoldVideoAndDiamonds()
+    public void StartBoostersWithGoldVideoAndDiamonds()
     {
         Open(() =>
         {
@@ -175,7 +175,7 @@ public class BlacksmithJobsTests
     }
 
     [Fact]
-    public void B4_InTheTutorialTheFreeBoosterForgesOnForgeZeroWithNothingSentAndBackLeaves()
+    public void InTheTutorialTheFreeBoosterForgesOnForgeZeroWithNothingSentAndBackLeaves()
     {
         GameStart.ToMainScreen(GameStart.NewFolder());
         string stored = GSBackend.PlayerData.JSON;
@@ -193,7 +193,7 @@ public class BlacksmithJobsTests
     }
 
     [Fact]
-    public void B5_FinishNowWithDiamondsCollectsAndCancelsTheNotification()
+    public void FinishNowWithDiamondsCollectsAndCancelsTheNotification()
     {
         Open();
         Press(Button(forges[0], "btnForge"));
@@ -213,7 +213,7 @@ public class BlacksmithJobsTests
     }
 
     [Fact]
-    public void B6_CollectShowsTheNewCardsAndKeepsThem()
+    public void CollectShowsTheNewCardsAndKeepsThem()
     {
         Open(() => SetForge(0, 2, 5));
         Assert.Equal(ForgeObj.ForgeStatus.COMPLETED, forges[0].CurrentForgeStatus);
@@ -232,7 +232,7 @@ public class BlacksmithJobsTests
     }
 
     [Fact]
-    public void B7_BreakAllCopiesOfACardForItsReward()
+    public void BreakAllCopiesOfACardForItsReward()
     {
         Open(() =>
         {
@@ -254,7 +254,7 @@ public class BlacksmithJobsTests
     }
 
     [Fact]
-    public void B8_BackClosesAnOpenPanelThenLeaves()
+    public void BackClosesAnOpenPanelThenLeaves()
     {
         Open();
         Press(Button(forges[0], "btnUpgrade"));

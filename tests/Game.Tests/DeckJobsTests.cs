@@ -66,7 +66,7 @@ public class DeckJobsTests
     UIToggle Tab(int i) => Kit.Get<UIToggle[]>(controller, "tabs")[i];
 
     [Fact]
-    public void D1_OpensOnTheSelectedDeck()
+    public void OpensOnTheSelectedDeck()
     {
         Open(0);
 
@@ -85,7 +85,7 @@ public class DeckJobsTests
     }
 
     [Fact]
-    public void D2_TabSwitchesTheDeck()
+    public void TabSwitchesTheDeck()
     {
         Open(0);
         Kit.Click(Tab(1));
@@ -103,7 +103,7 @@ public class DeckJobsTests
     }
 
     [Fact]
-    public void D3_CardGoesIntoTheFreeSlot()
+    public void CardGoesIntoTheFreeSlot()
     {
         Open(0);
         view.SView.Scroll(1f);
@@ -123,7 +123,7 @@ public class DeckJobsTests
     }
 
     [Fact]
-    public void D4_FullDeckReplacesTheTappedSlotOrCancels()
+    public void FullDeckReplacesTheTappedSlotOrCancels()
     {
         Open(1);
         Kit.Click(Grid(10));
@@ -156,7 +156,7 @@ public class DeckJobsTests
     }
 
     [Fact]
-    public void D5_RenameSendsTheNameAndKeepsCardEdits()
+    public void RenameSendsTheNameAndKeepsCardEdits()
     {
         Open(0);
         Kit.Click(Grid(10)); // an unsaved edit the rename's reply leaves alone
@@ -179,7 +179,7 @@ public class DeckJobsTests
     }
 
     [Fact]
-    public void D6_CardDescriptionPopup()
+    public void CardDescriptionPopup()
     {
         Open(1);
         Kit.Click(Grid(1));
@@ -208,7 +208,7 @@ public class DeckJobsTests
     }
 
     [Fact]
-    public void D7_ANewPlayersDeckIsCompleteAndSavedAsItIs()
+    public void ANewPlayersDeckIsCompleteAndSavedAsItIs()
     {
         // In the tutorial: the card description closes by its button, and the top bar's back leaves.
         GameStart.ToMainScreen(GameStart.NewFolder());
@@ -228,7 +228,7 @@ public class DeckJobsTests
     }
 
     [Fact]
-    public void D7_SavesOnlyACompleteDeckThenLeaves()
+    public void SavesOnlyACompleteDeckThenLeaves()
     {
         Open(1);
         Kit.Click(Tab(0));

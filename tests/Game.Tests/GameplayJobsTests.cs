@@ -67,7 +67,7 @@ public class GameplayJobsTests
     }
 
     [Fact]
-    public void M1EnteringTheArenaJoinsTheRankedLobbyAndEnablesFight()
+    public void EnteringTheArenaJoinsTheRankedLobbyAndEnablesFight()
     {
         Arena();
         Assert.True(PhotonNetwork.connected);
@@ -78,7 +78,7 @@ public class GameplayJobsTests
     }
 
     [Fact]
-    public void M2M3TheSearchCreatesARoomAndTheComputerJoinsAfterTwelveSeconds()
+    public void TheSearchCreatesARoomAndTheComputerJoinsAfterTwelveSeconds()
     {
         Arena();
         Kit.Click(matchMaker.fightButton);
@@ -108,7 +108,7 @@ public class GameplayJobsTests
     }
 
     [Fact]
-    public void M4CancellingTheSearchLeavesTheRoomAndNoComputerJoins()
+    public void CancellingTheSearchLeavesTheRoomAndNoComputerJoins()
     {
         Arena();
         Kit.Click(matchMaker.fightButton);
@@ -125,7 +125,7 @@ public class GameplayJobsTests
     }
 
     [Fact]
-    public void M5TheArenaOpensTheDeckAndTheTavernWithAWayBack()
+    public void TheArenaOpensTheDeckAndTheTavernWithAWayBack()
     {
         foreach (var edit in new[] { (button: "btnEditCard", scene: "DeckScreen"), (button: "btnEditTeam", scene: "Tavern") })
         {
@@ -138,7 +138,7 @@ public class GameplayJobsTests
     }
 
     [Fact]
-    public void M6T1T2T3ThePlayersAreIntroducedTheTeamsSeatedAndTheCountdownStartsTheFight()
+    public void ThePlayersAreIntroducedTheTeamsSeatedAndTheCountdownStartsTheFight()
     {
         Arena();
         Kit.Click(matchMaker.fightButton);
@@ -169,7 +169,7 @@ public class GameplayJobsTests
     }
 
     [Fact]
-    public void M7ALostOrFailedConnectionLeavesTheArena()
+    public void ALostOrFailedConnectionLeavesTheArena()
     {
         Arena();
         EngineHost.SendMessageToAll("OnDisconnectedFromPhoton");
@@ -182,7 +182,7 @@ public class GameplayJobsTests
         Kit.Click(Kit.Get<UIButton>(matchMaker.popup, "posBtn"));
         EngineHost.Step();
         Assert.Equal("MainScreen", SceneManager.GetActiveScene().name);
-        // An arena opened offline starts connecting from SimpleMatchMaker.Update (M1) and is left.
+        // An arena opened offline starts connecting from SimpleMatchMaker.Update and is left.
         EngineHost.Reset();
         Scenes.Register();
         EngineHost.LoadScene("Gameplay");
@@ -192,7 +192,7 @@ public class GameplayJobsTests
     }
 
     [Fact]
-    public void T4T7TheClockRunsNinetySecondsThenOvertimeThenTimesOut()
+    public void TheClockRunsNinetySecondsThenOvertimeThenTimesOut()
     {
         StartMatch();
         EngineHost.RunSeconds(30);
@@ -208,7 +208,7 @@ public class GameplayJobsTests
     }
 
     [Fact]
-    public void T5T13TheFrontRowRefillsAndTheLastTwoHeroesDuel()
+    public void TheFrontRowRefillsAndTheLastTwoHeroesDuel()
     {
         StartMatch();
         HeroModel back = Mine[4].heroModel;
@@ -223,7 +223,7 @@ public class GameplayJobsTests
     }
 
     [Fact]
-    public void T6T9AWipedOutTeamEndsTheMatchAndTheResultPaysOut()
+    public void AWipedOutTeamEndsTheMatchAndTheResultPaysOut()
     {
         StartMatch();
         // Signed in to Google Play, as the main screen's sign-in button does.
@@ -238,19 +238,19 @@ public class GameplayJobsTests
         Assert.Equal("20", Kit.Get<UILabel[]>(result, "labelsCoin")[0].text);
         Assert.True(GooglePlayManager.Instance.IsAchievementUnlocked("ACHIEVEMENT_ID_LITTLE_DOMINATOR"));
         Assert.Equal(1, GooglePlayManager.Instance.GetLeaderBoard("LEADERBOARD_ID_GREAT_DOMINATORS").PlayerScore.LongScore);
-        // T10: a rewarded video pays the gold again.
+        // A rewarded video pays the gold again.
         Kit.Click(Kit.Get<GameObject[]>(result, "adButtons")[0].GetComponent<UIButton>());
         EngineHost.RunSeconds(3);
         Assert.Equal(gold + 80, Backend("balance", "gold"));
         Assert.Equal("40", Kit.Get<UILabel[]>(result, "labelsCoin")[0].text);
-        // T11: closing the result queues again in a fresh arena.
+        // Closing the result queues again in a fresh arena.
         Kit.Click(result.transform.Find("BtnCloseMatch").GetComponent<UIButton>());
         Assert.True(EngineHost.RunUntil(() => Kit.Find<SimpleMatchMaker>() != matchMaker && Kit.Find<SimpleMatchMaker>() != null, 3));
         Assert.Null(PhotonNetwork.room);
     }
 
     [Fact]
-    public void T6T9ALostOrDrawnMatchPaysTenAndFirstPlayIsNotReported()
+    public void ALostOrDrawnMatchPaysTenAndFirstPlayIsNotReported()
     {
         StartMatch();
         int gold = Backend("balance", "gold");
@@ -291,7 +291,7 @@ public class GameplayJobsTests
     }
 
     [Fact]
-    public void T8TheOpponentLeavingWinsTheMatch()
+    public void TheOpponentLeavingWinsTheMatch()
     {
         StartMatch();
         EngineHost.SendMessageToAll("OnPhotonPlayerDisconnected", (PhotonPlayer)null);
@@ -310,7 +310,7 @@ public class GameplayJobsTests
     }
 
     [Fact]
-    public void T12DraggingSwapsAdjacentOwnHeroesForAnActionPoint()
+    public void DraggingSwapsAdjacentOwnHeroesForAnActionPoint()
     {
         StartMatch();
         ActionPointsHandler ap = ActionPointsHandler.instance;
@@ -340,7 +340,7 @@ public class GameplayJobsTests
     }
 
     [Fact]
-    public void T14TargetsArePickedAsEachTargetTypeSays()
+    public void TargetsArePickedAsEachTargetTypeSays()
     {
         StartMatch();
         List<Slot> Targets(TargetType type, int slot = 0) => TargetManager.GetTargets(type, true, slot);

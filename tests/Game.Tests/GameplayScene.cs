@@ -17,7 +17,7 @@ public static class GameplayScene
     }
 
     /// <summary>
-    /// From the main screen: the Gameplay button, then frames until the arena is online (M1).
+    /// From the main screen: the Gameplay button, then frames until the arena is online.
     /// </summary>
     public static SimpleMatchMaker Arena()
     {

@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// Input, movement, spawning and AI state jobs of the general-purpose scripts (jobs-battle.md §3.1-3.4).
+// Input, movement, spawning and AI state jobs of the general-purpose scripts.
 public class GeneralJobsTests
 {
     internal static readonly List<string> Seen = new List<string>();
@@ -229,7 +229,7 @@ public class GeneralJobsTests
         EngineHost.RunSeconds(2);
         Assert.True(Vector3.Distance(player.transform.position, new Vector3(0.1f, 0, 3)) <= 0.5f);
 
-        // A move during a walk ends the walk (jobs-battle.md §5 B28).
+        // A move during a walk ends the walk.
         player.MoveTo(new Vector3(0.1f, 0, -3));
         player.Move(new Vector3(1, 0, 0));
         Vector3 after = player.transform.position;

@@ -10,7 +10,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using static GeneralJobsTests;
 
-// Persistence and utility jobs of the general-purpose scripts (jobs-battle.md §3.5-3.6).
+// Persistence and utility jobs of the general-purpose scripts.
 public class GeneralUtilityJobsTests
 {
     private readonly string dir = Path.Combine(Path.GetTempPath(), "general-jobs-" + Path.GetRandomFileName());

@@ -58,7 +58,7 @@ public class MainScreenJobsTests
     }
 
     [Fact]
-    public void M3_FacebookSignInFromTheLoginBoxAndFromSettings()
+    public void FacebookSignInFromTheLoginBoxAndFromSettings()
     {
         GameStart.ToTapStart(GameStart.NewFolder());
         MainScreenViewController view = Kit.Find<MainScreenViewController>();
@@ -79,7 +79,7 @@ public class MainScreenJobsTests
     }
 
     [Fact]
-    public void M5_M6_GooglePlaySignInSwapsTheButtonsAndOpensBoards()
+    public void GooglePlaySignInSwapsTheButtonsAndOpensBoards()
     {
         GameStart.ToTapStart(GameStart.NewFolder());
         EngineHost.RunSeconds(0.5f);
@@ -98,7 +98,7 @@ public class MainScreenJobsTests
     }
 
     [Fact]
-    public void M7_M8_SettingsOpenAndBackClosesTheInnermostPopupThenAsksToQuit()
+    public void SettingsOpenAndBackClosesTheInnermostPopupThenAsksToQuit()
     {
         Menu();
         MainScreenViewController view = Kit.Find<MainScreenViewController>();
@@ -132,7 +132,7 @@ public class MainScreenJobsTests
     }
 
     [Fact]
-    public void M9_M10_SoundAndMusicSwitchThroughSoundManagerAndStaySaved()
+    public void SoundAndMusicSwitchThroughSoundManagerAndStaySaved()
     {
         string folder = GameStart.NewFolder();
         GameStart.ToMainScreen(folder);
@@ -152,7 +152,7 @@ public class MainScreenJobsTests
     }
 
     [Fact]
-    public void M11_BatterySavingSetsTheFrameRateAndStaysSaved()
+    public void BatterySavingSetsTheFrameRateAndStaysSaved()
     {
         string folder = GameStart.NewFolder();
         GameStart.ToMainScreen(folder);
@@ -176,7 +176,7 @@ public class MainScreenJobsTests
     }
 
     [Fact]
-    public void M12_ShadowsAreSavedAndShownOnTheHeroes()
+    public void ShadowsAreSavedAndShownOnTheHeroes()
     {
         string folder = GameStart.PastTutorial();
         GameStart.ToMainScreen(folder);
@@ -192,7 +192,7 @@ public class MainScreenJobsTests
     }
 
     [Fact]
-    public void M13_LanguageCyclesThroughFourLanguagesAppliedAndKeptWithTheGooglePlaySignIn()
+    public void LanguageCyclesThroughFourLanguagesAppliedAndKeptWithTheGooglePlaySignIn()
     {
         string folder = GameStart.NewFolder();
         GameStart.ToMainScreen(folder);
@@ -217,7 +217,7 @@ public class MainScreenJobsTests
     }
 
     [Fact]
-    public void M14_CreditsRollUntilDragged()
+    public void CreditsRollUntilDragged()
     {
         GameStart.ToMainScreen(GameStart.NewFolder());
         Press(Setting("btnCredits"));
@@ -234,7 +234,7 @@ public class MainScreenJobsTests
     }
 
     [Fact]
-    public void M15_RenameFromSettingsWarnsOnAnEmptyName()
+    public void RenameFromSettingsWarnsOnAnEmptyName()
     {
         string folder = Menu();
         GameObject popup = Config.ChangeNamePopup;
@@ -257,7 +257,7 @@ public class MainScreenJobsTests
     }
 
     [Fact]
-    public void M16_StudioLinksOpenTheirUrls()
+    public void StudioLinksOpenTheirUrls()
     {
         GameStart.ToMainScreen(GameStart.NewFolder());
         Press(Setting("btnConfig"));
@@ -271,7 +271,7 @@ public class MainScreenJobsTests
     static bool Alert(string icon) => Of<GameObject>(Kit.Find<MainScreenAlertController>(), icon).activeSelf;
 
     [Fact]
-    public void M17_BuildingAlertsShowOutsideTheTutorial()
+    public void BuildingAlertsShowOutsideTheTutorial()
     {
         GameStart.ToMainScreen(GameStart.NewFolder());
         Assert.False(Alert("caravanAlertIcon") || Alert("blacksmithAlertIcon"));
@@ -288,7 +288,7 @@ public class MainScreenJobsTests
     }
 
     [Fact]
-    public void M18_TheTopBarFollowsEveryCurrencyReply()
+    public void TheTopBarFollowsEveryCurrencyReply()
     {
         GameStart.ToTapStart(GameStart.NewFolder());
         Assert.Equal("0", Bar("gold"));
@@ -308,7 +308,7 @@ public class MainScreenJobsTests
     }
 
     [Fact]
-    public void M19_TheBackKeyRunsTheScreensBackOutsideTheTutorialAndNotOverAPopup()
+    public void TheBackKeyRunsTheScreensBackOutsideTheTutorialAndNotOverAPopup()
     {
         GameStart.ToMainScreen(GameStart.NewFolder());
         Press(Setting("btnConfig"));
@@ -328,7 +328,7 @@ public class MainScreenJobsTests
     }
 
     [Fact]
-    public void M20_RewardedVideoGivesGoldThenWaitsFiveMinutes()
+    public void RewardedVideoGivesGoldThenWaitsFiveMinutes()
     {
         Menu();
         Assert.False(Btn(Kit.Find<HeadingUI>(), "btnVideo").isEnabled);
@@ -363,7 +363,7 @@ public class MainScreenJobsTests
     });
 
     [Fact]
-    public void R1_DailyRewardTrackNameAndCountdownRefreshedWhenItRunsOut()
+    public void DailyRewardTrackNameAndCountdownRefreshedWhenItRunsOut()
     {
         Menu();
         // The track as left by two wins on an earlier day.
@@ -397,7 +397,7 @@ public class MainScreenJobsTests
     }
 
     [Fact]
-    public void R2_RankBadgeAndStarsFromTheRankingData()
+    public void RankBadgeAndStarsFromTheRankingData()
     {
         string folder = GameStart.NewFolder();
         GameStart.ToMainScreen(folder);
@@ -422,7 +422,7 @@ public class MainScreenJobsTests
     }
 
     [Fact]
-    public void G1_PopupsConfirmCancelCloseEscapeCheckPaymentAndBlockClosing()
+    public void PopupsConfirmCancelCloseEscapeCheckPaymentAndBlockClosing()
     {
         GameStart.ToMainScreen(GameStart.NewFolder());
         Load("Popups", () => Scenes.Root());
@@ -464,7 +464,7 @@ public class MainScreenJobsTests
     }
 
     [Fact]
-    public void G1_TheNoMoneyPopupsShopButtonLeavesTheStoreOpenAsAPopup()
+    public void TheNoMoneyPopupsShopButtonLeavesTheStoreOpenAsAPopup()
     {
         GameStart.ToMainScreen(GameStart.NewFolder());
         Modals.ShowNoMoneyPopup(LangKeys.NoGold);
@@ -473,7 +473,7 @@ public class MainScreenJobsTests
     }
 
     [Fact]
-    public void G2_TheBackKeyReturnsAlongThePanelsThenQuits()
+    public void TheBackKeyReturnsAlongThePanelsThenQuits()
     {
         GameObject main = null, shop = null;
         Load("Back", () =>
@@ -494,7 +494,7 @@ public class MainScreenJobsTests
     }
 
     [Fact]
-    public void G4_ClickSoundsKeepTheButtonsActionAndMusicFollowsTheScene()
+    public void ClickSoundsKeepTheButtonsActionAndMusicFollowsTheScene()
     {
         GameStart.ToMainScreen(GameStart.PastTutorial());
         SoundManager sound = SoundManager.Instance;

@@ -21,7 +21,7 @@ public class StoreJobsTests
     }
 
     [Fact]
-    public void S1_TheStoreOpensWithItsPacksAndClearsThePromoAlert()
+    public void TheStoreOpensWithItsPacksAndClearsThePromoAlert()
     {
         Menu();
         HeadingUI bar = Kit.Find<HeadingUI>();
@@ -42,7 +42,7 @@ public class StoreJobsTests
     }
 
     [Fact]
-    public void S2_AGoldPackIsBoughtWithDiamondsOrSendsToTheShop()
+    public void AGoldPackIsBoughtWithDiamondsOrSendsToTheShop()
     {
         OpenStore();
         Press(Pack("goldPacks", 0));
@@ -62,7 +62,7 @@ public class StoreJobsTests
     }
 
     [Fact]
-    public void S3_DiamondsForMoneyAreCreditedOnlyWhenPaidAsThePackHolds()
+    public void DiamondsForMoneyAreCreditedOnlyWhenPaidAsThePackHolds()
     {
         OpenStore();
         Press(Pack("diamondPacks", 0));

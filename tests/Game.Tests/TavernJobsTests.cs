@@ -79,7 +79,7 @@ public class TavernJobsTests
     }
 
     [Fact]
-    public void T1_OpeningShowsTheTeamTheHeroesAndTheFactionBonus()
+    public void OpeningShowsTheTeamTheHeroesAndTheFactionBonus()
     {
         Open(7);
         Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, controller.Surfaces.Select(s => s.HeroID));
@@ -95,7 +95,7 @@ public class TavernJobsTests
     }
 
     [Fact]
-    public void T2_TabsFilterTheHeroesByFaction()
+    public void TabsFilterTheHeroesByFaction()
     {
         Open();
         UIToggle[] tabs = Kit.Get<UIToggle[]>(controller, "tabs");
@@ -108,7 +108,7 @@ public class TavernJobsTests
     }
 
     [Fact]
-    public void T3_DraggingAnOwnedHeroOntoASlotPutsItInTheTeam()
+    public void DraggingAnOwnedHeroOntoASlotPutsItInTheTeam()
     {
         Open(7);
         DragCard(Card(7), Slot(0));
@@ -124,7 +124,7 @@ public class TavernJobsTests
     }
 
     [Fact]
-    public void T4_DraggingATeamHeroSwapsOrMovesIt()
+    public void DraggingATeamHeroSwapsOrMovesIt()
     {
         Open();
         DragSlot(Slot(0), Slot(1));
@@ -140,7 +140,7 @@ public class TavernJobsTests
     }
 
     [Fact]
-    public void T5_DroppingATeamHeroOffTheSlotsReturnsItToTheGrid()
+    public void DroppingATeamHeroOffTheSlotsReturnsItToTheGrid()
     {
         Open();
         DragSlot(Slot(3), null);
@@ -153,7 +153,7 @@ public class TavernJobsTests
     }
 
     [Fact]
-    public void T6_ChoosingALitBonusSavesThatFaction()
+    public void ChoosingALitBonusSavesThatFaction()
     {
         Open(7, 8, 9);
         DragCard(Card(7), Slot(3));
@@ -172,7 +172,7 @@ public class TavernJobsTests
     static PopupModal Popup(string name) => Object.FindObjectsOfType<PopupModal>().Single(p => p.name.StartsWith(name));
 
     [Fact]
-    public void T7_TappingAFactionCardDescribesItsBonus()
+    public void TappingAFactionCardDescribesItsBonus()
     {
         Open();
         Kit.Click(view.FactionCards.Single(c => c.gameObject.activeSelf));
@@ -189,7 +189,7 @@ public class TavernJobsTests
     }
 
     [Fact]
-    public void T8_TappingAHeroShowsItsDetails()
+    public void TappingAHeroShowsItsDetails()
     {
         Open();
         HeroDescriptionHandler info = Kit.Get<HeroDescriptionHandler>(view, "heroDescription");
@@ -212,7 +212,7 @@ public class TavernJobsTests
     }
 
     [Fact]
-    public void T9_BuyingAHeroWithDiamonds()
+    public void BuyingAHeroWithDiamonds()
     {
         Open();
         UIButton buy = Kit.Get<UIButton>(Kit.Get<HeroDescriptionHandler>(view, "heroDescription"), "buyButton");
@@ -236,7 +236,7 @@ public class TavernJobsTests
     }
 
     [Fact]
-    public void T10_LeavingSavesAFullTeamOnly()
+    public void LeavingSavesAFullTeamOnly()
     {
         Open();
         DragSlot(Slot(5), view.GridTransform);
