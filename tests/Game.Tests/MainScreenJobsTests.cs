@@ -381,7 +381,8 @@ public class MainScreenJobsTests
 
         EngineHost.RunSeconds(16);
         Assert.Equal(1, LocalGameData.GeneralData.RewardsWin);
-        Assert.Equal("23:59", Of<UILabel>(rewards, "rewardTime").text);
+        // The backend refreshed the track when the shared player was made, earlier in the run.
+        Assert.StartsWith("23:", Of<UILabel>(rewards, "rewardTime").text);
         // The refresh takes today's count from the backend (the tutorial battle's win); the
         // checkmarks and the colours follow it.
         Assert.Equal(new[] { true, false, false }, doneSprites.Take(3).Select(d => d.activeSelf));
